@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Skatebirb.Gameplay
+{
+	public class TriggeredQuestGiver : MonoBehaviour 
+	{
+		
+	}
+}
