@@ -18,10 +18,10 @@ namespace Skatebirb
         Vector3 PushingTruckForcePosition { get; }
         LayerMask GroundsAgainst { get; }
 
-        ApplyAnisotropicFriction WheelFrontRight { get; }
-        ApplyAnisotropicFriction WheelFrontLeft { get; }
-        ApplyAnisotropicFriction WheelRearRight { get; }
-        ApplyAnisotropicFriction WheelRearLeft { get; }
+        SkateControl.ApplyAnisotropicFriction WheelFrontRight { get; }
+        SkateControl.ApplyAnisotropicFriction WheelFrontLeft { get; }
+        SkateControl.ApplyAnisotropicFriction WheelRearRight { get; }
+        SkateControl.ApplyAnisotropicFriction WheelRearLeft { get; }
         Transform TruckRear { get; }
         Transform TruckFront { get; }
         Transform RelativeFrontTruck { get; }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Skatebirb.Gameplay;
+using Skatebirb.Levels;
 using Skatebirb.Managers;
 using Skatebirb.SkateControl;
 using Skatebirb.Util;
@@ -1049,7 +1050,7 @@ namespace Skatebirb
             if (!silent)
             {
                 SoundManager.PlaySoundGroup(ResetSavedSoundID, SoundManager.SoundCategories.FX, SoundManager.SoundEmitters.PC, RigidBody.transform);
-                UIManager.ShowPopupWindow(ResetSavedLocID);
+                UIManager.ShowPopupWindow(ResetSavedLocID, 3f);
             }
 
             // Only the rider's get-up spot is saved, not the board's current pose.

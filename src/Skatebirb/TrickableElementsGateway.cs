@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Skatebirb;
 using Skatebirb.Managers;
-using Unity;
 
 namespace Skatebirb
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Cinemachine;
 using Skatebirb.Managers;
-using Skatebirb.Player;
 using Skatebirb.Util;
 
 namespace Skatebirb.Camera

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Cinemachine;
-using Skatebirb.Player;
 using Skatebirb.Util;
 
 namespace Skatebirb.Camera

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Skatebirb.Managers;
-using Skatebirb.Player;
 using Skatebirb.Util;
 
 namespace Skatebirb.Camera

@@ -187,7 +187,7 @@ namespace Skatebirb.Gameplay
 				}
 				else
 				{
-					targetBoard.SkateCamera.SetOrbitInput(playerInput.GetAxis(Axis.LookHoriz) * xMod, playerInput.GetAxis(Axis.LookVert) * yMod);
+					targetBoard.SkateCamera.SetOrbitInput(playerInput.GetAxis(Axis.LookHoriz) * xMod, playerInput.GetAxis(Axis.LookVert) * yMod, false);
 				}
 				
 				if (playerInput.GetButtonDown(Buttons.DropCamera) && OptionsManager.DropCamera && !UIManager.IsGameplayObstructed ())

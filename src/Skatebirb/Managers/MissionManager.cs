@@ -15,7 +15,7 @@ using ReflexCLI.Attributes;
 using static Skatebirb.Util.ImportantStuff;
 using Skatebirb.Menus;
 using Skatebirb.SkateControl;
-using Skatebirb.SkateControl.ComboHistory;
+using static Skatebirb.SkateControl.ComboHistory;
 using Skatebirb.Gameplay;
 using Skatebirb.Util;
 
@@ -424,7 +424,7 @@ namespace Skatebirb.Managers
             {
                 if (lastMissionGiver != null && lastMissionGiver.PlayerCutscenePos != null)
                 {
-                    PlayerSkateboard.Teleport(lastMissionGiver.PlayerCutscenePos.position, lastMissionGiver.PlayerCutscenePos.rotation, saveResetPosition: false, resetMovementState: false);
+                    PlayerSkateboard.Teleport(lastMissionGiver.PlayerCutscenePos.position, lastMissionGiver.PlayerCutscenePos.rotation);
                 }
             }
             else if (curMission != null)
@@ -641,7 +641,7 @@ namespace Skatebirb.Managers
                                                         // Kickflip counts are banked at once and the history
                                                         // cleared, so each flip is counted a single time
                                                         // even though the combo continues.
-                                                        if (curGoal.targetTrickCategory == PlayTrick.TrickCategory.Kickflip)
+                                                        if (curGoal.targetTrickCategory == PlayTrick.TrickCategory.Flip)
                                                         {
                                                             // wipe out and bank any kickflips in combo
                                                             player.Combo.ClearComboHistory();
@@ -1978,7 +1978,7 @@ namespace Skatebirb.Managers
                 // needed so you don't end up in the mission with a weird reset point
                 if (missionGiver.PlayerCutscenePos != null)
                 {
-                    PlayerSkateboard.Teleport(missionGiver.PlayerCutscenePos.position, missionGiver.PlayerCutscenePos.rotation, saveResetPosition: false, resetMovementState: false);
+                    PlayerSkateboard.Teleport(missionGiver.PlayerCutscenePos.position, missionGiver.PlayerCutscenePos.rotation);
                 }
 
                 singleton.activeMissionCutscene = missionGiver.MissionCutscene;
@@ -2038,7 +2038,7 @@ namespace Skatebirb.Managers
                 // needed so you don't end up out in a level with a weird reset point
                 if (singleton.lastMissionGiver.PlayerCutscenePos != null)
                 {
-                    PlayerSkateboard.Teleport(singleton.lastMissionGiver.PlayerCutscenePos.position, singleton.lastMissionGiver.PlayerCutscenePos.rotation, saveResetPosition: false, resetMovementState: false);
+                    PlayerSkateboard.Teleport(singleton.lastMissionGiver.PlayerCutscenePos.position, singleton.lastMissionGiver.PlayerCutscenePos.rotation);
                 }
 
                 singleton.activeMissionCutscene = singleton.lastMissionGiver.SuccessCutscene;
@@ -2054,7 +2054,7 @@ namespace Skatebirb.Managers
                 // needed so you don't end up out in a level with a weird reset point
                 if (singleton.lastMissionGiver.PlayerCutscenePos != null)
                 {
-                    PlayerSkateboard.Teleport(singleton.lastMissionGiver.PlayerCutscenePos.position, singleton.lastMissionGiver.PlayerCutscenePos.rotation, saveResetPosition: false, resetMovementState: false);
+                    PlayerSkateboard.Teleport(singleton.lastMissionGiver.PlayerCutscenePos.position, singleton.lastMissionGiver.PlayerCutscenePos.rotation);
                 }
 
                 singleton.activeMissionCutscene = singleton.lastMissionGiver.FailureCutscene;

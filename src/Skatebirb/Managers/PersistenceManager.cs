@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Skatebirb.Managers;
 using Skatebirb.Util;
-using Facepunch.Steamworks;
 using ReflexCLI.Attributes;
 
 namespace Skatebirb.Managers

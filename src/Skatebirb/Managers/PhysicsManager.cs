@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using DG.Tweening;
 using Rewired;
-using Rewired.ComponentControls.Effects;
 using ReflexCLI.Attributes;
 
 using Skatebirb.Util;

@@ -52,7 +52,7 @@ namespace Skatebirb.Menus
             }
 
             // don't birb non-english text
-            if (OptionsManager.LanguageChosen != Util.LanguageOptions.English)
+            if (OptionsManager.LanguageChosen != OptionsManager.LocalizedLanguages.English)
             {
                 return;
             }

@@ -45,7 +45,6 @@ namespace Skatebirb.Menus
                     (optionDef.optionType != MenuItemOptionTypes.Spacer) &&
                     (optionDef.customizationType != MenuItemCustomizationTypes.Button) &&
                     (optionDef.customizationType != MenuItemCustomizationTypes.Spacer) &&
-                    (optionDef.mixtapeType != MenuItemMixtapeTypes.Spacer) &&
                     (optionDef.mixtapeType != MenuItemMixtapeTypes.NonLocalizedSpacer))
             {
                 Debug.Log("You're assigning non-button option '" + optionDef.stringKey + "' to a button menu item. That won't work!");

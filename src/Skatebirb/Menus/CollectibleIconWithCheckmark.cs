@@ -1,4 +1,3 @@
-using Rewired.Utils.Platforms.Windows;
 using UnityEngine;
 using UnityEngine.UI;
 using static Skatebirb.Gameplay.SkateCollectible;

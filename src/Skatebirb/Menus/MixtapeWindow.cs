@@ -71,19 +71,19 @@ namespace Skatebirb.Menus
             if (CurWindowState != WindowState.Shown)
                 return;
 
-            if (playerInput.GetButtonDown(RewiredConsts.Action.UICancel))
+            if (playerInput.GetButtonDown(UIManager.UIButtons.UICancel))
             {
                 GoBack();
                 return;
             }
 
-            if (playerInput.GetButtonDown(RewiredConsts.Action.UIPrevPage))
+            if (playerInput.GetButtonDown(UIManager.UIButtons.UIPrevPage))
             {
                 PrevPage();
                 return;
             }
 
-            if (playerInput.GetButtonDown(RewiredConsts.Action.UINextPage))
+            if (playerInput.GetButtonDown(UIManager.UIButtons.UINextPage))
             {
                 NextPage();
                 return;

@@ -69,20 +69,20 @@ namespace Skatebirb.Menus
             if (CurWindowState != WindowState.Shown)
                 return;
 
-            if (playerInput.GetButtonDown(RewiredConsts.Action.UICancel))
+            if (playerInput.GetButtonDown(UIManager.UIButtons.UICancel))
             {
                 GoBack();
                 return;
             }
 
             // Group buttons also flip pages here.
-            if (playerInput.GetButtonDown(RewiredConsts.Action.UIPrevPage) || playerInput.GetButtonDown(RewiredConsts.Action.UIPrevGroup))
+            if (playerInput.GetButtonDown(UIManager.UIButtons.UIPrevPage) || playerInput.GetButtonDown(UIManager.UIButtons.UIPrevGroup))
             {
                 PrevPage();
                 return;
             }
 
-            if (playerInput.GetButtonDown(RewiredConsts.Action.UINextPage) || playerInput.GetButtonDown(RewiredConsts.Action.UINextGroup))
+            if (playerInput.GetButtonDown(UIManager.UIButtons.UINextPage) || playerInput.GetButtonDown(UIManager.UIButtons.UINextGroup))
             {
                 NextPage();
                 return;

@@ -80,7 +80,7 @@ namespace Skatebirb.Menus
             }
 
             //Handle Inputs
-            if (playerInput.GetButtonDown(ButtonActions.UICancel))
+            if (playerInput.GetButtonDown(UIManager.UIButtons.UICancel))
             {
                 ResumeGame();
             }
@@ -110,7 +110,7 @@ namespace Skatebirb.Menus
                 foreach (var buttonDef in buttonsToAdd)
                 {
                     //Skip the 'mixtape' button if third party tracks are disabled
-                    if(!BuildPlaylistOnEnable.ThirdPartyTracksEnabled && buttonDef.itemType == MenuItemDef.MenuItemType.Window && buttonDef.buttonMsg == "ShowMixtape")
+                    if(!BuildPlaylistOnEnable.ThirdPartyTracksEnabled && buttonDef.itemType == MenuItemTypes.Button && buttonDef.buttonMsg == "ShowMixtape")
                     {
                         continue;
                     }

@@ -175,12 +175,12 @@ namespace Skatebirb.Menus
             }
 
             //Handle Inputs
-            if (playerInput.GetButtonDown(ButtonActions.UICancel))
+            if (playerInput.GetButtonDown(UIManager.UIButtons.UICancel))
             {
                 GoBack();
                 return;
             }
-            else if (playerInput.GetButtonDown(ButtonActions.Ollie))
+            else if (playerInput.GetButtonDown(ControlBoard.Buttons.Ollie))
             {
                 // The first press only leaves pointing mode; a scritch needs a second press.
                 if (handAnimator.GetBool(Variables_Pointing))
@@ -193,7 +193,7 @@ namespace Skatebirb.Menus
                     lastPettedAt = Time.timeSinceLevelLoad;
                 }
             }
-            else if (playerInput.GetButtonDown(ButtonActions.Grind))
+            else if (playerInput.GetButtonDown(ControlBoard.Buttons.Grind))
             {
                 // The first press only enters pointing mode; a boop needs a second press.
                 if (!handAnimator.GetBool(Variables_Pointing))
@@ -231,8 +231,8 @@ namespace Skatebirb.Menus
                 return;
             }
 
-            var horizDir = playerInput.GetAxis(ButtonActions.Pushing);
-            var vertDir = playerInput.GetAxis(ButtonActions.Steering);
+            var horizDir = playerInput.GetAxis(ControlBoard.Axis.Pushing);
+            var vertDir = playerInput.GetAxis(ControlBoard.Axis.Turning);
             var origPos = handBody.transform.localPosition;
             var newPos = origPos;
             bool movedIt = false;

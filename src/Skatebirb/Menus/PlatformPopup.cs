@@ -1,7 +1,5 @@
 using Skatebirb.Gameplay;
-using Skatebirb.Sidequests;
 using Skatebirb.Managers;
-using Skatebirb.Modifiers;
 using Skatebirb.Util;
 using UnityEngine;
 using UnityEngine.UI;

@@ -800,7 +800,7 @@ namespace Skatebirb.Menus
 
 		public void NextLanguage()
 		{
-			if ((int)OptionsManager.LanguageChosen+1 < (int)OptionsManager.LocalizedLanguages.NUM_LANGUAGES)
+			if ((int)OptionsManager.LanguageChosen+1 < (int)OptionsManager.LocalizedLanguages.NumLanguages)
 			{
 				OptionsManager.LanguageChosen++;
 			}

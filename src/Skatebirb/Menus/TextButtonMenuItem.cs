@@ -1,4 +1,3 @@
-using Skatebirb.CustomScriptables;
 using Skatebirb.Gameplay;
 using Skatebirb.Managers;
 using TMPro;

@@ -1,5 +1,4 @@
 using Rewired;
-using Skatebirb.CustomScriptables;
 using Skatebirb.Managers;
 using Skatebirb.Util;
 using System.Collections.Generic;
@@ -104,8 +103,8 @@ namespace Skatebirb.Menus
         menuButtons = new List<GameObject>();
         foreach (var def in menuButtonDefs) {
           // don't add mixtape option if third-party tracks are disabled
-          if (def.itemType == MenuItemTypes.TextButton) {
-						// These filters only apply to TextButton defs; other item types with the
+          if (def.itemType == MenuItemTypes.Button) {
+						// These filters only apply to Button defs; other item types with the
 						// same message are never skipped.
 						if (BuildPlaylistOnEnable.ThirdPartyTracksEnabled == false && def.buttonMsg == "ShowMixtape") {
 							continue;

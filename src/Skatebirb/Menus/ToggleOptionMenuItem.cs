@@ -55,9 +55,9 @@ namespace Skatebirb.Menus
          */
         public void SetOption ( MenuItemDef optionDef )
         {
-            // Only YNBool options map to a two-state switch; any other type leaves ourOptionName
+            // Only Toggle options map to a two-state switch; any other type leaves ourOptionName
             // unset, so both sync methods do nothing.
-            if (optionDef.optionType != MenuItemDef.OptionTypes.YNBool)
+            if (optionDef.optionType != MenuItemOptionTypes.Toggle)
             {
                 Debug.Log("You're assigning non-toggle option '" + optionDef.stringKey + "' to a toggle menu item. That won't work!");
                 return;
@@ -92,7 +92,7 @@ namespace Skatebirb.Menus
             // play the high tick noise
             if (!string.IsNullOrEmpty(clickSound))
             {
-                SoundManager.PlaySoundGroup(clickSound, SoundManager.SoundCategories.UI);
+                SoundManager.PlaySoundGroup(clickSound, SoundManager.SoundCategories.UI, SoundManager.SoundEmitters.PC);
             }
         }
 

@@ -1,10 +1,6 @@
-using DamageAndHealth;
-using Gameplay.RunnerPath;
 using MiveNix;
 using Rewired;
-using Skatebirb.Debugging;
 using Skatebirb.Gameplay;
-using Skatebirb.Gameplay.LevelThemes;
 using Skatebirb.Managers;
 using Skatebirb.Util;
 using System;
@@ -1585,16 +1581,13 @@ namespace Skatebirb.SkateControl
                             PlayTrick.TrickCategory trickCategory = ourSkateboard.Trick.GetPlayingTrickCategory();
                             switch (trickCategory)
                             {
-                                case PlayTrick.TrickCategory.Transfer:
-                                    isScoringTwist = false;
-                                    break;
-                                case PlayTrick.TrickCategory.Grinds:
+                                case PlayTrick.TrickCategory.Grind:
                                     isScoringTwist = false;
                                     break;
                                 case PlayTrick.TrickCategory.Manual:
                                     isScoringTwist = false;
                                     break;
-                                case PlayTrick.TrickCategory.Lips:
+                                case PlayTrick.TrickCategory.Lip:
                                     isScoringTwist = false;
                                     break;
                                 default:

@@ -14,7 +14,7 @@ namespace Skatebirb.Util {
 		private static ImportantStuff singleton;
 
 		[Header("Camera Stuff")]
-		[SerializeField] protected Camera miniMapCamera;
+		[SerializeField] protected UnityEngine.Camera miniMapCamera;
 		private Cinemachine.CinemachineStateDrivenCamera mainStateCamera;
 
 		public static bool IsExiting {
@@ -24,7 +24,7 @@ namespace Skatebirb.Util {
 				return (singleton.isExiting || !Application.isPlaying);
 			}
 		}
-		public static Camera MiniMapCamera {
+		public static UnityEngine.Camera MiniMapCamera {
 			get {
 				return singleton.miniMapCamera;
 			}
