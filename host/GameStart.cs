@@ -1,0 +1,23 @@
+using System.Globalization;
+using UnityEngine.StandIn;
+
+namespace Host
+{
+    /// <summary>
+    /// Starts the game as the engine would: a fresh engine, the project's layers, the console's
+    /// resources, the scene builders, then the title screen with the game's start-up methods.
+    /// Tests start the game through this too.
+    /// </summary>
+    public static class GameStart
+    {
+        public static void Start()
+        {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            Engine.Reset();
+            Scenes.RegisterAll();
+            ConsoleResources.Register();
+            Engine.Boot(Scenes.Title, typeof(Skatebirb.Util.ImportantStuff).Assembly);
+        }
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Host
+{
+    /// <summary>
+    /// Carries out one input line: press, hold, axis, wait, console, screen or quit. Returns false
+    /// when the host should end.
+    /// </summary>
+    public class LineRunner
+    {
+        private readonly TextWriter output;
+
+        public LineRunner(TextWriter output)
+        {
+            this.output = output;
+        }
+
+        public bool Run(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+            {
+                return true;
+            }
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string rest = line.Substring(words[0].Length).Trim();
+            switch (words[0])
+            {
+                case "press":
+                    Press(words[1]);
+                    break;
+                case "hold":
+                    InputDevice.SetButton(words[1], true);
+                    Engine.Run(Seconds(words, 2));
+                    InputDevice.SetButton(words[1], false);
+                    Engine.Frame();
+                    break;
+                case "axis":
+                    InputDevice.SetAxis(words[1], Number(words[2]));
+                    if (words.Length > 3)
+                    {
+                        Engine.Run(Seconds(words, 3));
+                    }
+                    else
+                    {
+                        Engine.Frame();
+                    }
+                    InputDevice.SetAxis(words[1], 0);
+                    Engine.Frame();
+                    break;
+                case "wait":
+                    Engine.Run(Seconds(words, 1));
+                    break;
+                case "console":
+                    output.WriteLine(Console(rest));
+                    break;
+                case "screen":
+                    output.Write(ScreenPrinter.Print());
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    output.WriteLine("unknown line: " + line);
+                    break;
+            }
+            output.Flush();
+            return !Engine.QuitRequested;
+        }
+
+        /// <summary>
+        /// Presses and releases a button action over one frame.
+        /// </summary>
+        public static void Press(string action)
+        {
+            InputDevice.SetButton(action, true);
+            Engine.Frame();
+            InputDevice.SetButton(action, false);
+            Engine.Frame();
+        }
+
+        /// <summary>
+        /// Opens the console with its key, types the text into its input line, submits it, and
+        /// gives back what the console answered.
+        /// </summary>
+        public static string Console(string text)
+        {
+            ReflexCLI.UI.ReflexUIManager.LastReply = null;
+            PressKey(KeyCode.BackQuote);
+            InputDevice.Type(text);
+            Engine.Frame();
+            PressKey(KeyCode.Return);
+            return ReflexCLI.UI.ReflexUIManager.LastReply ?? "(the console did not take the line)";
+        }
+
+        private static void PressKey(KeyCode key)
+        {
+            InputDevice.SetKey(key, true);
+            Engine.Frame();
+            InputDevice.SetKey(key, false);
+            Engine.Frame();
+        }
+
+        private static float Seconds(string[] words, int index)
+        {
+            return words.Length > index ? Number(words[index]) : 0;
+        }
+
+        private static float Number(string word)
+        {
+            return float.Parse(word, CultureInfo.InvariantCulture);
+        }
+    }
+}

@@ -1,0 +1,134 @@
+// Stand-in for the Pixel Crushers Dialogue System (PixelCrushers.DialogueSystem): there is no dialogue
+// database. A conversation is a plain run by title: StartConversation makes it active, it stays active until
+// the player continues it (AbstractDialogueUI.OnContinue) or StopConversation is called. Start and end send
+// OnConversationStart/OnConversationEnd(actor) to the actor and conversant, as the Dialogue System does, and
+// raise the static events below. One conversation at a time. Static state is cleared on Engine.OnReset.
+using System;
+using UnityEngine;
+
+namespace PixelCrushers.DialogueSystem
+{
+	public static class DialogueManager
+	{
+		private static string activeTitle;
+		private static Transform activeActor;
+		private static Transform activeConversant;
+
+		static DialogueManager()
+		{
+			UnityEngine.StandIn.Engine.OnReset += () =>
+			{
+				activeTitle = null;
+				activeActor = null;
+				activeConversant = null;
+				LastConversationStarted = null;
+				LastConversationEnded = null;
+				Language = string.Empty;
+				ConversationStarted = null;
+				ConversationEnded = null;
+			};
+		}
+
+		/// <summary>Raised with the title when a conversation starts / ends.</summary>
+		public static event Action<string> ConversationStarted;
+		public static event Action<string> ConversationEnded;
+
+		public static bool IsConversationActive => activeTitle != null;
+		/// <summary>Title of the active conversation, or null.</summary>
+		public static string ActiveConversation => activeTitle;
+		public static string LastConversationStarted { get; private set; }
+		public static string LastConversationEnded { get; private set; }
+		/// <summary>Language set by SetLanguage; empty is the default language.</summary>
+		public static string Language { get; private set; } = string.Empty;
+
+		public static void SetLanguage(string language)
+		{
+			Language = language ?? string.Empty;
+		}
+
+		public static void StartConversation(string title)
+		{
+			StartConversation(title, null, null);
+		}
+
+		public static void StartConversation(string title, Transform actor)
+		{
+			StartConversation(title, actor, null);
+		}
+
+		public static void StartConversation(string title, Transform actor, Transform conversant)
+		{
+			if (string.IsNullOrEmpty(title))
+			{
+				Debug.LogWarning("Dialogue System: can't start a conversation with no title");
+				return;
+			}
+			if (IsConversationActive)
+			{
+				Debug.LogWarning("Dialogue System: another conversation is already active. Not starting '" + title + "'.");
+				return;
+			}
+			activeTitle = title;
+			activeActor = actor;
+			activeConversant = conversant;
+			LastConversationStarted = title;
+			Debug.Log("Dialogue System: starting conversation '" + title + "'");
+			Notify("OnConversationStart");
+			ConversationStarted?.Invoke(title);
+		}
+
+		public static void StopConversation()
+		{
+			if (!IsConversationActive) return;
+			string title = activeTitle;
+			Notify("OnConversationEnd");
+			activeTitle = null;
+			activeActor = null;
+			activeConversant = null;
+			LastConversationEnded = title;
+			Debug.Log("Dialogue System: ending conversation '" + title + "'");
+			ConversationEnded?.Invoke(title);
+		}
+
+		private static void Notify(string message)
+		{
+			if (activeActor != null) activeActor.SendMessage(message, activeActor, SendMessageOptions.DontRequireReceiver);
+			if (activeConversant != null && activeConversant != activeActor) activeConversant.SendMessage(message, activeActor, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	/// <summary>Names the Dialogue System actor that its GameObject plays.</summary>
+	public class DialogueActor : MonoBehaviour
+	{
+		public string actor;
+	}
+
+	/// <summary>Base of dialogue UIs: continuing ends the current line, which in this plain run
+	/// ends the conversation.</summary>
+	public abstract class AbstractDialogueUI : MonoBehaviour
+	{
+		public virtual void OnContinue()
+		{
+			DialogueManager.StopConversation();
+		}
+	}
+
+	/// <summary>Base of typewriter effects: plays while a text is being typed out.</summary>
+	public abstract class AbstractTypewriterEffect : MonoBehaviour
+	{
+		protected bool typing;
+
+		public virtual bool isPlaying => typing;
+
+		public virtual void StartTyping(string text)
+		{
+			typing = !string.IsNullOrEmpty(text);
+		}
+
+		/// <summary>Finishes typing at once.</summary>
+		public virtual void Stop()
+		{
+			typing = false;
+		}
+	}
+}

@@ -1,0 +1,34 @@
+// Stand-in for Rewired: the control-remapping screen. Plain: it opens and closes (raising its
+// events), nothing is drawn and no binding is changed.
+using System;
+using UnityEngine;
+
+namespace Rewired.UI.ControlMapper
+{
+	public class ControlMapper : MonoBehaviour
+	{
+		public event Action ScreenOpenedEvent;
+		public event Action ScreenClosedEvent;
+
+		public bool isOpen { get; private set; }
+
+		public void Open()
+		{
+			if (isOpen)
+				return;
+			isOpen = true;
+			if (ScreenOpenedEvent != null)
+				ScreenOpenedEvent();
+		}
+
+		/// <summary>Closes the screen; save has nothing to keep, since no binding changes here.</summary>
+		public void Close(bool save)
+		{
+			if (!isOpen)
+				return;
+			isOpen = false;
+			if (ScreenClosedEvent != null)
+				ScreenClosedEvent();
+		}
+	}
+}

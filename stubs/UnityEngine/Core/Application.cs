@@ -1,0 +1,97 @@
+// Stand-in for the Unity engine (UnityEngine): Application - data folders from environment variables,
+// Quit ends the host's loop (after OnApplicationQuit and the quitting event), OpenURL only logs.
+using System;
+using System.IO;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16, Switch = 32 }
+    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Russian = 30, Spanish = 34, Chinese = 6, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event Action quitting;
+        public static event Func<bool> wantsToQuit;
+        public static event LogCallback logMessageReceived;
+
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static bool isFocused => true;
+        public static bool isBatchMode => true;
+        public static bool isMobilePlatform => false;
+        public static bool isConsolePlatform => false;
+        public static bool runInBackground { get; set; } = true;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static string version => "1.0";
+        public static string unityVersion => "2019.4.0f1";
+        public static string productName => "Game";
+        public static string companyName => "";
+        public static string identifier => "";
+        public static int targetFrameRate { get; set; } = -1;
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+        public static string dataPath => AppContext.BaseDirectory;
+
+        /// <summary>The folder GAME_DATA_PATH names, else ~/.local/share/skategame; created when missing.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                var p = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+                if (string.IsNullOrEmpty(p))
+                    p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "skategame");
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+        /// <summary>The folder GAME_STREAMING_ASSETS names, else StreamingAssets beside the data folder; created when missing.</summary>
+        public static string streamingAssetsPath
+        {
+            get
+            {
+                var p = Environment.GetEnvironmentVariable("GAME_STREAMING_ASSETS");
+                if (string.IsNullOrEmpty(p)) p = Path.Combine(Path.GetDirectoryName(persistentDataPath.TrimEnd('/', '\\')) ?? ".", "skategame-StreamingAssets");
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+        public static string temporaryCachePath
+        {
+            get { var p = Path.Combine(Path.GetTempPath(), "skategame-cache"); Directory.CreateDirectory(p); return p; }
+        }
+
+        public static void Quit() => Quit(0);
+        public static void Quit(int exitCode)
+        {
+            if (Engine.QuitRequested) return;
+            var w = wantsToQuit;
+            if (w != null)
+                foreach (Func<bool> d in w.GetInvocationList())
+                    if (!d()) return;
+            foreach (var go in Engine.SceneObjects())
+                if (go.activeInHierarchy) Messages.Send(go, "OnApplicationQuit", null);
+            Engine.Safe(quitting);
+            Engine.RequestQuit();
+        }
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            var l = logMessageReceived;
+            if (l == null) return;
+            try { l(condition, stackTrace, type); } catch { }
+        }
+        internal static void ResetStatics()
+        {
+            quitting = null; wantsToQuit = null; logMessageReceived = null;
+            backgroundLoadingPriority = ThreadPriority.BelowNormal;
+            targetFrameRate = -1;
+        }
+    }
+
+    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+}

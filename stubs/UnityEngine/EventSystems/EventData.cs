@@ -1,0 +1,39 @@
+// Stand-in for Unity UI (UnityEngine.EventSystems): the data passed to the UI event handlers.
+namespace UnityEngine.EventSystems
+{
+	public abstract class AbstractEventData
+	{
+		protected bool m_Used;
+		public virtual void Reset() { m_Used = false; }
+		public virtual void Use() { m_Used = true; }
+		public virtual bool used { get { return m_Used; } }
+	}
+
+	public class BaseEventData : AbstractEventData
+	{
+		private readonly EventSystem m_EventSystem;
+		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+		public GameObject selectedObject
+		{
+			get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
+			set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
+		}
+	}
+
+	public enum MoveDirection { Left, Up, Right, Down, None }
+
+	public class AxisEventData : BaseEventData
+	{
+		public Vector2 moveVector { get; set; }
+		public MoveDirection moveDir { get; set; }
+		public AxisEventData(EventSystem eventSystem) : base(eventSystem) { moveDir = MoveDirection.None; }
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public InputButton button { get; set; }
+		public Vector2 position { get; set; }
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+	}
+}

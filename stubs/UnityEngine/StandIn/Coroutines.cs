@@ -1,0 +1,158 @@
+// Stand-in for the Unity engine (UnityEngine.StandIn): the coroutine scheduler and Invoke timers.
+// A coroutine runs at once up to its first yield, then resumes in the loop's phases: after Update
+// (null, WaitForSeconds by scaled time, CustomYieldInstruction, AsyncOperation, another Coroutine),
+// after FixedUpdate (WaitForFixedUpdate) or at the end of the frame (WaitForEndOfFrame).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine.StandIn
+{
+    internal static class Coroutines
+    {
+        enum Phase { AfterUpdate, Fixed, EndOfFrame }
+        static readonly List<Coroutine> s_Running = new List<Coroutine>();
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
+        {
+            var c = new Coroutine { m_Owner = owner };
+            c.m_Stack.Push(routine);
+            s_Running.Add(c);
+            Step(c);
+            return c;
+        }
+
+        internal static void Stop(Coroutine c)
+        {
+            if (c.m_Done) return;
+            c.m_Done = true;
+            s_Running.Remove(c);
+        }
+        internal static void StopRoutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            foreach (var c in s_Running.ToArray())
+                if (c.m_Owner == (object)owner && c.m_Stack.Count > 0 && c.Root == routine) Stop(c);
+        }
+        internal static void StopNamed(MonoBehaviour owner, string name)
+        {
+            foreach (var c in s_Running.ToArray())
+                if (c.m_Owner == (object)owner && c.m_MethodName == name) Stop(c);
+        }
+        internal static void StopAll(MonoBehaviour owner)
+        {
+            foreach (var c in s_Running.ToArray())
+                if (c.m_Owner == (object)owner) Stop(c);
+        }
+        internal static void Clear()
+        {
+            foreach (var c in s_Running) c.m_Done = true;
+            s_Running.Clear();
+        }
+
+        /// <summary>Moves the coroutine on until it yields something to wait for, or ends.</summary>
+        static void Step(Coroutine c)
+        {
+            while (!c.m_Done)
+            {
+                if (c.m_Stack.Count == 0) { Finish(c); return; }
+                var top = c.m_Stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e)
+                {
+                    Debug.LogException(e, c.m_Owner);
+                    Stop(c);
+                    return;
+                }
+                if (c.m_Done) return;
+                if (!more) { c.m_Stack.Pop(); c.m_Wait = null; continue; }
+                var y = top.Current;
+                c.m_Wait = y;
+                switch (y)
+                {
+                    case null: c.m_Phase = (int)Phase.AfterUpdate; c.m_Frame = Time.frameCount; return;
+                    case WaitForSeconds w: c.m_Phase = (int)Phase.AfterUpdate; c.m_Frame = Time.frameCount; c.m_Until = Time.s_Time + w.m_Seconds; return;
+                    case WaitForFixedUpdate _: c.m_Phase = (int)Phase.Fixed; return;
+                    case WaitForEndOfFrame _: c.m_Phase = (int)Phase.EndOfFrame; return;
+                    case Coroutine other:
+                        if (other.m_Done) continue;
+                        c.m_Phase = (int)Phase.AfterUpdate; return;
+                    case AsyncOperation op: c.m_Phase = (int)Phase.AfterUpdate; return;
+                    case CustomYieldInstruction cy:
+                        if (!cy.keepWaiting) continue;
+                        c.m_Phase = (int)Phase.AfterUpdate; return;
+                    case IEnumerator nested: c.m_Stack.Push(nested); c.m_Wait = null; continue;
+                    default: c.m_Phase = (int)Phase.AfterUpdate; c.m_Frame = Time.frameCount; return;
+                }
+            }
+        }
+
+        /// <summary>A coroutine that ran to its end; those waiting on it go on at once, as in Unity.</summary>
+        static void Finish(Coroutine c)
+        {
+            c.m_Done = true;
+            s_Running.Remove(c);
+            foreach (var w in s_Running.ToArray())
+                if (!w.m_Done && w.m_Wait == (object)c && w.m_Owner != null && !w.m_Owner.m_Destroyed && w.m_Owner.gameObject.activeInHierarchy) Step(w);
+        }
+
+        static bool Ready(Coroutine c)
+        {
+            switch (c.m_Wait)
+            {
+                case null: return Time.frameCount > c.m_Frame;
+                case WaitForSeconds _: return Time.frameCount > c.m_Frame && Time.s_Time >= c.m_Until - 1e-6;
+                case Coroutine other: return other.m_Done;
+                case AsyncOperation op: return op.isDone;
+                case CustomYieldInstruction cy: return !cy.keepWaiting;
+                default: return Time.frameCount > c.m_Frame;
+            }
+        }
+
+        static void Resume(Phase phase)
+        {
+            foreach (var c in s_Running.ToArray())
+            {
+                if (c.m_Done || c.m_Phase != (int)phase) continue;
+                if (c.m_Owner == null || c.m_Owner.m_Destroyed || !c.m_Owner.gameObject.activeInHierarchy) { Stop(c); continue; }
+                if (phase == Phase.AfterUpdate && !Ready(c)) continue;
+                Step(c);
+            }
+        }
+        internal static void ResumeAfterUpdate() => Resume(Phase.AfterUpdate);
+        internal static void ResumeFixed() => Resume(Phase.Fixed);
+        internal static void ResumeEndOfFrame() => Resume(Phase.EndOfFrame);
+    }
+
+    /// <summary>Invoke/InvokeRepeating timers on scaled time, run after the coroutines of each frame.</summary>
+    internal static class Invokes
+    {
+        class Entry { public MonoBehaviour target; public string method; public double due; public float repeat; public bool cancelled; }
+        static readonly List<Entry> s_Entries = new List<Entry>();
+
+        internal static void Add(MonoBehaviour target, string method, float time, float repeat)
+            => s_Entries.Add(new Entry { target = target, method = method, due = Time.s_Time + Math.Max(0f, time), repeat = repeat });
+        internal static void Cancel(MonoBehaviour target, string method)
+        {
+            foreach (var e in s_Entries) if (e.target == (object)target && (method == null || e.method == method)) e.cancelled = true;
+            s_Entries.RemoveAll(e => e.cancelled);
+        }
+        internal static bool IsInvoking(MonoBehaviour target, string method)
+            => s_Entries.Exists(e => !e.cancelled && e.target == (object)target && (method == null || e.method == method));
+        internal static void Clear() => s_Entries.Clear();
+
+        internal static void Run()
+        {
+            foreach (var e in s_Entries.ToArray())
+            {
+                if (e.cancelled || e.due > Time.s_Time + 1e-6) continue;
+                if (e.target == null || e.target.m_Destroyed) { e.cancelled = true; continue; }
+                if (e.repeat > 0f) e.due += e.repeat; else e.cancelled = true;
+                if (!e.target.gameObject.activeInHierarchy) continue;
+                Messages.Call(e.target, e.method, null, out bool found);
+                if (!found) Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
+            }
+            s_Entries.RemoveAll(e => e.cancelled);
+        }
+    }
+}

@@ -1,0 +1,118 @@
+// Stand-in for the Unity engine (UnityEngine.Timeline): a timeline asset holding tracks, tracks holding
+// clips (an asset placed at a start time for a duration), and the track attributes. A
+// PlayableDirector plays it.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Playables;
+
+namespace UnityEngine.Timeline
+{
+    [Serializable]
+    public class TimelineClip
+    {
+        public TimelineClip() { }
+        public Object asset { get; set; }
+        public string displayName { get; set; } = "";
+        public double start { get; set; }
+        public double duration { get; set; } = 1.0;
+        public double end => start + duration;
+        public double timeScale { get; set; } = 1.0;
+        public double clipIn { get; set; }
+        public TrackAsset parentTrack { get; internal set; }
+        public override string ToString() => displayName;
+    }
+
+    public abstract class TrackAsset : PlayableAsset
+    {
+        protected internal List<TimelineClip> m_Clips = new List<TimelineClip>();
+        public bool muted { get; set; }
+        public TimelineAsset timelineAsset { get; internal set; }
+        public TrackAsset parent { get; internal set; }
+        public IEnumerable<TimelineClip> GetClips() => m_Clips.ToArray();
+        public bool hasClips => m_Clips.Count > 0;
+        public double start => m_Clips.Count == 0 ? 0 : m_Clips.ConvertAll(c => c.start).Min();
+        public double end { get { double e = 0; foreach (var c in m_Clips) e = Math.Max(e, c.end); return e; } }
+        public override double duration => end;
+
+        /// <summary>A clip whose asset is a new T, placed after the last clip.</summary>
+        public TimelineClip CreateClip<T>() where T : ScriptableObject, IPlayableAsset
+        {
+            var asset = ScriptableObject.CreateInstance<T>();
+            var clip = new TimelineClip { asset = asset, start = end, duration = asset.duration > 0 && asset.duration < double.MaxValue ? asset.duration : 1.0, displayName = typeof(T).Name, parentTrack = this };
+            m_Clips.Add(clip);
+            return clip;
+        }
+        public TimelineClip CreateDefaultClip()
+        {
+            var clip = new TimelineClip { start = end, parentTrack = this };
+            m_Clips.Add(clip);
+            return clip;
+        }
+        public bool DeleteClip(TimelineClip clip) => m_Clips.Remove(clip);
+
+        public virtual Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount) => Playable.Create(graph, inputCount);
+        public override Playable CreatePlayable(PlayableGraph graph, GameObject go) => Playable.Null;
+    }
+
+    static class Ext
+    {
+        internal static double Min(this List<double> l) { double m = double.MaxValue; foreach (var v in l) m = Math.Min(m, v); return m; }
+    }
+
+    public class TimelineAsset : PlayableAsset
+    {
+        public enum DurationMode { BasedOnClips = 0, FixedLength = 1 }
+        readonly List<TrackAsset> m_Tracks = new List<TrackAsset>();
+        public TimelineAsset() { }
+        public DurationMode durationMode { get; set; } = DurationMode.BasedOnClips;
+        public double fixedDuration { get; set; }
+        public override double duration
+        {
+            get
+            {
+                if (durationMode == DurationMode.FixedLength) return fixedDuration;
+                double e = 0;
+                foreach (var t in m_Tracks) e = Math.Max(e, t.end);
+                return e;
+            }
+        }
+        public int outputTrackCount => m_Tracks.Count;
+        public int rootTrackCount => m_Tracks.Count;
+        public IEnumerable<TrackAsset> GetOutputTracks() => m_Tracks.ToArray();
+        public IEnumerable<TrackAsset> GetRootTracks() => m_Tracks.ToArray();
+        public TrackAsset GetOutputTrack(int index) => m_Tracks[index];
+        public TrackAsset GetRootTrack(int index) => m_Tracks[index];
+        public T CreateTrack<T>(string name) where T : TrackAsset, new() => CreateTrack<T>(null, name);
+        public T CreateTrack<T>(TrackAsset parent, string name) where T : TrackAsset, new()
+        {
+            var t = ScriptableObject.CreateInstance<T>();
+            t.name = name ?? typeof(T).Name;
+            t.timelineAsset = this;
+            t.parent = parent;
+            m_Tracks.Add(t);
+            return t;
+        }
+        public bool DeleteTrack(TrackAsset track) => m_Tracks.Remove(track);
+        public override Playable CreatePlayable(PlayableGraph graph, GameObject go) => Playable.Create(graph, m_Tracks.Count);
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class TrackBindingTypeAttribute : Attribute
+    {
+        public readonly Type type;
+        public TrackBindingTypeAttribute(Type type) { this.type = type; }
+    }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class TrackClipTypeAttribute : Attribute
+    {
+        public readonly Type inspectedType;
+        public TrackClipTypeAttribute(Type clipClass) { inspectedType = clipClass; }
+        public TrackClipTypeAttribute(Type clipClass, bool allowAutoCreate) { inspectedType = clipClass; }
+    }
+    [AttributeUsage(AttributeTargets.Class)]
+    public class TrackColorAttribute : Attribute
+    {
+        public Color color { get; }
+        public TrackColorAttribute(float r, float g, float b) { color = new Color(r, g, b); }
+    }
+}

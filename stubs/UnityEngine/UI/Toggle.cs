@@ -1,0 +1,42 @@
+// Stand-in for Unity UI (UnityEngine.UI): a toggle; setting isOn to a new value calls the
+// onValueChanged listeners, and submitting or clicking it while active and interactable flips it.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	{
+		[System.Serializable]
+		public class ToggleEvent : UnityEvent<bool> { }
+
+		[SerializeField] private bool m_IsOn;
+		public ToggleEvent onValueChanged = new ToggleEvent();
+
+		public bool isOn
+		{
+			get { return m_IsOn; }
+			set
+			{
+				if (m_IsOn == value) return;
+				m_IsOn = value;
+				onValueChanged.Invoke(value);
+			}
+		}
+
+		public void SetIsOnWithoutNotify(bool value) { m_IsOn = value; }
+
+		private void InternalToggle()
+		{
+			if (!IsActive() || !IsInteractable()) return;
+			isOn = !isOn;
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button == PointerEventData.InputButton.Left) InternalToggle();
+		}
+
+		public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
+	}
+}
