@@ -10,8 +10,11 @@ namespace Host
         /// The manager objects every scene holds. The first PersistenceManager keeps itself across
         /// loads and reads the save files; later copies remove themselves.
         /// </summary>
-        static GameObject AddManagers()
+        static void AddManagers()
         {
+            UICanvas = null;
+            UI = null;
+            Board = null;
             GameObject persistence = Build.Object("Persistence");
             persistence.AddComponent<PersistenceManager>()
                 .Set("defaultDefs", new PredefinedPersistence[0])
@@ -22,7 +25,7 @@ namespace Host
             managers.AddComponent<OptionsManager>();
             managers.AddComponent<PhysicsManager>();
             managers.AddComponent<ImportantStuff>();
-            return managers;
+            ManagersObject = managers;
         }
 
         /// <summary>
