@@ -1,5 +1,5 @@
 // Stand-in for I2 Localization (I2.Loc): the current language and term look-up in the sources the host
-// loads with AddSource. With no source loaded a term has no translation (GetTranslation gives null).
+// loads with AddSource. With no source loaded a term has no translation and the term itself is shown.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -44,7 +44,7 @@ namespace I2.Loc
 			LocalizeAll();
 		}
 
-		/// <summary>The term's translation in the current (or override) language; null if no source has one.
+		/// <summary>The term's translation in the current (or override) language; the term itself if no source has one.
 		/// The RTL and parameter options have nothing to do here.</summary>
 		public static string GetTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0,
 			bool ignoreRTLnumbers = true, bool applyParameters = false, GameObject localParametersRoot = null,
@@ -60,7 +60,7 @@ namespace I2.Loc
 					terms.TryGetValue(Term, out translation) && !string.IsNullOrEmpty(translation))
 					return translation;
 			}
-			return null;
+			return Term;
 		}
 
 		private static void LocalizeAll()
