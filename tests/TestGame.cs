@@ -24,6 +24,8 @@ namespace Game.Tests
             Directory.CreateDirectory(DataPath);
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
             lines = new LineRunner(Output);
+            Engine.Reset();
+            GameStatics.Restore();
             GameStart.Start();
         }
 

@@ -71,6 +71,7 @@ namespace Host
         {
             AddManagers();
             CreditsScreen();
+            CreditsMusic();
             FinishUI();
         }
 
@@ -91,5 +92,6 @@ namespace Host
         static partial void LevelMusic(string scene);
         static partial void LoadingScreen();
         static partial void CreditsScreen();
+        static partial void CreditsMusic();
     }
 }

@@ -1,9 +1,8 @@
 // Stand-in for the Pixel Crushers Dialogue System (PixelCrushers.DialogueSystem): there is no dialogue
 // database. A conversation is a plain run by title: StartConversation makes it active, it stays active until
 // the player continues it (AbstractDialogueUI.OnContinue) or StopConversation is called. Start and end send
-// OnConversationStart/OnConversationEnd(actor) to the actor and conversant, as the Dialogue System does, and
-// raise the static events below. One conversation at a time. Static state is cleared on Engine.OnReset.
-using System;
+// OnConversationStart/OnConversationEnd(actor) to the actor and conversant, as the Dialogue System does.
+// One conversation at a time. Static state is cleared on Engine.OnReset.
 using UnityEngine;
 
 namespace PixelCrushers.DialogueSystem
@@ -24,18 +23,10 @@ namespace PixelCrushers.DialogueSystem
 				LastConversationStarted = null;
 				LastConversationEnded = null;
 				Language = string.Empty;
-				ConversationStarted = null;
-				ConversationEnded = null;
 			};
 		}
 
-		/// <summary>Raised with the title when a conversation starts / ends.</summary>
-		public static event Action<string> ConversationStarted;
-		public static event Action<string> ConversationEnded;
-
 		public static bool IsConversationActive => activeTitle != null;
-		/// <summary>Title of the active conversation, or null.</summary>
-		public static string ActiveConversation => activeTitle;
 		public static string LastConversationStarted { get; private set; }
 		public static string LastConversationEnded { get; private set; }
 		/// <summary>Language set by SetLanguage; empty is the default language.</summary>
@@ -74,7 +65,6 @@ namespace PixelCrushers.DialogueSystem
 			LastConversationStarted = title;
 			Debug.Log("Dialogue System: starting conversation '" + title + "'");
 			Notify("OnConversationStart");
-			ConversationStarted?.Invoke(title);
 		}
 
 		public static void StopConversation()
@@ -87,7 +77,6 @@ namespace PixelCrushers.DialogueSystem
 			activeConversant = null;
 			LastConversationEnded = title;
 			Debug.Log("Dialogue System: ending conversation '" + title + "'");
-			ConversationEnded?.Invoke(title);
 		}
 
 		private static void Notify(string message)
@@ -111,6 +100,11 @@ namespace PixelCrushers.DialogueSystem
 		{
 			DialogueManager.StopConversation();
 		}
+	}
+
+	/// <summary>The Dialogue System's standard dialogue UI (nothing is shown).</summary>
+	public class StandardDialogueUI : AbstractDialogueUI
+	{
 	}
 
 	/// <summary>Base of typewriter effects: plays while a text is being typed out.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for Rewired: the control-remapping screen. Plain: it opens and closes (raising its
-// events), nothing is drawn and no binding is changed.
+// events; the player closes it with "UICancel"), nothing is drawn and no binding is changed.
 using System;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace Rewired.UI.ControlMapper
 {
@@ -19,6 +20,12 @@ namespace Rewired.UI.ControlMapper
 			isOpen = true;
 			if (ScreenOpenedEvent != null)
 				ScreenOpenedEvent();
+		}
+
+		private void Update()
+		{
+			if (isOpen && InputDevice.GetButtonDown("UICancel"))
+				Close(true);
 		}
 
 		/// <summary>Closes the screen; save has nothing to keep, since no binding changes here.</summary>

@@ -1,7 +1,7 @@
-// Stand-in for Rewired: the input configuration the game's actions come from. Each action has a fixed
-// id (its position in the table below; the game's RewiredConsts.Action constants use the same ids), a
-// name (read from the host's input device, UnityEngine.StandIn.InputDevice, by that name) and the
-// keys/buttons its keyboard, mouse and gamepad maps bind it to (plain, for the glyphs the UI shows).
+// Stand-in for Rewired: the input configuration the game's actions come from. Each action has an id
+// (its position in the table below), a name (read from the host's input device,
+// UnityEngine.StandIn.InputDevice, by that name) and the keys/buttons its keyboard, mouse and gamepad
+// maps bind it to (plain, for the glyphs the UI shows).
 using System.Collections.Generic;
 
 namespace Rewired
@@ -52,11 +52,6 @@ namespace Rewired
 
 		internal static int Count { get { return Table.Length; } }
 
-		internal static string NameOf(int id)
-		{
-			return id >= 0 && id < Table.Length ? Table[id][1] : null;
-		}
-
 		internal static int IdOf(string name)
 		{
 			if (idsByName == null)
@@ -68,7 +63,5 @@ namespace Rewired
 			int id;
 			return name != null && idsByName.TryGetValue(name, out id) ? id : -1;
 		}
-
-		internal static bool IsAxis(int id) { return Table[id][2] == "axis"; }
 	}
 }

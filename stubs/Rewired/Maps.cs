@@ -13,7 +13,7 @@ namespace Rewired
 		internal ControllerMap(ControllerType controllerType) { this.controllerType = controllerType; enabled = true; }
 
 		public ControllerType controllerType { get; private set; }
-		public bool enabled { get; set; }
+		internal bool enabled;
 
 		internal void Bind(int actionId, string elementIdentifierName)
 		{

@@ -15,16 +15,14 @@ namespace Rewired
 		readonly ControllerHelper controllerHelper;
 		internal readonly List<ControllerMap> maps = new List<ControllerMap>();
 
-		internal Player(int id, string name)
+		internal Player(int id)
 		{
 			this.id = id;
-			this.name = name;
 			controllerHelper = new ControllerHelper(this);
 			BuildMaps(false);
 		}
 
-		public int id { get; private set; }
-		public string name { get; private set; }
+		internal readonly int id;
 		public ControllerHelper controllers { get { return controllerHelper; } }
 
 		public bool GetButton(string actionName)
@@ -43,17 +41,6 @@ namespace Rewired
 		public bool GetButtonUp(string actionName)
 		{
 			return Resolve(actionName) >= 0 && InputDevice.GetButtonUp(actionName);
-		}
-
-		public bool GetButtonDown(int actionId)
-		{
-			string actionName = InputActions.NameOf(actionId);
-			if (actionName == null)
-			{
-				ReInput.ReportUnknownAction("id " + actionId);
-				return false;
-			}
-			return InputDevice.GetButtonDown(actionName);
 		}
 
 		public float GetAxis(string actionName)

@@ -1,4 +1,4 @@
-// Stand-in for Rewired: the input manager. One player (id 0, "Player0"); controllers plain (a keyboard,
+// Stand-in for Rewired: the input manager. One player (id 0); controllers plain (a keyboard,
 // a mouse and one gamepad, always attached). Which controller was used last is not seen from the
 // action-named input device, so the host says it through StandInDevices. All state is rebuilt after
 // UnityEngine.StandIn.Engine.OnReset.
@@ -73,7 +73,7 @@ namespace Rewired
 
 		public sealed class PlayerHelper
 		{
-			readonly Player[] all = { new Player(0, "Player0") };
+			readonly Player[] all = { new Player(0) };
 
 			/// <summary>The player with that id, or null (logged) when there is none.</summary>
 			public Player GetPlayer(int playerId)

@@ -26,7 +26,7 @@ namespace Skatebirb.FX
 				// and despawn never run out.
 				emissionTimeRemaining = despawnTimeRemaining = float.MaxValue;
 			}
-			else if(!MathHelper.IsNearZero(emissionTimeRemaining))
+			else if(!MathHelper.IsNearOrUnderZero(emissionTimeRemaining))
 			{
 				emissionTimeRemaining = MathHelper.FMin;
 				// Once the parent is gone or inactive, emission is cut and despawn restarts from

@@ -12,13 +12,11 @@ namespace Skatebirb.Gameplay
 		public static bool SuperPushEnabled
 		{
 			get { return OptionsManager.Cheats_SuperPush; }
-			set { OptionsManager.Cheats_SuperPush = value; }
 		}
 
 		public static bool BalanceEnabled
 		{
 			get { return OptionsManager.BalanceEnabled; }
-			set { OptionsManager.BalanceEnabled = value; }
 		}
 
 		/// <summary>
@@ -27,7 +25,6 @@ namespace Skatebirb.Gameplay
 		public static float BailDifficulty
 		{
 			get { return OptionsManager.BailDifficulty; }
-			set { OptionsManager.BailDifficulty = value; }
 		}
 
 		/// <summary>
@@ -36,7 +33,6 @@ namespace Skatebirb.Gameplay
 		public static float BalanceDifficulty
 		{
 			get { return OptionsManager.BalanceDifficulty; }
-			set { OptionsManager.BalanceDifficulty = value; }
 		}
 
 		/// <summary>

@@ -36,9 +36,7 @@ namespace Skatebirb.Managers
             AllMissionsRooftop,
             AllMissionsOffice,
             AllMissionsServerRoom,
-            AllMissionsBedroom2,
-
-            NumAchievements
+            AllMissionsBedroom2
         }
 
         /// <summary>
@@ -48,7 +46,6 @@ namespace Skatebirb.Managers
         {
             NotAHoliday,
             Christmas,
-            NumHolidays,
             Invalid = 1000
         }
 
@@ -204,14 +201,10 @@ namespace Skatebirb.Managers
         }
 
         /// <summary>
-        /// The title is always reached; a playable level once its Reached achievement is awarded.
+        /// A playable level is reached once its Reached achievement is awarded.
         /// </summary>
         public static bool HasReachedLevel(ImportantStuff.GameLevels level)
         {
-            if (level == ImportantStuff.GameLevels.title)
-            {
-                return true;
-            }
             return IsPlayableLevel(level) && HasAwardedAchievement(LevelAchievement(BirbAchievements.ReachedBedroom1, level));
         }
 
@@ -224,9 +217,9 @@ namespace Skatebirb.Managers
         }
 
         /// <summary>
-        /// Unlocks every name in the group. With celebrate, each newly unlocked name gets its celebration popup, but
-        /// only over open gameplay: from a menu (the cheat window) the unlock is silent. A name no group defines is
-        /// still remembered, in case a scene defines it later.
+        /// Unlocks every name in the group. With celebrate, each newly unlocked name gets its celebration popup
+        /// (celebrations may interrupt any window; a scene without the celebration window shows none). A name no
+        /// group defines is still remembered, in case a scene defines it later.
         /// </summary>
         public static void UnlockGroup(string groupName, bool celebrate)
         {
@@ -244,7 +237,7 @@ namespace Skatebirb.Managers
                 return;
             }
 
-            if (!celebrate || def.unlockedNames == null || FindObjectOfType<UIManager>() == null || UIManager.IsGameplayObstructed())
+            if (!celebrate || def.unlockedNames == null || FindObjectOfType<UIManager>() == null)
             {
                 return;
             }
@@ -401,8 +394,7 @@ namespace Skatebirb.Managers
         }
 
         /// <summary>
-        /// Switches off the third-party artists' tracks of the mixtape playlist and every track a music group lists
-        /// (those are the third-party unlockables). The game's own tracks stay as they are.
+        /// Switches off the third-party artists' tracks of the mixtape playlist; the game's own tracks stay as they are.
         /// </summary>
         public static void DisableAll3rdPartyMusic(bool rebuildPlaylist)
         {
@@ -420,20 +412,6 @@ namespace Skatebirb.Managers
                         if (track != null)
                         {
                             DisableMusic(track.name, true);
-                        }
-                    }
-                }
-            }
-
-            if (Singleton != null && singleton.unlockableGroups != null)
-            {
-                foreach (UnlockableGroupDef def in singleton.unlockableGroups)
-                {
-                    if (def != null && def.groupType == UnlockableGroupTypes.Music && def.unlockedNames != null)
-                    {
-                        foreach (string trackName in def.unlockedNames)
-                        {
-                            DisableMusic(trackName, true);
                         }
                     }
                 }

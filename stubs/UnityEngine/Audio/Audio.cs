@@ -13,7 +13,8 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        internal AudioClip() { }
+        /// <summary>A blank clip of length 0 (the host names it; Unity scripts use AudioClip.Create).</summary>
+        public AudioClip() { }
         internal float m_Length;
         internal int m_Samples, m_Channels = 2, m_Frequency = 44100;
 

@@ -48,13 +48,13 @@ namespace UnityEngine
                 return p;
             }
         }
-        /// <summary>The folder GAME_STREAMING_ASSETS names, else StreamingAssets beside the data folder; created when missing.</summary>
+        /// <summary>The folder GAME_STREAMING_ASSETS names, else a StreamingAssets folder beside the save folder; created when missing.</summary>
         public static string streamingAssetsPath
         {
             get
             {
                 var p = Environment.GetEnvironmentVariable("GAME_STREAMING_ASSETS");
-                if (string.IsNullOrEmpty(p)) p = Path.Combine(Path.GetDirectoryName(persistentDataPath.TrimEnd('/', '\\')) ?? ".", "skategame-StreamingAssets");
+                if (string.IsNullOrEmpty(p)) p = Path.Combine(Path.GetDirectoryName(persistentDataPath.TrimEnd('/', '\\')) ?? ".", "StreamingAssets");
                 Directory.CreateDirectory(p);
                 return p;
             }
@@ -64,17 +64,23 @@ namespace UnityEngine
             get { var p = Path.Combine(Path.GetTempPath(), "skategame-cache"); Directory.CreateDirectory(p); return p; }
         }
 
+        static bool s_Quitting;
         public static void Quit() => Quit(0);
         public static void Quit(int exitCode)
         {
-            if (Engine.QuitRequested) return;
+            if (Engine.QuitRequested || s_Quitting) return;
             var w = wantsToQuit;
             if (w != null)
                 foreach (Func<bool> d in w.GetInvocationList())
                     if (!d()) return;
-            foreach (var go in Engine.SceneObjects())
-                if (go.activeInHierarchy) Messages.Send(go, "OnApplicationQuit", null);
-            Engine.Safe(quitting);
+            s_Quitting = true;
+            try
+            {
+                foreach (var go in Engine.SceneObjects())
+                    if (go.activeInHierarchy) Messages.Send(go, "OnApplicationQuit", null);
+                Engine.Safe(quitting);
+            }
+            finally { s_Quitting = false; }
             Engine.RequestQuit();
         }
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);

@@ -121,7 +121,7 @@ namespace UnityEngine
                 if (p == this) { Debug.LogError("SetParent: cannot parent a transform under itself"); return; }
             Vector3 pos = default, scale = default; Quaternion rot = default;
             if (worldPositionStays) { pos = position; rot = rotation; scale = lossyScale; }
-            m_Parent?.m_Children.Remove(this);
+            m_Parent?.m_Children.RemoveRef(this);
             m_Parent = parent;
             parent?.m_Children.Add(this);
             if (worldPositionStays)
@@ -137,12 +137,12 @@ namespace UnityEngine
             hasChanged = true;
             Engine.OnParentChanged(this);
         }
-        public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Engine.RootIndex(m_GameObject);
+        public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOfRef(this) : Engine.RootIndex(m_GameObject);
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) { Engine.SetRootIndex(m_GameObject, index); return; }
             var l = m_Parent.m_Children;
-            l.Remove(this);
+            l.RemoveRef(this);
             l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);

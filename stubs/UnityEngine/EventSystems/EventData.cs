@@ -4,7 +4,6 @@ namespace UnityEngine.EventSystems
 	public abstract class AbstractEventData
 	{
 		protected bool m_Used;
-		public virtual void Reset() { m_Used = false; }
 		public virtual void Use() { m_Used = true; }
 		public virtual bool used { get { return m_Used; } }
 	}
@@ -33,7 +32,6 @@ namespace UnityEngine.EventSystems
 	{
 		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 		public InputButton button { get; set; }
-		public Vector2 position { get; set; }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 }

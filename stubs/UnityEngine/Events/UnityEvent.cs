@@ -44,7 +44,7 @@ namespace UnityEngine.Events
             foreach (var d in calls)
             {
                 if (d.Target is Object o && !o) continue;
-                try { d.DynamicInvoke(args); }
+                try { d.DynamicInvoke(d.Method.GetParameters().Length == 0 ? Array.Empty<object>() : args); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
                 catch (Exception e) { Debug.LogException(e); }
             }
@@ -107,6 +107,8 @@ namespace UnityEngine.StandIn
     {
         public static void AddPersistentListener(this UnityEvent e, UnityAction call) => e.AddPersistent(call);
         public static void AddPersistentListener<T0>(this UnityEvent<T0> e, UnityAction<T0> call) => e.AddPersistent(call);
+        /// <summary>A listener without arguments on an event with one (Unity's "Void" persistent mode).</summary>
+        public static void AddPersistentListener<T0>(this UnityEvent<T0> e, UnityAction call) => e.AddPersistent(call);
         public static void AddPersistentListener<T0, T1>(this UnityEvent<T0, T1> e, UnityAction<T0, T1> call) => e.AddPersistent(call);
     }
 }

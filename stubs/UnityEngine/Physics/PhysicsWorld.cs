@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.StandIn): the physics world - the registry of enabled colliders and bodies
 // in the live scenes, the queries behind Physics.*, and the fixed step: bodies that are not kinematic move by gravity,
 // forces and velocity; a body entering a solid collider is pushed out along the shortest way and loses its velocity into
-// the surface; collision and trigger messages are sent when contacts start, stay and end.
+// the surface at the contact point (which turns a body free to turn); fixed joints then hold their bodies together
+// (Joint.cs); collision and trigger messages are sent when contacts start, stay and end.
 using System;
 using System.Collections.Generic;
 
@@ -257,12 +258,15 @@ namespace UnityEngine.StandIn
 
 				var impulses = new Dictionary<(int, int), Vector3>();
 				var preVelocity = new Dictionary<Rigidbody, Vector3>();
+				FixedJoint.BeforeStep(dt);
 				foreach (var rb in bodies)
 				{
 					preVelocity[rb] = rb.m_Velocity;
 					if (rb.isKinematic || rb.m_Sleeping) { ClearAccumulators(rb); continue; }
 					Integrate(rb, dt, own[rb], solids, impulses);
 				}
+
+				FixedJoint.AfterStep();
 
 				// contacts after moving
 				var collisions = new Dictionary<(int, int), Contact>();
@@ -411,7 +415,12 @@ namespace UnityEngine.StandIn
 					t.position = com + dq * (p - com);
 				}
 				t.position += v * h;
-				if (own.Count > 0) v = Resolve(rb, v, own, solids, impulses);
+				if (own.Count > 0)
+				{
+					v = Resolve(rb, v, own, solids, impulses);
+					w = rb.m_AngularVelocity;
+					wMag = w.magnitude;
+				}
 			}
 			rb.m_Velocity = v;
 		}
@@ -433,17 +442,24 @@ namespace UnityEngine.StandIn
 						var sa = a.WorldShape();
 						var sb = b.WorldShape();
 						if (!sa.Bounds.Intersects(sb.Bounds)) continue;
-						if (!PhysGeometry.Penetration(sa, sb, out Vector3 n, out float depth, out _) || depth <= 1E-5f) continue;
+						if (!PhysGeometry.Penetration(sa, sb, out Vector3 n, out float depth, out Vector3 point) || depth <= 1E-5f) continue;
 						t.position += n * depth;
 						moved = true;
 						Vector3 rel = v - (rbB != null && !rbB.isKinematic ? rbB.m_Velocity : Vector3.zero);
-						float vn = Vector3.Dot(rel, n);
+						// a body free to turn is stopped at the contact point, which turns it (no bounce)
+						bool turns = (rb.constraints & RigidbodyConstraints.FreezeRotation) == 0;
+						Vector3 r = point - rb.worldCenterOfMass;
+						float vn = Vector3.Dot(turns ? rel + Vector3.Cross(rb.m_AngularVelocity, r) : rel, n);
 						if (vn < 0f)
 						{
-							v -= n * vn;
+							Vector3 rn = Vector3.Cross(r, n);
+							float k = turns ? 1f / rb.mass + Vector3.Dot(Vector3.Cross(rb.ApplyInertia(rn, false), r), n) : 1f / rb.mass;
+							float j = -vn / k;
+							v += n * (j / rb.mass);
+							if (turns) rb.m_AngularVelocity += rb.ApplyInertia(rn * j, false);
 							var key = (a.GetInstanceID(), b.GetInstanceID());
 							impulses.TryGetValue(key, out Vector3 imp);
-							impulses[key] = imp - n * (vn * rb.mass);
+							impulses[key] = imp + n * j;
 						}
 					}
 				}

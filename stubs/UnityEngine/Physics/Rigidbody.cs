@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Rigidbody. Keeps velocity and angular velocity; forces and torques added
 // during a step are applied at the next physics step (PhysicsWorld), which moves bodies that are not kinematic by
-// velocity and gravity. No friction, joints or solver.
+// velocity and gravity. No friction or solver; a FixedJoint (Joint.cs) holds one body to another.
 using System;
 using UnityEngine.StandIn;
 

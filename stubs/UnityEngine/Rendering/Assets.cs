@@ -42,7 +42,8 @@ namespace UnityEngine
             foreach (var kv in source.m_Textures) m_Textures[kv.Key] = kv.Value;
             m_Keywords.UnionWith(source.m_Keywords);
         }
-        internal Material() { }
+        /// <summary>A blank material (the host names it).</summary>
+        public Material() { }
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
@@ -134,7 +135,7 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { format = textureFormat; }
-        internal Texture2D() { }
+        public Texture2D() { }
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
         public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "white" };
         public static Texture2D blackTexture => new Texture2D(4, 4) { name = "black" };
@@ -155,7 +156,8 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        internal Sprite() { }
+        /// <summary>A blank sprite (the host names it; Unity scripts use Sprite.Create).</summary>
+        public Sprite() { }
         public Texture2D texture { get; internal set; }
         public Rect rect { get; internal set; }
         public Vector2 pivot { get; internal set; }

@@ -82,9 +82,9 @@ namespace UnityEngine
         public Ray ViewportPointToRay(Vector3 pos) => ScreenPointToRay(new Vector3(pos.x * Screen.width, pos.y * Screen.height, pos.z));
         public void Render() { }
 
-        void OnEnable() { if (!s_All.Contains(this)) s_All.Add(this); }
-        void OnDisable() { s_All.Remove(this); }
-        internal override void OnEngineDestroy() { base.OnEngineDestroy(); s_All.Remove(this); }
+        void OnEnable() { if (!StandIn.RefList.ContainsRef(s_All, this)) s_All.Add(this); }
+        void OnDisable() { StandIn.RefList.RemoveRef(s_All, this); }
+        internal override void OnEngineDestroy() { base.OnEngineDestroy(); StandIn.RefList.RemoveRef(s_All, this); }
     }
 
     public sealed class Light : Behaviour
@@ -197,6 +197,7 @@ namespace UnityEngine
         public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public Canvas() { }

@@ -264,7 +264,7 @@ namespace UnityEngine.StandIn
             scene.running = true;
             if (mode == LoadSceneMode.Single) Time.LevelLoaded();
             foreach (var go in Engine.s_All.ToArray())
-                if (!go.m_Destroyed && go.m_Scene == scene && go.m_Transform.m_Parent == null) Engine.RefreshHierarchy(go);
+                if (!go.m_Destroyed && (go.m_Scene == scene || go.m_Scene == s_Kept) && go.m_Transform.m_Parent == null) Engine.RefreshHierarchy(go);
             if (mode == LoadSceneMode.Single && oldActive != scene) SceneManager.RaiseActiveChanged(oldActive, scene);
             SceneManager.RaiseLoaded(scene, mode);
         }

@@ -52,8 +52,15 @@ namespace UnityEngine.StandIn
         /// <summary>Moves the coroutine on until it yields something to wait for, or ends.</summary>
         static void Step(Coroutine c)
         {
+            int guard = 0;
             while (!c.m_Done)
             {
+                if (++guard > 100000)
+                {
+                    Debug.LogError("Coroutine never yields a wait; resuming it next frame.");
+                    c.m_Wait = null; c.m_Phase = (int)Phase.AfterUpdate; c.m_Frame = Time.frameCount;
+                    return;
+                }
                 if (c.m_Stack.Count == 0) { Finish(c); return; }
                 var top = c.m_Stack.Peek();
                 bool more;

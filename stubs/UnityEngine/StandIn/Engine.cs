@@ -111,12 +111,12 @@ namespace UnityEngine.StandIn
                 Time.BeginFixedStep();
                 foreach (var c in LiveSnapshot())
                     if (c.m_OnEnabled && c.m_Started && !c.m_Destroyed) Messages.Lifecycle(c, Messages.FixedUpdate);
-                Coroutines.ResumeFixed();
                 var fs = FixedStepped;
                 if (fs != null)
                 {
                     try { fs(fdt); } catch (Exception e) { Debug.LogException(e); }
                 }
+                Coroutines.ResumeFixed(); // after the physics step, as in Unity's order
                 Time.EndFixedStep();
             }
             RunStarts();
@@ -153,7 +153,7 @@ namespace UnityEngine.StandIn
 
         static void RunStarts()
         {
-            while (s_StartQueue.Count > 0)
+            for (int guard = 0; s_StartQueue.Count > 0 && guard < 100; guard++)
             {
                 var batch = s_StartQueue.ToArray();
                 s_StartQueue.Clear();
@@ -171,9 +171,12 @@ namespace UnityEngine.StandIn
         /// <summary>Destroys every object at once and clears scenes, builders, resources, time, input and the quit flag.</summary>
         public static void Reset()
         {
-            foreach (var go in s_All.ToArray())
-                if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyGameObject(go);
-            foreach (var o in s_Loose.ToArray()) DestroyLoose(o);
+            for (int pass = 0; pass < 4 && (s_All.Count > 0 || s_Loose.Count > 0); pass++)
+            {
+                foreach (var go in s_All.ToArray())
+                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyGameObject(go);
+                foreach (var o in s_Loose.ToArray()) DestroyLoose(o);
+            }
             s_All.Clear();
             s_Loose.Clear();
             s_Live.Clear();
@@ -196,6 +199,8 @@ namespace UnityEngine.StandIn
             QualitySettings.Reset();
             Cursor.visible = true;
             Cursor.lockState = CursorLockMode.None;
+            AudioListener.volume = 1f;
+            AudioListener.pause = false;
             s_Quit = false;
             Safe(OnReset);
         }

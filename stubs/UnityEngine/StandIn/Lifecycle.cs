@@ -79,7 +79,7 @@ namespace UnityEngine.StandIn
         }
         internal static void SetRootIndex(GameObject go, int index)
         {
-            s_All.Remove(go);
+            s_All.RemoveRef(go);
             int i = 0, at = s_All.Count;
             for (int k = 0; k < s_All.Count; k++)
             {
@@ -134,11 +134,11 @@ namespace UnityEngine.StandIn
             t.m_GameObject = go;
             t.m_LocalPosition = old.m_LocalPosition; t.m_LocalRotation = old.m_LocalRotation; t.m_LocalScale = old.m_LocalScale;
             t.m_Parent = old.m_Parent;
-            if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = t;
+            if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOfRef(old)] = t;
             foreach (var ch in old.m_Children) { ch.m_Parent = t; t.m_Children.Add(ch); }
             old.m_Children.Clear();
             old.m_Destroyed = true;
-            go.m_Components[go.m_Components.IndexOf(old)] = t;
+            go.m_Components[go.m_Components.IndexOfRef(old)] = t;
             go.m_Transform = t;
             t.m_Awoken = old.m_Awoken; t.m_OnEnabled = old.m_OnEnabled;
             return t;
@@ -179,7 +179,7 @@ namespace UnityEngine.StandIn
             else if (!shouldEnable && c.m_OnEnabled)
             {
                 c.m_OnEnabled = false;
-                s_Live.Remove(c);
+                s_Live.RemoveRef(c);
                 if (!live && c is MonoBehaviour mb) Coroutines.StopAll(mb);
                 Messages.Lifecycle(c, Messages.OnDisable);
             }
@@ -211,7 +211,7 @@ namespace UnityEngine.StandIn
         // ---------------------------------------------------------------- destroying
         internal static void ScheduleDestroy(Object o, float t)
         {
-            if (t <= 0f) { if (!s_PendingDestroy.Contains(o)) s_PendingDestroy.Add(o); }
+            if (t <= 0f) { if (!s_PendingDestroy.ContainsRef(o)) s_PendingDestroy.Add(o); }
             else s_DelayedDestroy.Add(new KeyValuePair<double, Object>(Time.s_Time + t, o));
         }
 
@@ -222,7 +222,7 @@ namespace UnityEngine.StandIn
                 {
                     var o = s_DelayedDestroy[i].Value;
                     s_DelayedDestroy.RemoveAt(i);
-                    if (!s_PendingDestroy.Contains(o)) s_PendingDestroy.Add(o);
+                    if (!s_PendingDestroy.ContainsRef(o)) s_PendingDestroy.Add(o);
                 }
             int guard = 0;
             while (s_PendingDestroy.Count > 0 && guard++ < 100)
@@ -253,13 +253,13 @@ namespace UnityEngine.StandIn
             if (c.m_OnEnabled)
             {
                 c.m_OnEnabled = false;
-                s_Live.Remove(c);
+                s_Live.RemoveRef(c);
                 Messages.Lifecycle(c, Messages.OnDisable);
             }
             if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Invokes.Cancel(mb, null); }
             if (c.m_Awoken) Messages.Lifecycle(c, Messages.OnDestroy);
             c.m_Destroyed = true;
-            go?.m_Components.Remove(c);
+            go?.m_Components.RemoveRef(c);
             c.OnEngineDestroy();
         }
 
@@ -272,7 +272,7 @@ namespace UnityEngine.StandIn
                     if (c.m_OnEnabled)
                     {
                         c.m_OnEnabled = false;
-                        s_Live.Remove(c);
+                        s_Live.RemoveRef(c);
                         Messages.Lifecycle(c, Messages.OnDisable);
                     }
             foreach (var go in objs)
@@ -282,13 +282,13 @@ namespace UnityEngine.StandIn
                     if (c.m_Awoken && !c.m_Destroyed) Messages.Lifecycle(c, Messages.OnDestroy);
                 }
             var parent = root.m_Transform.m_Parent;
-            parent?.m_Children.Remove(root.m_Transform);
+            parent?.m_Children.RemoveRef(root.m_Transform);
             foreach (var go in objs)
             {
                 foreach (var c in go.m_Components) { c.m_Destroyed = true; c.OnEngineDestroy(); }
                 go.m_Destroyed = true;
                 go.OnEngineDestroy();
-                s_All.Remove(go);
+                s_All.RemoveRef(go);
             }
         }
 
@@ -302,7 +302,7 @@ namespace UnityEngine.StandIn
             }
             o.m_Destroyed = true;
             o.OnEngineDestroy();
-            s_Loose.Remove(o);
+            s_Loose.RemoveRef(o);
         }
     }
 }

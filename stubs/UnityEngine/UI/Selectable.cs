@@ -39,7 +39,6 @@ namespace UnityEngine.UI
 
 		[SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
 		[SerializeField] private bool m_Interactable = true;
-		private bool m_HasSelection;
 
 		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
 
@@ -58,9 +57,6 @@ namespace UnityEngine.UI
 		}
 
 		public virtual bool IsInteractable() { return m_Interactable; }
-
-		/// <summary>True while this is the event system's selected object.</summary>
-		protected bool hasSelection { get { return m_HasSelection; } }
 
 		protected override void OnEnable()
 		{
@@ -82,8 +78,8 @@ namespace UnityEngine.UI
 			es.SetSelectedGameObject(gameObject);
 		}
 
-		public virtual void OnSelect(BaseEventData eventData) { m_HasSelection = true; }
-		public virtual void OnDeselect(BaseEventData eventData) { m_HasSelection = false; }
+		public virtual void OnSelect(BaseEventData eventData) { }
+		public virtual void OnDeselect(BaseEventData eventData) { }
 		public virtual void OnPointerEnter(PointerEventData eventData) { }
 		public virtual void OnPointerExit(PointerEventData eventData) { }
 
@@ -121,6 +117,13 @@ namespace UnityEngine.UI
 				case MoveDirection.Down: explicitTarget = m_Navigation.selectOnDown; local = Vector3.down; break;
 				case MoveDirection.Left: explicitTarget = m_Navigation.selectOnLeft; local = Vector3.left; break;
 				default: explicitTarget = m_Navigation.selectOnRight; local = Vector3.right; break;
+			}
+			// A neighbour that can't be used now (a locked row) is passed over to the one beyond it,
+			// as a laid-out menu's search by position would.
+			for (int hops = 0; hops < 64 && explicitTarget != null && explicitTarget.IsActive() && !explicitTarget.IsInteractable(); hops++)
+			{
+				Navigation next = explicitTarget.m_Navigation;
+				explicitTarget = dir == MoveDirection.Up ? next.selectOnUp : dir == MoveDirection.Down ? next.selectOnDown : dir == MoveDirection.Left ? next.selectOnLeft : next.selectOnRight;
 			}
 			if (Usable(explicitTarget)) return explicitTarget;
 			if (mode == Navigation.Mode.Explicit) return null;

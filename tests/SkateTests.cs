@@ -1,0 +1,202 @@
+using System.Linq;
+using Host;
+using Skatebirb;
+using Skatebirb.Gameplay;
+using Skatebirb.Managers;
+using Skatebirb.SkateControl;
+using Skatebirb.Util;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SkateTests
+    {
+        /// <summary>
+        /// The game started the host's way, with the level loaded through the console and the
+        /// first-time options popup already seen.
+        /// </summary>
+        static TestGame InLevel()
+        {
+            var game = new TestGame();
+            OptionsManager.HasShownFirstOptions = true;
+            game.Run("wait 1", "console LoadLevel bedroom_1", "wait 3");
+            return game;
+        }
+
+        static ISkateboardGateway Board => ImportantStuff.PlayerSkateboard;
+
+        static string[] ComboNames()
+        {
+            return Board.Combo.CurComboHistory
+                .Select(e => e.theTrick != null ? e.theTrick.Name : e.theGap.gapName).ToArray();
+        }
+
+        [Fact]
+        public void AnOllieAndAFlipScoreAComboThatBanksAfterLanding()
+        {
+            using (var game = InLevel())
+            {
+                Assert.Equal("bedroom 1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                game.Run("hold Pushing 2", "wait 1.5", "press Ollie", "wait 0.2");
+                Assert.True(Board.IsOnAir);
+                Assert.Equal(new[] { "Rug Gap", "Ollie" }, ComboNames());
+                Assert.Equal(250 + 50 * 2, ScoreControl.CurComboScore);
+
+                game.Run("press Flip", "wait 1");
+                Assert.False(Board.IsOnAir);
+                Assert.False(Board.RiderBailed);
+                Assert.Equal(new[] { "Rug Gap", "Ollie", "Kickflip" }, ComboNames());
+                Assert.Equal(3, ScoreControl.CurComboMult);
+                Assert.Equal(0, ScoreControl.ScoreSessionAccum);
+
+                game.Run("wait 3");
+                Assert.Equal(250 + 100 + 300, ScoreControl.ScoreSessionAccum);
+                Assert.Equal(0, ScoreControl.CurComboScore);
+                Assert.Contains("650", game.Run("screen"));
+            }
+        }
+
+        [Fact]
+        public void ARepeatedTrickScoresLessAndTheComboWaitsForTheGround()
+        {
+            using (var game = InLevel())
+            {
+                game.Run("press Ollie", "wait 1", "press Ollie", "wait 0.3");
+                // the second ollie is worth 1 - 0.147 of the first, times the multiplier 2
+                Assert.Equal(50 + 42 * 2, ScoreControl.CurComboScore);
+                game.Run("wait 2");
+                Assert.False(Board.IsOnAir);
+                Assert.Equal(0, ScoreControl.ScoreSessionAccum);
+
+                game.Run("wait 1.5");
+                Assert.Equal(134, ScoreControl.ScoreSessionAccum);
+                Assert.Equal(134, ScoreControl.ScoreLatestCombo);
+
+                // a new combo starts undecayed, and clearing the scores empties everything (the
+                // console is shut in the level: the tests run without -devconsole)
+                game.Run("press Ollie", "wait 0.3");
+                Assert.Equal(50, ScoreControl.CurComboScore);
+                Assert.Equal("(the console did not take the line)\n", game.Run("console Score.ClearScores"));
+                ScoreControl.ClearScores();
+                Assert.Equal(0, ScoreControl.CurComboScore);
+                Assert.Equal(0, ScoreControl.ScoreSessionAccum);
+                Assert.Empty(Board.Combo.CurComboHistory);
+            }
+        }
+
+        [Fact]
+        public void GapGatesCountOnlyWhatTheirRulesAsk()
+        {
+            using (var game = InLevel())
+            {
+                TrickGapGate flipGate = Gate<TrickGapGate>(new Vector3(10f, 1f, 0f));
+                flipGate.trickName = "Kickflip";
+                TrickCategoryGapGate grindGate = Gate<TrickCategoryGapGate>(new Vector3(-10f, 0.5f, 0f))
+                    .Set("trickCategory", PlayTrick.TrickCategory.Grind);
+                Scenes.Missions.Set("namedGaps", new[]
+                {
+                    new MissionManager.GapGateSequence { gapName = "Flip Gap", score = 10, gates = new GapGateZone[] { flipGate } },
+                    new MissionManager.GapGateSequence { gapName = "Grind Gap", score = 10, gates = new GapGateZone[] { grindGate } },
+                });
+
+                // rolling into either gate with no trick, or an ollie in the flip gate: nothing
+                Board.Teleport(new Vector3(10f, 0f, -1.5f), Quaternion.identity);
+                game.Run("axis Pushing 1 0.6", "wait 0.5", "press Ollie", "wait 1.5");
+                Board.Teleport(new Vector3(-10f, 0f, -1.5f), Quaternion.identity);
+                game.Run("axis Pushing 1 0.6", "wait 1");
+                Assert.DoesNotContain("Flip Gap", ComboNames());
+                Assert.DoesNotContain("Grind Gap", ComboNames());
+
+                // a kickflip inside the flip gate counts
+                Board.Teleport(new Vector3(10f, 0f, -0.5f), Quaternion.identity);
+                game.Run("wait 0.5", "press Ollie", "wait 0.15", "press Flip", "wait 0.1");
+                Assert.Contains("Flip Gap", ComboNames());
+            }
+        }
+
+        static T Gate<T>(Vector3 position) where T : GapGateZone
+        {
+            var gate = new GameObject(typeof(T).Name);
+            gate.layer = 2;
+            gate.transform.position = position;
+            BoxCollider box = gate.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(3f, 3f, 2f);
+            return gate.AddComponent<T>();
+        }
+
+        [Fact]
+        public void AGrindNeedsTheRailWithinReach()
+        {
+            using (var game = InLevel())
+            {
+                ITrickableElementsGateway elements = ImportantStuff.TrickableElements;
+                Assert.NotNull(elements.GetNearestGrindable(Board));
+
+                // too far to the side, or a step above the rail: nothing to grind
+                Board.Teleport(new Vector3(2f, 0f, 0f), Quaternion.identity);
+                Assert.Null(elements.GetNearestGrindable(Board));
+                game.Run("axis Pushing 1 0.4", "press Grind");
+                Assert.False(Board.Trick.IsPlayingGrind());
+                Board.Teleport(new Vector3(0f, 0.6f, 1f), Quaternion.identity);
+                Assert.Null(elements.GetNearestGrindable(Board));
+
+                Board.Teleport(Vector3.zero, Quaternion.identity);
+                game.Run("axis Pushing 1 0.3", "press Grind");
+                Assert.True(Board.Trick.IsPlayingGrind());
+                Assert.Equal(new[] { "50-50 Grind" }, ComboNames());
+                game.Run("wait 0.1");
+                Assert.True(Board.Trick.IsPlayingGrind());
+                Assert.InRange(Board.RigidBody.position.x, 0.45f, 0.55f);
+
+                game.Run("wait 1.5");
+                Assert.False(Board.Trick.IsPlayingGrind());
+                Assert.True(ScoreControl.CurComboScore > 0);
+            }
+        }
+
+        [Fact]
+        public void ABailClearsTheComboAndOllieGetsUpASecondLater()
+        {
+            using (var game = InLevel())
+            {
+                game.Run("press Ollie", "wait 0.2");
+                Assert.Equal(50, ScoreControl.CurComboScore);
+                game.Run("press Bail");
+                Assert.True(Board.RiderBailed);
+                Assert.Equal(0, ScoreControl.CurComboScore);
+                Assert.Empty(Board.Combo.CurComboHistory);
+
+                game.Run("wait 0.3", "press Ollie");
+                Assert.True(Board.RiderBailed);
+                game.Run("wait 1", "press Ollie", "wait 1");
+                Assert.False(Board.RiderBailed);
+                Assert.Equal(0, ScoreControl.ScoreSessionAccum);
+            }
+        }
+
+        [Fact]
+        public void ResetGoesToTheSavedPointOrElseTheNearestResetPoint()
+        {
+            using (var game = InLevel())
+            {
+                Board.Teleport(Scenes.DeskResetPoint + new Vector3(0.5f, 0f, 1f), Quaternion.identity);
+                game.Run("wait 0.5", "press Reset", "wait 1");
+                Assert.Equal(Scenes.DeskResetPoint, Board.RigidBody.position, new Vector3Near());
+
+                Board.Teleport(new Vector3(6f, 0f, -6f), Quaternion.identity);
+                game.Run("wait 0.5", "press SetResetPoint", "hold Pushing 1", "wait 1", "press Reset", "wait 1");
+                Vector3 at = Board.RigidBody.position;
+                Assert.Equal(6f, at.x, 1);
+                Assert.Equal(-6f, at.z, 1);
+            }
+        }
+
+        class Vector3Near : System.Collections.Generic.IEqualityComparer<Vector3>
+        {
+            public bool Equals(Vector3 a, Vector3 b) => (a - b).magnitude < 0.05f;
+            public int GetHashCode(Vector3 v) => 0;
+        }
+    }
+}
