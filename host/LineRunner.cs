@@ -34,9 +34,16 @@ namespace Host
                     Press(words[1]);
                     break;
                 case "hold":
-                    InputDevice.SetButton(words[1], true);
-                    Engine.Run(Seconds(words, 2));
-                    InputDevice.SetButton(words[1], false);
+                    // hold ACTION [ACTION...] SECONDS: several actions are held together.
+                    for (int i = 1; i < words.Length - 1; i++)
+                    {
+                        InputDevice.SetButton(words[i], true);
+                    }
+                    Engine.Run(Seconds(words, words.Length - 1));
+                    for (int i = 1; i < words.Length - 1; i++)
+                    {
+                        InputDevice.SetButton(words[i], false);
+                    }
                     Engine.Frame();
                     break;
                 case "axis":

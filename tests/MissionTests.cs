@@ -71,12 +71,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TimedMissionRunsOutAndTheRetryStartsItAgain()
+        public void OnlyATimedMissionRunsOutAndTheRetryStartsItAgain()
         {
             using (var game = InLevel())
             {
-                game.Run("console SkipMission ollie_lesson", "console Exit");
                 AcceptAtGiver(game);
+                game.Run("wait 3", "press UISubmit", "wait 60");
+                Assert.Equal(Lesson, MissionManager.CurMissionName);
+
+                game.Run("press Ollie", "wait 2", "press Screm", "wait 0.5");
                 Assert.Equal(TapeRun, MissionManager.CurMissionName);
 
                 string failed = game.Run("wait " + Scenes.TapeRunTime, "screen");
@@ -122,7 +125,7 @@ namespace Game.Tests
             using (var game = InLevel())
             {
                 dataPath = game.DataPath;
-                game.Run("console SkipMission ollie_lesson", "console Exit", "wait 2");
+                game.Run("console SkipMission ollie_lesson", "console Exit", "wait 16");
                 MissionManager.GetLevelProgress(ImportantStuff.GameLevels.bedroom_1, out bool story, out int finished, out int total);
                 Assert.Equal((true, 1, 2), (story, finished, total));
                 MissionManager.GetLevelProgress(ImportantStuff.GameLevels.rooftop, out story, out finished, out total);

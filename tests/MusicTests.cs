@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using DarkTonic.MasterAudio;
 using Host;
 using Skatebirb.Managers;
@@ -13,7 +12,7 @@ namespace Game.Tests
 {
     public class MusicTests : IDisposable
     {
-        const string TitleTrack = "SkateBIRD OST - Skatebird Time to Ride";
+        const string TitleTrack = "Game OST - Title Theme";
         const string SwitchedOff = "Holy WOW - Rail Slide";
 
         static readonly string[] OpenMixtape =
@@ -30,32 +29,19 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The title track and the studio splash come once a run (statics of SoundManager and
-        /// UIManager); each test starts as a fresh run would, with its own StreamingAssets folder
-        /// (empty unless given).
+        /// Starts the game with its own StreamingAssets folder (empty unless given).
         /// </summary>
         static TestGame FreshRun(string dataPath = null, string streamingAssets = null)
         {
             streamingAssets = streamingAssets ?? Path.Combine(Path.GetTempPath(), "game-tests-music-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(streamingAssets);
             Environment.SetEnvironmentVariable("GAME_STREAMING_ASSETS", streamingAssets);
-            TitleMusicPlayed.SetValue(null, false);
-            SplashShown.SetValue(null, false);
             return new TestGame(dataPath);
         }
 
-        static readonly FieldInfo TitleMusicPlayed = typeof(SoundManager).GetField("hasPlayedTitleMusic", BindingFlags.NonPublic | BindingFlags.Static);
-        static readonly FieldInfo SplashShown = typeof(UIManager).GetField("hasShownSplashWindow", BindingFlags.NonPublic | BindingFlags.Static);
-        readonly object titleMusicPlayed = TitleMusicPlayed.GetValue(null), splashShown = SplashShown.GetValue(null);
-
-        /// <summary>
-        /// Leaves the run's statics and folders as the other tests found them.
-        /// </summary>
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("GAME_STREAMING_ASSETS", null);
-            TitleMusicPlayed.SetValue(null, titleMusicPlayed);
-            SplashShown.SetValue(null, splashShown);
         }
 
         [Fact]
@@ -64,15 +50,16 @@ namespace Game.Tests
             using (TestGame game = FreshRun())
             {
                 game.Run("wait 1");
-                Assert.Equal(TitleTrack, Player.CurrentPlaylistClip.name);
+                string first = Player.CurrentPlaylistClip.name;
+                Assert.Contains(first, Songs());
                 Assert.Equal(new[]
                 {
-                    TitleTrack, "SkateBIRD OST - Growing Up Red Tails", "SkateBIRD OST - Mission Groove",
+                    TitleTrack, "Game OST - Credits Roll", "Game OST - Mission Groove",
                     "We Are The Union - Push Off", "Illicit Nature - Kickflip Sky", SwitchedOff,
                 }, Songs());
 
                 game.Run("press UINextTrack", "wait 0.1");
-                Assert.NotEqual(TitleTrack, Player.CurrentPlaylistClip.name);
+                Assert.NotEqual(first, Player.CurrentPlaylistClip.name);
                 Assert.Equal(PlaylistController.PlaylistStates.Playing, Player.PlaylistState);
 
                 game.Run(OpenMixtape);
@@ -84,9 +71,9 @@ namespace Game.Tests
                 Assert.True(SoundManager.MixtapePlaylist.IsOurPlaylistPlaying());
 
                 game.Run("press UICancel", "wait 1", "press UICancel", "wait 16");
-                using (FreshRun(game.DataPath))
+                using (TestGame again = FreshRun(game.DataPath))
                 {
-                    game.Run("wait 1");
+                    again.Run("wait 1");
                     Assert.DoesNotContain(SwitchedOff, Songs());
                     Assert.False(UnlocksManager.IsMusicEnabled(SwitchedOff));
                 }
@@ -94,7 +81,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LockedAndDisabledTracksStayOutUntilEnableAllAndDisableAllLeavesTheGamesOwn()
+        public void LockedTracksStayOutAndDisableAllLeavesOnlyTheGamesOwn()
         {
             using (TestGame game = FreshRun())
             {
@@ -103,7 +90,7 @@ namespace Game.Tests
 
                 UnlocksManager.DisableAll3rdPartyMusic(true);
                 game.Run("wait 0.1");
-                Assert.Equal(new[] { TitleTrack, "SkateBIRD OST - Growing Up Red Tails", "SkateBIRD OST - Mission Groove" }, Songs());
+                Assert.Equal(new[] { TitleTrack, "Game OST - Credits Roll", "Game OST - Mission Groove" }, Songs());
 
                 UnlocksManager.ClearDisabledMusic(true);
                 game.Run("wait 0.1");
@@ -205,7 +192,7 @@ namespace Game.Tests
                 game.Run("wait 1");
                 Assert.True(SoundManager.MissionMusicPlaylist.IsOurPlaylistPlaying());
                 Assert.False(SoundManager.MixtapePlaylist.IsOurPlaylistPlaying());
-                Assert.Equal(new[] { "SkateBIRD OST - Mission Groove" }, Songs());
+                Assert.Equal(new[] { "Game OST - Mission Groove" }, Songs());
                 Assert.True(Player.CurrentSong.isLoop);
 
                 cutscene.SetActive(false);

@@ -176,7 +176,7 @@ namespace Game.Tests
                 game.Run("wait 1");
                 UnlocksManager.DisableAll3rdPartyMusic(false);
                 Assert.False(UnlocksManager.IsMusicEnabled("We Are The Union - Push Off"));
-                Assert.True(UnlocksManager.IsMusicEnabled("SkateBIRD OST - Skatebird Time to Ride"));
+                Assert.True(UnlocksManager.IsMusicEnabled("Game OST - Title Theme"));
 
                 UnlocksManager.DisableMusic("Song A", true);
                 UnlocksManager.DisableMusic("Song B", true);

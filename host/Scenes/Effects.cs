@@ -9,7 +9,6 @@ using Skatebirb.Menus;
 using Skatebirb.Timeline;
 using Skatebirb.VideoTapeScenes;
 using UnityEngine;
-using UnityEngine.Playables;
 using UnityEngine.StandIn;
 using UnityEngine.Timeline;
 
@@ -22,25 +21,24 @@ namespace Host
     /// </summary>
     public static partial class Scenes
     {
-        public const string FeatherSpawnerName = "Feather Spawner";
         public const string VideoTapeSetName = "Bedroom Tapes";
         public const string CutsceneDialog = "Mission Intro";
 
         static partial void LevelEffects(string scene)
         {
             // Pools first: their Awake registers them before the factory's Awake looks its pool up.
-            Pool("Particles", FeatherPoof());
-            Pool("Mesh FX", SpecialGlow());
-            Pool("Video Tape Sets", TapeSet());
+            EffectPool("Particles", FeatherPoofPrefab());
+            EffectPool("Mesh FX", GlowPrefab());
+            EffectPool("Video Tape Sets", TapeSetPrefab());
             ManagersObject.AddComponent<ParticlesManager>()
                 .Set("partyColors", new[] { Color.red, Color.yellow, Color.cyan, Color.magenta });
             Build.Component<VideoTapeSceneFactory>("Video Tape Scene Factory");
-            Build.Component<ParticleSpawner>(FeatherSpawnerName).particleType = ParticlesManager.Particles.Feather_Poof;
-            CameraRig();
-            CutsceneDialogClip();
+            Build.Component<ParticleSpawner>("Feather Spawner").particleType = ParticlesManager.Particles.Feather_Poof;
+            AddCameraRigExtras();
+            AddCutsceneDialog();
         }
 
-        static void Pool(string name, params GameObject[] prefabs)
+        static void EffectPool(string name, params GameObject[] prefabs)
         {
             SpawnPool pool = Build.Component<SpawnPool>(name);
             foreach (GameObject prefab in prefabs)
@@ -53,7 +51,7 @@ namespace Host
         /// The feather poof: a particle system that follows its parent while it lives, tinted and
         /// scaled by the particle density option on each spawn.
         /// </summary>
-        static GameObject FeatherPoof()
+        static GameObject FeatherPoofPrefab()
         {
             GameObject prefab = Engine.NewPrefab("Feather_Poof");
             ParticleSystem particles = prefab.AddComponent<ParticleSystem>();
@@ -64,7 +62,7 @@ namespace Host
             return prefab;
         }
 
-        static GameObject SpecialGlow()
+        static GameObject GlowPrefab()
         {
             GameObject prefab = Engine.NewPrefab("SPECIAL_Glow");
             MeshRenderer mesh = prefab.AddComponent<MeshRenderer>();
@@ -76,7 +74,7 @@ namespace Host
             return prefab;
         }
 
-        static GameObject TapeSet()
+        static GameObject TapeSetPrefab()
         {
             GameObject prefab = Engine.NewPrefab(VideoTapeSetName);
             prefab.AddComponent<VideoTapeSet>();
@@ -86,40 +84,43 @@ namespace Host
         }
 
         /// <summary>
-        /// The first component of that type in the scene being built, inactive ones included.
+        /// The components of that type in the scene being built, inactive ones included.
         /// </summary>
-        static T InScene<T>() where T : Component
+        static T[] AllInScene<T>() where T : Component
         {
+            var found = new System.Collections.Generic.List<T>();
             foreach (GameObject root in ManagersObject.scene.GetRootGameObjects())
             {
-                T found = root.GetComponentInChildren<T>(true);
-                if (found != null)
-                {
-                    return found;
-                }
+                found.AddRange(root.GetComponentsInChildren<T>(true));
             }
-            return null;
+            return found.ToArray();
+        }
+
+        static T FirstInScene<T>() where T : Component
+        {
+            T[] found = AllInScene<T>();
+            return found.Length > 0 ? found[0] : null;
         }
 
         /// <summary>
         /// What the rider's camera rig lacks: the main camera with its brain, the look-at target
         /// that follows the rider, and the vcams' transposer and composer.
         /// </summary>
-        static void CameraRig()
+        static void AddCameraRigExtras()
         {
-            CinemachineStateDrivenCamera rig = InScene<CinemachineStateDrivenCamera>();
+            CinemachineStateDrivenCamera rig = FirstInScene<CinemachineStateDrivenCamera>();
             if (rig == null || Board == null)
             {
                 return;
             }
-            if (InScene<CinemachineBrain>() == null)
+            if (FirstInScene<CinemachineBrain>() == null)
             {
                 GameObject main = Build.Object("Main Camera");
                 main.tag = "MainCamera";
                 main.AddComponent<Camera>();
                 main.AddComponent<CinemachineBrain>();
             }
-            FollowSkaterLookAt follower = InScene<FollowSkaterLookAt>();
+            FollowSkaterLookAt follower = FirstInScene<FollowSkaterLookAt>();
             if (follower == null)
             {
                 GameObject lookAt = Build.Object("Skater Look At");
@@ -152,32 +153,18 @@ namespace Host
         /// One dialog clip on the mission giver's intro cutscene (unless it has one), and the
         /// dialogue UI whose continue button ends a conversation on submit or cancel.
         /// </summary>
-        static void CutsceneDialogClip()
+        static void AddCutsceneDialog()
         {
-            if (InScene<AbstractDialogueUI>() == null)
+            if (FirstInScene<AbstractDialogueUI>() == null)
             {
                 GameObject dialogue = Build.Object("Dialogue Manager");
                 dialogue.AddComponent<DialogSubtitleContinueButton>().dialogueUI = dialogue.AddComponent<StandardDialogueUI>();
             }
-            MissionGiver giver = null;
-            foreach (GameObject root in ManagersObject.scene.GetRootGameObjects())
-            {
-                foreach (MissionGiver candidate in root.GetComponentsInChildren<MissionGiver>(true))
-                {
-                    giver = giver ?? (candidate.MissionCutscene != null ? candidate : null);
-                }
-            }
-            if (giver == null)
-            {
-                return;
-            }
-            PlayableDirector director = giver.MissionCutscene;
-            TimelineAsset timeline = director.playableAsset as TimelineAsset;
+            MissionGiver giver = System.Array.Find(AllInScene<MissionGiver>(), g => g.MissionCutscene != null);
+            TimelineAsset timeline = giver == null ? null : giver.MissionCutscene.playableAsset as TimelineAsset;
             if (timeline == null)
             {
-                timeline = ScriptableObject.CreateInstance<TimelineAsset>();
-                timeline.name = "Mission Cutscene";
-                director.playableAsset = timeline;
+                return;
             }
             foreach (TrackAsset track in timeline.GetOutputTracks())
             {
@@ -191,7 +178,7 @@ namespace Host
             clip.start = 0.5;
             clip.duration = 1.0;
             ((DialogAsset)clip.asset).dialogName = CutsceneDialog;
-            director.SetGenericBinding(dialogTrack, giver);
+            giver.MissionCutscene.SetGenericBinding(dialogTrack, giver);
         }
     }
 }

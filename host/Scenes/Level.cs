@@ -23,20 +23,22 @@ namespace Host
     /// </summary>
     public static partial class Scenes
     {
+        public const string RugGap = "Rug Gap";
         public const int BoardLayer = 8, SkateZonesLayer = 9, WheelsLayer = 10, BirbLayer = 11;
 
         /// <summary>
         /// What the level's parts share besides Board: the mission manager (no missions of its
-        /// own; the gap lives in its namedGaps) and the rider's state-driven camera.
+        /// own; the gap lives in its namedGaps), the rider's state-driven camera and the tricks.
         /// </summary>
         public static MissionManager Missions;
         public static CinemachineStateDrivenCamera RiderCamera;
+        public static TricksConfiguration TricksInLevel;
 
         /// <summary>
         /// Where the rider starts and where the level's second reset point is.
         /// </summary>
         public static readonly Vector3 LevelStart = Vector3.zero;
-        public static readonly Vector3 DeskResetPoint = new Vector3(-4f, 0f, 0f);
+        public static readonly Vector3 DeskResetPoint = new Vector3(-8f, 0f, -10f);
         public static readonly Vector3 RailStart = new Vector3(0.5f, 0f, 0.5f), RailEnd = new Vector3(0.5f, 0f, 4f);
 
         static partial void LevelWorld(string scene)
@@ -91,7 +93,7 @@ namespace Host
                 .Set("missionPreReqs", System.Array.CreateInstance(typeof(MissionManager).GetNestedType("MissionPreReq", System.Reflection.BindingFlags.NonPublic), 0))
                 .Set("namedGaps", new[]
                 {
-                    new MissionManager.GapGateSequence { gapName = "Rug Gap", score = 250, gates = new GapGateZone[] { gate } },
+                    new MissionManager.GapGateSequence { gapName = RugGap, score = 250, gates = new GapGateZone[] { gate } },
                 });
         }
 
@@ -311,7 +313,7 @@ namespace Host
 
             var config = ScriptableObject.CreateInstance<TricksConfiguration>();
             config.name = "Tricks";
-            return config.Set("tricks", tricks.ToArray());
+            return TricksInLevel = config.Set("tricks", tricks.ToArray());
         }
 
         /// <summary>
@@ -325,6 +327,7 @@ namespace Host
                 UICanvas = Build.Component<Canvas>("UI Canvas");
             }
             GameObject canvas = UICanvas.gameObject;
+            HudTerms();
 
             GameObject combo = Build.Object("Combo Score", canvas);
             combo.SetActive(false);
@@ -401,6 +404,32 @@ namespace Host
                     pool.prefabList.Add(prefab.transform);
                 }
             }
+        }
+
+        /// <summary>
+        /// The English lines of the HUD's texts (level localization data): the tricks' and the
+        /// gap's names and the session score line; other terms still show themselves.
+        /// </summary>
+        static void HudTerms()
+        {
+            if (I2.Loc.LocalizationManager.GetTranslation("score_session") != "score_session")
+            {
+                return;
+            }
+            var terms = new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["score_session"] = "Session: {0}",
+                ["gaps_points_refreshed"] = "points refreshed",
+                ["gaps_" + RugGap.ToLowerInvariant()] = RugGap,
+            };
+            foreach (Trick trick in TricksInLevel.Tricks)
+            {
+                terms["tricks_" + trick.LocID.ToLowerInvariant()] = trick.Name;
+            }
+            I2.Loc.LocalizationManager.AddSource(new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, string>>
+            {
+                ["English"] = terms,
+            });
         }
 
         static TMP_Text HudText(string name, GameObject parent)

@@ -17,7 +17,7 @@ namespace Host
             Board = null;
             GameObject persistence = Build.Object("Persistence");
             persistence.AddComponent<PersistenceManager>()
-                .Set("defaultDefs", new PredefinedPersistence[0])
+                .Set("defaultDefs", BirbSlotDefaults())
                 .Set("defaultOptions", OptionDefaults());
             persistence.AddComponent<SaveToDiskManager>();
 

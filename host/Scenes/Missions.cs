@@ -66,7 +66,7 @@ namespace Host
             {
                 new MissionDef
                 {
-                    missionName = OllieLesson, timeLimit = 60f, enabledDuringMission = new[] { sign },
+                    missionName = OllieLesson, timeLimit = 0f, enabledDuringMission = new[] { sign },
                     goals = new[] { new MissionGoalDef { goalType = MissionGoalTypes.DoTrick, targetTrickName = "Ollie", numTricksNeeded = 1 } },
                 },
                 new MissionDef
@@ -265,7 +265,6 @@ namespace Host
                     ["missions_goals_collect"] = "Collect {0} item(s)",
                     ["missions_goals_touch this"] = "Reach the spot",
                     ["score_mission_do_a_trick"] = "{0} / {1}",
-                    ["tricks_ollie"] = "Ollie",
                     ["score_mission_collect"] = "{0} / {1}",
                     ["menu_name_mission complete"] = "Mission complete!",
                     ["menu_name_retry_mission"] = "Mission failed",

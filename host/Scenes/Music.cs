@@ -82,11 +82,11 @@ namespace Host
             Build.Component<MasterAudio>("MasterAudio");
             RouteSoundGroups();
 
-            AudioClip missionTrack = Track("SkateBIRD OST - Mission Groove", 90f);
+            AudioClip missionTrack = Track("Game OST - Mission Groove", 90f);
             GameObject music = Build.Object("Music");
             music.AddComponent<PlaylistController>().isShuffle = true;
             music.AddComponent<BuildPlaylistOnEnable>()
-                .Set("tracks_SkateBIRD", new[] { Track("SkateBIRD OST - Skatebird Time to Ride", 150f), Track("SkateBIRD OST - Growing Up Red Tails", 180f) })
+                .Set("tracks_SkateBIRD", new[] { Track("Game OST - Title Theme", 150f), Track("Game OST - Credits Roll", 180f) })
                 .Set("tracks_WATU", new[] { Track("We Are The Union - Push Off", 160f) })
                 .Set("tracks_IllicitNature", new[] { Track("Illicit Nature - Kickflip Sky", 170f) })
                 .Set("tracks_GraveDanger", new[] { Track("Grave Danger - Rooftop Run", 140f) })

@@ -43,10 +43,9 @@ namespace Host
         }
 
         /// <summary>
-        /// Adds the windows UIManager reaches without a null check when no part built them (plain
-        /// and inactive: the birb dressing part builds the real ones); then every window under
-        /// the canvas (inactive ones too, a group's members left to their group) goes into
-        /// windowsRef.
+        /// Adds the windows UIManager reaches without a null check in every scene (Create-A-Birb
+        /// and Pet-The-Birb, from the birb dressing part); then every window under the canvas
+        /// (inactive ones too, a group's members left to their group) goes into windowsRef.
         /// </summary>
         static partial void FinishUI()
         {
@@ -55,14 +54,7 @@ namespace Host
                 return;
             }
             GameObject canvas = UICanvas.gameObject;
-            if (canvas.GetComponentInChildren<CreateABirbWindow>(true) == null)
-            {
-                Window<CreateABirbWindow>(Ui("Create A Birb", canvas), true).gameObject.SetActive(false);
-            }
-            if (canvas.GetComponentInChildren<PetTheBirbWindow>(true) == null)
-            {
-                Window<PetTheBirbWindow>(Ui("Pet The Birb", canvas), true).gameObject.SetActive(false);
-            }
+            AddBirbWindows(canvas);
             var grouped = new HashSet<BasicWindow>();
             foreach (WindowOfWindows group in canvas.GetComponentsInChildren<WindowOfWindows>(true))
             {
@@ -138,9 +130,9 @@ namespace Host
                 .Set("fpsCounterRef", fps)
                 .Set("windowsRef", new BasicWindow[0])
                 .Set("enableIfDemo", new GameObject[0])
-                .Set("kbmSprites", new Sprite[0])
-                .Set("xboxOneSprites", new Sprite[0])
-                .Set("nintendoSwitchSprites", new Sprite[0]);
+                .Set("kbmSprites", KeyboardGlyphs())
+                .Set("xboxOneSprites", GamepadGlyphs())
+                .Set("nintendoSwitchSprites", GamepadGlyphs());
         }
 
         // ------------------------------------------------------------------ windows

@@ -9,9 +9,10 @@ namespace Steamworks
 		/// <summary>Always false: the client never starts.</summary>
 		public static bool IsValid { get { return false; } }
 
-		/// <summary>Throws, as it does when Steam is not running.</summary>
+		/// <summary>Logs and throws, as it does when Steam is not running.</summary>
 		public static void Init(uint appid, bool asyncCallbacks = true)
 		{
+			UnityEngine.Debug.LogWarning("Steamworks: Steam is not running, the client did not start (app " + appid + ")");
 			throw new Exception("Steam is not running");
 		}
 

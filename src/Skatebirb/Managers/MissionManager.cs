@@ -1049,7 +1049,8 @@ namespace Skatebirb.Managers
                         // CurMissionTimeRemaining freezes during this wait.
                         completeMissionAt = Time.timeSinceLevelLoad + MissionCompletionPause;
                     }
-                    else if ((cancelThisMission || (curMissionStartedAt + curMission.timeLimit <= Time.timeSinceLevelLoad)) && (cancelThisMission ||
+                    // A time limit of 0 means no limit, so only a cancel ends such a mission.
+                    else if ((cancelThisMission || (curMission.timeLimit > 0.0f && curMissionStartedAt + curMission.timeLimit <= Time.timeSinceLevelLoad)) && (cancelThisMission ||
                         MathHelper.IsNearOrUnderZero(ScoreControl.ComboTimeoutRemaining)))
                     {
                         EndMission(false);

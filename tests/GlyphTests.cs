@@ -1,0 +1,166 @@
+using System.Linq;
+using Rewired;
+using Skatebirb;
+using Skatebirb.Managers;
+using Skatebirb.Menus;
+using Skatebirb.Util;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Icons = Skatebirb.Managers.UIManager.ButtonIconTypes;
+
+namespace Game.Tests
+{
+    public class GlyphTests
+    {
+        static readonly string[] CheatButtons = { "UINextGroup", "UIPrevGroup", "UINextPage", "UIPrevPage" };
+
+        /// <summary>
+        /// The game started the host's way, with the level loaded through the console and the
+        /// first-time options popup already seen.
+        /// </summary>
+        static TestGame InLevel(System.Action beforeLoad = null)
+        {
+            var game = new TestGame();
+            OptionsManager.HasShownFirstOptions = true;
+            game.Run("wait 1");
+            beforeLoad?.Invoke();
+            game.Run("console LoadLevel bedroom_1", "wait 3");
+            return game;
+        }
+
+        static T Find<T>(System.Func<T, bool> which) where T : Object
+        {
+            return Resources.FindObjectsOfTypeAll<T>().Single(which);
+        }
+
+        static BindingToButtonGraphic Glyph(string action)
+        {
+            return Find<BindingToButtonGraphic>(g => g.inputName == action);
+        }
+
+        static GameObject Named(string name)
+        {
+            return Find<GameObject>(o => o.name == name && o.scene.name != null);
+        }
+
+        static Vector3 BoardPosition => ImportantStuff.PlayerSkateboard.Rider.transform.position;
+
+        [Fact]
+        public void TheOllieGlyphShowsTheBoundKeyThenThePadButtonOfTheLastUsedController()
+        {
+            using (var game = InLevel())
+            {
+                string screen = game.Run("screen");
+                Assert.Contains("inputs_ollie\n    (Blank Super Wide Key)\n    Space\n", screen);
+                Assert.Contains("(Blank Square Key)\n    A\n    (/)\n    (Blank Square Key)\n    D\n", screen);
+
+                StandInDevices.LastActive = ControllerType.Joystick;
+                game.Run("wait 0.1");
+                BindingToButtonGraphic ollie = Glyph("Ollie");
+                Assert.Same(UIManager.GetInputSpriteByName("A", Icons.XboxOne), ollie.buttonImage.sprite);
+                Assert.True(string.IsNullOrEmpty(ollie.buttonLabel.text));
+
+                // a Switch pad swaps submit and cancel: the menu's submit glyph shows its B
+                StandInDevices.GamepadName = "Nintendo Switch Pro Controller";
+                game.Run("wait 1.5", "press Menu", "wait 0.5");
+                Image submit = Glyph("UISubmit").buttonImage;
+                Assert.True(submit.gameObject.activeInHierarchy);
+                Assert.Same(UIManager.GetInputSpriteByName("B", Icons.NintendoSwitch), submit.sprite);
+                Assert.NotSame(UIManager.GetInputSpriteByName("B", Icons.XboxOne), submit.sprite);
+
+                StandInDevices.LastActive = ControllerType.Keyboard;
+                game.Run("wait 0.1");
+                Assert.Equal("Return", Glyph("UISubmit").buttonLabel.text);
+                Assert.Equal("Space", ollie.buttonLabel.text);
+            }
+        }
+
+        [Fact]
+        public void TheNearbySignShowsInsideItsDistanceAndHidesOnlyPastTheSlosh()
+        {
+            using (var game = InLevel())
+            {
+                EnableBasedOnDistanceToPlayer sign = Find<EnableBasedOnDistanceToPlayer>(s => true);
+                bool ShownAt(float distance)
+                {
+                    sign.transform.position = BoardPosition + new Vector3(distance, 0f, 0f);
+                    game.Run("wait 0.05");
+                    return sign.enableIfCloseEnough.activeSelf;
+                }
+                // 3 metres near, 0.5 of slosh
+                Assert.False(ShownAt(3.3f));
+                Assert.True(ShownAt(2.9f));
+                Assert.True(ShownAt(3.3f));
+                Assert.False(ShownAt(3.6f));
+                Assert.False(ShownAt(3.3f));
+                Assert.Contains("hint_nearby_sign", game.Run("screen") + (ShownAt(0f) ? game.Run("screen") : ""));
+            }
+        }
+
+        [Fact]
+        public void TheHolidayDressingFollowsAForcedHolidayOnceTheLevelReloads()
+        {
+            using (var game = InLevel(() => UnlocksManager.ForceHoliday(UnlocksManager.HolidayUnlocks.Invalid)))
+            {
+                Assert.False(Named("Holiday Banner").activeSelf);
+                Assert.True(Named("Plain Tree").activeSelf);
+
+                // from the pause menu, the four page buttons held together open the cheat window
+                game.Run("press Menu", "wait 1");
+                CheatButtons.ToList().ForEach(b => InputDevice.SetButton(b, true));
+                game.Run("wait 0.2");
+                CheatButtons.ToList().ForEach(b => InputDevice.SetButton(b, false));
+                game.Run("wait 1");
+                CheatWindow cheats = Object.FindObjectOfType<CheatWindow>();
+                foreach (char key in "12121212")
+                {
+                    UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(cheats.transform.Find("Keypad/Key " + key).gameObject);
+                    game.Run("press UISubmit");
+                }
+                UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(cheats.transform.Find("Keypad/Key ENTER").gameObject);
+                game.Run("press UISubmit");
+                Assert.Equal("HOLIDAZE", cheats.transform.Find("Readout").GetComponent<TMP_Text>().text);
+
+                // the dressing is chosen when the level starts, not before
+                Assert.False(Named("Holiday Banner").activeSelf);
+                game.Run("console LoadLevel bedroom_1", "wait 3");
+                Assert.True(Named("Holiday Banner").activeSelf);
+                Assert.True(Named("Holiday Tree").activeSelf);
+                Assert.False(Named("Plain Tree").activeSelf);
+                Assert.True(Named("Snow").activeSelf);
+                Assert.Contains("holiday_banner_christmas", game.Run("screen"));
+            }
+        }
+
+        [Fact]
+        public void GameplayInputIsIgnoredWhileTheRemapperOrTheConsoleIsOpen()
+        {
+            using (var game = InLevel())
+            {
+                // as Options > Rebind does
+                RewiredManager.ShowRemapper();
+                Vector3 start = BoardPosition;
+                game.Run("axis Pushing 1 1", "press Menu", "wait 0.5");
+                Assert.True(RewiredManager.IsControlMapperOpen);
+                Assert.True(Vector3.Distance(start, BoardPosition) < 0.05f);
+                Assert.DoesNotContain("[PauseWindow]", game.Run("screen"));
+
+                RewiredManager.HideRemapper();
+                game.Run("axis Pushing 1 1", "wait 0.5");
+                Assert.False(RewiredManager.IsControlMapperOpen);
+                Assert.True(Vector3.Distance(start, BoardPosition) > 1f);
+
+                // the console stays open in the level only with its key (the host's -devconsole)
+                ReflexCLI.Settings.OpenConsoleKey = KeyCode.BackQuote;
+                Assert.Equal("hi\n", game.Run("console Echo hi"));
+                start = BoardPosition;
+                game.Run("axis Pushing 1 1", "press Menu", "wait 0.5");
+                Assert.True(RewiredManager.IsConsoleOpen);
+                Assert.True(Vector3.Distance(start, BoardPosition) < 0.05f);
+                Assert.DoesNotContain("[PauseWindow]", game.Run("screen"));
+            }
+        }
+    }
+}
