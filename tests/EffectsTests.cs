@@ -18,8 +18,6 @@ namespace Game.Tests
         static TestGame InLevel()
         {
             var game = new TestGame();
-            // A new run starts the continue button's static skip cooldown at zero, as real time is.
-            typeof(Skatebirb.Menus.DialogSubtitleContinueButton).GetField("lastTimeWeSkipped", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
             OptionsManager.HasShownFirstOptions = true;
             game.Run("wait 1", "console LoadLevel bedroom_1", "wait 3");
             return game;
@@ -140,7 +138,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DropCameraPansOnlyWhenTheOptionAllowsIt()
+        public void DropCameraPansOnlyWhenTheOptionAllowsItAndZoomsOnlyWhilePanning()
         {
             using (var game = InLevel())
             {
@@ -160,10 +158,13 @@ namespace Game.Tests
                 Assert.False(cameraBrain.IsUnified);
                 Assert.Equal("Panning Camera", rig.LiveChild.Name);
                 Assert.Equal(80f, Camera.main.fieldOfView);
+                game.Run("press Screm", "wait 0.2");
+                Assert.Equal(30f, Camera.main.fieldOfView);
 
                 game.Run("press DropCamera", "wait 0.1");
                 Assert.True(cameraBrain.IsUnified);
                 Assert.Equal("Unified Camera", rig.LiveChild.Name);
+                Assert.Equal(80f, Camera.main.fieldOfView);
 
                 game.Run("press DropCamera", "wait 0.1");
                 OptionsManager.DropCamera = false;

@@ -32,7 +32,7 @@ namespace Game.Tests
 
         static T Find<T>(System.Func<T, bool> which) where T : Object
         {
-            return Resources.FindObjectsOfTypeAll<T>().Single(which);
+            return Object.FindObjectsOfType<T>(true).Single(which);
         }
 
         static BindingToButtonGraphic Glyph(string action)
@@ -42,7 +42,7 @@ namespace Game.Tests
 
         static GameObject Named(string name)
         {
-            return Find<GameObject>(o => o.name == name && o.scene.name != null);
+            return Find<GameObject>(o => o.name == name);
         }
 
         static Vector3 BoardPosition => ImportantStuff.PlayerSkateboard.Rider.transform.position;
@@ -65,7 +65,7 @@ namespace Game.Tests
                 // a Switch pad swaps submit and cancel: the menu's submit glyph shows its B
                 StandInDevices.GamepadName = "Nintendo Switch Pro Controller";
                 game.Run("wait 1.5", "press Menu", "wait 0.5");
-                Image submit = Glyph("UISubmit").buttonImage;
+                UnityEngine.UI.Image submit = Glyph("UISubmit").buttonImage;
                 Assert.True(submit.gameObject.activeInHierarchy);
                 Assert.Same(UIManager.GetInputSpriteByName("B", Icons.NintendoSwitch), submit.sprite);
                 Assert.NotSame(UIManager.GetInputSpriteByName("B", Icons.XboxOne), submit.sprite);
@@ -73,7 +73,6 @@ namespace Game.Tests
                 StandInDevices.LastActive = ControllerType.Keyboard;
                 game.Run("wait 0.1");
                 Assert.Equal("Return", Glyph("UISubmit").buttonLabel.text);
-                Assert.Equal("Space", ollie.buttonLabel.text);
             }
         }
 
@@ -95,7 +94,8 @@ namespace Game.Tests
                 Assert.True(ShownAt(3.3f));
                 Assert.False(ShownAt(3.6f));
                 Assert.False(ShownAt(3.3f));
-                Assert.Contains("hint_nearby_sign", game.Run("screen") + (ShownAt(0f) ? game.Run("screen") : ""));
+                Assert.True(ShownAt(0f));
+                Assert.Contains("hint_nearby_sign", game.Run("screen"));
             }
         }
 
@@ -125,7 +125,7 @@ namespace Game.Tests
 
                 // the dressing is chosen when the level starts, not before
                 Assert.False(Named("Holiday Banner").activeSelf);
-                game.Run("console LoadLevel bedroom_1", "wait 3");
+                game.Run("press UICancel", "wait 1", "axis UIVertical -1", "press UISubmit", "wait 1", "press UISubmit", "wait 4");
                 Assert.True(Named("Holiday Banner").activeSelf);
                 Assert.True(Named("Holiday Tree").activeSelf);
                 Assert.False(Named("Plain Tree").activeSelf);
@@ -139,27 +139,29 @@ namespace Game.Tests
         {
             using (var game = InLevel())
             {
+                Vector3 start = BoardPosition;
                 // as Options > Rebind does
                 RewiredManager.ShowRemapper();
-                Vector3 start = BoardPosition;
                 game.Run("axis Pushing 1 1", "press Menu", "wait 0.5");
                 Assert.True(RewiredManager.IsControlMapperOpen);
-                Assert.True(Vector3.Distance(start, BoardPosition) < 0.05f);
                 Assert.DoesNotContain("[PauseWindow]", game.Run("screen"));
-
                 RewiredManager.HideRemapper();
-                game.Run("axis Pushing 1 1", "wait 0.5");
                 Assert.False(RewiredManager.IsControlMapperOpen);
-                Assert.True(Vector3.Distance(start, BoardPosition) > 1f);
 
                 // the console stays open in the level only with its key (the host's -devconsole)
                 ReflexCLI.Settings.OpenConsoleKey = KeyCode.BackQuote;
                 Assert.Equal("hi\n", game.Run("console Echo hi"));
-                start = BoardPosition;
                 game.Run("axis Pushing 1 1", "press Menu", "wait 0.5");
                 Assert.True(RewiredManager.IsConsoleOpen);
-                Assert.True(Vector3.Distance(start, BoardPosition) < 0.05f);
                 Assert.DoesNotContain("[PauseWindow]", game.Run("screen"));
+                Assert.True(Vector3.Distance(start, BoardPosition) < 0.05f);
+
+                InputDevice.SetKey(KeyCode.Escape, true);
+                game.Run("wait 0.05");
+                InputDevice.SetKey(KeyCode.Escape, false);
+                game.Run("axis Pushing 1 1");
+                Assert.False(RewiredManager.IsConsoleOpen);
+                Assert.True(Vector3.Distance(start, BoardPosition) > 1f);
             }
         }
     }

@@ -193,6 +193,23 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void ThePauseMenuSlowsTimeUntilItCloses()
+        {
+            using (var game = InLevel())
+            {
+                game.Run("press Menu", "wait 0.5");
+                Assert.True(UIManager.IsShowingPauseWindow());
+                Assert.True(Time.timeScale < 0.05f);
+                game.Run("press Ollie", "wait 0.5");
+                Assert.Empty(Board.Combo.CurComboHistory);
+
+                game.Run("press UICancel", "wait 0.5");
+                Assert.False(UIManager.IsShowingPauseWindow());
+                Assert.Equal(1f, Time.timeScale);
+            }
+        }
+
         class Vector3Near : System.Collections.Generic.IEqualityComparer<Vector3>
         {
             public bool Equals(Vector3 a, Vector3 b) => (a - b).magnitude < 0.05f;

@@ -7,26 +7,32 @@ using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+    public class ZzProbe : MonoBehaviour
+    {
+        public static System.Action<string> Log;
+        void FixedUpdate() { var b = ImportantStuff.PlayerSkateboard; Log?.Invoke($"  FU w={b.RigidBody.angularVelocity.z:F4} v={b.RigidBody.velocity.y:F4}"); }
+    }
     public class ZzSkateScratch
     {
         private readonly ITestOutputHelper log;
         public ZzSkateScratch(ITestOutputHelper log) { this.log = log; }
-        string State()
-        {
-            var b = ImportantStuff.PlayerSkateboard;
-            return $"t={Time.timeSinceLevelLoad:F2} pos={b.RigidBody.position} vel={b.Velocity} air={b.IsOnAir} trick={b.Trick.IsPlayingTrick()} grind={b.Trick.IsPlayingGrind()} bailed={b.RiderBailed} obstructed={UIManager.IsGameplayObstructed()} near={ImportantStuff.TrickableElements.GetNearestGrindable(b) != null}";
-        }
         [Fact]
         public void Scratch()
         {
             using (var game = new TestGame())
             {
                 OptionsManager.HasShownFirstOptions = true;
-                game.Run("wait 1", "console LoadLevel bedroom_1", "wait 3", "press Menu", "wait 0.5");
-                log.WriteLine(State() + " ts=" + Time.timeScale);
-                game.Run("press UICancel");
-                for (int i = 0; i < 10; i++) { Engine.Run(0.2f); log.WriteLine(State() + " ts=" + Time.timeScale + " " + string.Join(",", System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(Object.FindObjectsOfType<Skatebirb.Menus.BasicWindow>(), w => w.IsActive && w.ExclusiveWindow), w => w.name))); }
-                log.WriteLine(game.Run("screen"));
+                game.Run("wait 1", "console LoadLevel bedroom_1", "wait 3");
+                var b = ImportantStuff.PlayerSkateboard;
+                b.Teleport(new Vector3(0f, 0.05f, 0f), Quaternion.Euler(0, 0, 0.5f));
+                var lines = new System.Collections.Generic.List<string>();
+                ZzProbe.Log = lines.Add;
+                new GameObject("probe").AddComponent<ZzProbe>();
+                System.Action<float> after = dt => lines.Add($"PH w={b.RigidBody.angularVelocity.z:F4} v={b.RigidBody.velocity.y:F4} up={b.RigidBody.transform.up.x:F5}");
+                Engine.FixedStepped += after;
+                Engine.Run(3f);
+                Engine.FixedStepped -= after;
+                foreach (var c in Physics.OverlapSphere(b.RigidBody.position, 3f)) log.WriteLine("near: " + c.name + " " + c.GetType().Name + " trig=" + c.isTrigger + " layer=" + c.gameObject.layer + " at " + c.transform.position);
             }
         }
     }

@@ -39,7 +39,7 @@ namespace Host
         /// </summary>
         public static readonly Vector3 LevelStart = Vector3.zero;
         public static readonly Vector3 DeskResetPoint = new Vector3(-8f, 0f, -10f);
-        public static readonly Vector3 RailStart = new Vector3(0.5f, 0f, 0.5f), RailEnd = new Vector3(0.5f, 0f, 4f);
+        public static readonly Vector3 RailStart = new Vector3(0.5f, -0.02f, 0.5f), RailEnd = new Vector3(0.5f, -0.02f, 4f);
 
         static partial void LevelWorld(string scene)
         {
@@ -82,7 +82,7 @@ namespace Host
             FanZone fan = LevelZone<FanZone>("Desk Fan", world, new Vector3(8f, 1f, 0f), new Vector3(2f, 2f, 2f), SkateZonesLayer);
             fan.fanPushForce = 15f;
             fan.upForceMult = 2f;
-            LevelZone<AreaDenialZone>("Under The Bed", world, new Vector3(-8f, 0.5f, -8f), new Vector3(3f, 1f, 3f), SkateZonesLayer);
+            LevelZone<AreaDenialZone>("Under The Bed", world, new Vector3(-15f, 0.5f, 15f), new Vector3(3f, 1f, 3f), SkateZonesLayer);
 
             Build.Component<ResetPoint>("Reset 0 Level Start", world).isLevelStart = true;
             Build.Component<ResetPoint>("Reset 1 Desk", world).transform.position = DeskResetPoint;
@@ -201,7 +201,7 @@ namespace Host
             return wheel.AddComponent<ApplyAnisotropicFriction>()
                 .Set("ourMovement", movement)
                 .Set("frictionDirection", Vector3.right)
-                .Set("friction", 0.25f)
+                .Set("friction", 0f)
                 .Set("rearWheel", rear);
         }
 
@@ -372,7 +372,7 @@ namespace Host
                 => new ContextualHelpWindow.ContextualTip { inputBinding = action, inputType = type };
             var axis = ContextualHelpWindow.ContextualTipType.Axis;
             help.AddComponent<ContextualHelpWindow>()
-                .Set("defaultToActive", true).Set("windowGroup", "gameplay")
+                .Set("defaultToActive", true)
                 .Set("tooltipParent", Build.Object("Tips", help).transform)
                 .Set("buttonPrefabName", "Button Tip")
                 .Set("axisPrefabName", "Axis Tip")

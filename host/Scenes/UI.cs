@@ -55,6 +55,9 @@ namespace Host
             }
             GameObject canvas = UICanvas.gameObject;
             AddBirbWindows(canvas);
+            // The popup draws over every menu, so it is the canvas's last window (and updates
+            // after a menu that hides as it opens, e.g. the pause menu refusing to pet the birb).
+            canvas.GetComponentInChildren<PopupWindow>(true).transform.SetAsLastSibling();
             var grouped = new HashSet<BasicWindow>();
             foreach (WindowOfWindows group in canvas.GetComponentsInChildren<WindowOfWindows>(true))
             {

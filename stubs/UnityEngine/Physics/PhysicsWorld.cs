@@ -448,6 +448,7 @@ namespace UnityEngine.StandIn
 						Vector3 rel = v - (rbB != null && !rbB.isKinematic ? rbB.m_Velocity : Vector3.zero);
 						// a body free to turn is stopped at the contact point, which turns it (no bounce)
 						bool turns = (rb.constraints & RigidbodyConstraints.FreezeRotation) == 0;
+						if (turns && !sa.IsSphere) point = Bearing(sa, n);
 						Vector3 r = point - rb.worldCenterOfMass;
 						float vn = Vector3.Dot(turns ? rel + Vector3.Cross(rb.m_AngularVelocity, r) : rel, n);
 						if (vn < 0f)
@@ -466,6 +467,24 @@ namespace UnityEngine.StandIn
 				if (!moved) break;
 			}
 			return v;
+		}
+
+		/// <summary>Where a box bears on a surface facing n: the middle of its corners within a centimetre of
+		/// the lowest one, so a box lying flat bears under its centre and a tilted one on its lowest edge.</summary>
+		static Vector3 Bearing(in PhysShape box, Vector3 n)
+		{
+			var corners = box.Corners();
+			float lowest = float.PositiveInfinity;
+			foreach (var c in corners) lowest = Math.Min(lowest, Vector3.Dot(c, n));
+			Vector3 sum = Vector3.zero;
+			int count = 0;
+			foreach (var c in corners)
+			{
+				if (Vector3.Dot(c, n) > lowest + 0.01f) continue;
+				sum += c;
+				count++;
+			}
+			return sum / count;
 		}
 
 		static void Receivers(Collider c, List<GameObject> into)
