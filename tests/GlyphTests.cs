@@ -14,8 +14,6 @@ namespace Game.Tests
 {
     public class GlyphTests
     {
-        static readonly string[] CheatButtons = { "UINextGroup", "UIPrevGroup", "UINextPage", "UIPrevPage" };
-
         /// <summary>
         /// The game started the host's way, with the level loaded through the console and the
         /// first-time options popup already seen.
@@ -108,11 +106,7 @@ namespace Game.Tests
                 Assert.True(Named("Plain Tree").activeSelf);
 
                 // from the pause menu, the four page buttons held together open the cheat window
-                game.Run("press Menu", "wait 1");
-                CheatButtons.ToList().ForEach(b => InputDevice.SetButton(b, true));
-                game.Run("wait 0.2");
-                CheatButtons.ToList().ForEach(b => InputDevice.SetButton(b, false));
-                game.Run("wait 1");
+                game.Run("press Menu", "wait 1", "hold UINextGroup UIPrevGroup UINextPage UIPrevPage 0.2", "wait 1");
                 CheatWindow cheats = Object.FindObjectOfType<CheatWindow>();
                 foreach (char key in "12121212")
                 {

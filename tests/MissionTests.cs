@@ -1,4 +1,5 @@
 using Host;
+using PixelCrushers.DialogueSystem;
 using Skatebirb.Gameplay;
 using Skatebirb.Managers;
 using Skatebirb.Util;
@@ -46,6 +47,21 @@ namespace Game.Tests
             return null;
         }
 
+        /// <summary>
+        /// Whether the active giver of the mission shows its story and its side-mission marker.
+        /// </summary>
+        static (bool, bool) Markers(string mission)
+        {
+            foreach (MissionGiver giver in Object.FindObjectsOfType<MissionGiver>())
+            {
+                if (giver.MissionName == mission)
+                {
+                    return (giver.transform.Find("Story Marker").gameObject.activeSelf, giver.transform.Find("Side Marker").gameObject.activeSelf);
+                }
+            }
+            return (false, false);
+        }
+
         [Fact]
         public void GiverOffersTheLessonAndAnOllieCompletesIt()
         {
@@ -71,15 +87,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnlyATimedMissionRunsOutAndTheRetryStartsItAgain()
+        public void TimedMissionRunsOutAndTheRetryStartsItAgain()
         {
             using (var game = InLevel())
             {
+                game.Run("console SkipMission ollie_lesson", "console Exit");
                 AcceptAtGiver(game);
-                game.Run("wait 3", "press UISubmit", "wait 60");
-                Assert.Equal(Lesson, MissionManager.CurMissionName);
-
-                game.Run("press Ollie", "wait 2", "press Screm", "wait 0.5");
                 Assert.Equal(TapeRun, MissionManager.CurMissionName);
 
                 string failed = game.Run("wait " + Scenes.TapeRunTime, "screen");
@@ -94,27 +107,53 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InOrderGoalsWaitForTheTapeWhichIsCollectedOnContact()
+        public void MissionWithoutTimeLimitRunsUntilEndedFromThePauseMenu()
         {
             using (var game = InLevel())
             {
+                AcceptAtGiver(game);
+                game.Run("wait 3", "press UISubmit", "wait 60");
+                Assert.Equal(Lesson, MissionManager.CurMissionName);
+
+                string failed = game.Run("press Menu", "wait 1", "axis UIVertical -1", "wait 0.5", "press UISubmit", "wait 1",
+                    "press UISubmit", "wait 2", "screen");
+                Assert.False(MissionManager.MissionActive);
+                Assert.False(MissionManager.LoadMissionCompletion(Lesson));
+                Assert.Contains("Mission failed", failed);
+            }
+        }
+
+        [Fact]
+        public void InOrderGoalsWaitForTheItemsWhichAreCollectedOnContact()
+        {
+            using (var game = InLevel())
+            {
+                SkateCollectible[] items = MissionManager.GetMissionGoalDef(TapeRun, 0).collectionItems;
+                Assert.All(items, item => Assert.False(item.gameObject.activeSelf));
                 game.Run("console SkipMission ollie_lesson", "console Exit");
                 AcceptAtGiver(game);
+                Assert.All(items, item => Assert.True(item.gameObject.activeSelf));
                 Assert.True(Scenes.Board.Rider.transform.Find("Objective Arrow").gameObject.activeSelf);
+                Assert.Equal("3", DialogueLua.GetVariable("target_amount1").asString);
 
                 Scenes.Board.Teleport(Scenes.DropSpot, Quaternion.identity);
                 game.Run("wait 0.5");
                 Assert.False(MissionManager.IsMissionGoalCompleted(TapeRun, 1));
 
-                Scenes.Board.Teleport(Scenes.TapeSpot, Quaternion.identity);
-                game.Run("wait 0.5");
-                Assert.True(MissionManager.GetMissionGoalDef(TapeRun, 0).collectionItems[0].HasBeenCollected());
+                foreach (Vector3 spot in new[] { Scenes.TapeSpot, Scenes.CaseSpot, Scenes.StickerSpot })
+                {
+                    Assert.False(MissionManager.IsMissionGoalCompleted(TapeRun, 0));
+                    Scenes.Board.Teleport(spot, Quaternion.identity);
+                    game.Run("wait 0.5");
+                }
+                Assert.All(items, item => Assert.True(item.HasBeenCollected()));
                 Assert.True(MissionManager.IsMissionGoalCompleted(TapeRun, 0));
 
                 Scenes.Board.Teleport(Scenes.DropSpot, Quaternion.identity);
                 game.Run("wait 1.5");
                 Assert.False(MissionManager.MissionActive);
                 Assert.True(MissionManager.LoadMissionCompletion(TapeRun));
+                Assert.All(items, item => Assert.False(item.gameObject.activeSelf));
             }
         }
 
@@ -145,13 +184,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MissionToggledObjectsFollowTheMissionState()
+        public void MissionToggledObjectsAndGiverMarkersFollowTheMissionState()
         {
             using (var game = InLevel())
             {
                 GameObject cones = Toggled("Lesson Cones"), shelf = Toggled("Tape Shelf");
                 Assert.False(cones.activeSelf);
                 Assert.False(shelf.activeSelf);
+                Assert.Equal((true, false), Markers(Lesson));
 
                 AcceptAtGiver(game);
                 Assert.True(MissionManager.MissionCutsceneActive);
@@ -161,6 +201,7 @@ namespace Game.Tests
                 game.Run("press Ollie", "wait 2");
                 Assert.True(MissionManager.LoadMissionCompletion(Lesson));
                 Assert.False(cones.activeSelf);
+                Assert.Equal((false, true), Markers(TapeRun));
 
                 game.Run("console SkipMission tape_run");
                 Assert.True(shelf.activeSelf);

@@ -1,7 +1,6 @@
 using I2.Loc;
 using Skatebirb;
 using Skatebirb.Managers;
-using Skatebirb.Menus;
 using Skatebirb.Util;
 using TMPro;
 using UnityEngine;
@@ -128,9 +127,7 @@ namespace Host
 
             GameObject[] snacks = { Build.Object("Snack Pizza", objects), Build.Object("Snack Chips", objects), Build.Object("Snack Seeds", objects) };
             Build.Object("Snacks", objects).AddComponent<EnableOneAtRandom>().Set("enableSet", snacks);
-
-            GameObject bedroomPoster = Build.Object("Bedroom Poster", objects);
-            Build.Object("Bedroom Only", objects).AddComponent<EnableForSpecificLevel>().Set("enableThis", bedroomPoster).enableForLevel = Levels[0];
+            // EnableForSpecificLevel is the loading screen's (it follows the scene being loaded).
         }
 
         /// <summary>

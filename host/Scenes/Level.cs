@@ -24,7 +24,7 @@ namespace Host
     public static partial class Scenes
     {
         public const string RugGap = "Rug Gap";
-        public const int BoardLayer = 8, SkateZonesLayer = 9, WheelsLayer = 10, BirbLayer = 11;
+        public const int BoardLayer = 8, SkateZonesLayer = 9, BirbLayer = 10;
 
         /// <summary>
         /// What the level's parts share besides Board: the mission manager (no missions of its
@@ -45,12 +45,8 @@ namespace Host
         {
             Layers.Define(BoardLayer, "Skateboard");
             Layers.Define(SkateZonesLayer, "Skate Zones");
-            Layers.Define(WheelsLayer, "Skateboard Wheels");
             Layers.Define(BirbLayer, "Birb");
-            Physics.IgnoreLayerCollision(BoardLayer, WheelsLayer);
-            Physics.IgnoreLayerCollision(WheelsLayer, WheelsLayer);
             Physics.IgnoreLayerCollision(BoardLayer, BirbLayer);
-            Physics.IgnoreLayerCollision(WheelsLayer, BirbLayer);
 
             GameObject world = Build.Object("World");
             BoxCollider floor = Build.Component<BoxCollider>("Floor", world);
@@ -192,7 +188,7 @@ namespace Host
         static ApplyAnisotropicFriction RiderWheel(string name, GameObject deck, ApplyMovement movement, float side, float along, bool rear)
         {
             GameObject wheel = Build.Object(name, deck);
-            wheel.layer = WheelsLayer;
+            wheel.layer = BoardLayer;
             wheel.transform.localPosition = new Vector3(side, 0.03f, along);
             Rigidbody body = wheel.AddComponent<Rigidbody>();
             body.mass = 0.25f;
@@ -201,7 +197,7 @@ namespace Host
             return wheel.AddComponent<ApplyAnisotropicFriction>()
                 .Set("ourMovement", movement)
                 .Set("frictionDirection", Vector3.right)
-                .Set("friction", 0f)
+                .Set("friction", 0.25f)
                 .Set("rearWheel", rear);
         }
 

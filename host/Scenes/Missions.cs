@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using I2.Loc;
-using MiveNix;
 using PixelCrushers.DialogueSystem;
 using Skatebirb.Gameplay;
 using Skatebirb.Managers;
@@ -17,15 +16,17 @@ namespace Host
 {
     /// <summary>
     /// The level's missions: two givers ahead of the rider's start, the first ("ollie lesson",
-    /// an ollie, with a short intro and success cutscene) opening the second ("tape run", fetch a
-    /// tape and drop it in a zone against the clock); the objects they switch, the objective
+    /// an ollie, with a short intro and success cutscene) opening the second ("tape run", pick up
+    /// a tape, its case and a sticker, then reach a zone against the clock); the objects they
+    /// switch, the objective
     /// arrow, and the offer, active mission and celebration windows.
     /// </summary>
     public static partial class Scenes
     {
         public const string OllieLesson = "ollie lesson", TapeRun = "tape run";
         public static readonly Vector3 GiverSpot = new Vector3(0f, 0f, 9f);
-        public static readonly Vector3 TapeSpot = new Vector3(6f, 0f, 16f), DropSpot = new Vector3(-6f, 0f, 16f);
+        public static readonly Vector3 TapeSpot = new Vector3(6f, 0f, 16f), CaseSpot = new Vector3(6f, 0f, 22f),
+            StickerSpot = new Vector3(-6f, 0f, 22f), DropSpot = new Vector3(-6f, 0f, 16f);
         public const float TapeRunTime = 20f;
 
         static partial void LevelMissions(string scene)
@@ -48,12 +49,16 @@ namespace Host
             GameObject sign = Build.Object("Lesson Sign", root);
             sign.transform.position = GiverSpot + new Vector3(0f, 0f, 2f);
 
-            SkateCollectible tape = Collectible(root, TapeSpot + new Vector3(0f, 0.5f, 0f));
-            PlayerTrigger dropZone = Build.Object("Tape Drop Zone", root).AddComponent<PlayerTrigger>();
-            dropZone.transform.position = DropSpot + new Vector3(0f, 0.5f, 0f);
-            BoxCollider dropBox = dropZone.gameObject.AddComponent<BoxCollider>();
-            dropBox.isTrigger = true;
-            dropBox.size = new Vector3(3f, 0.9f, 3f);
+            // the tape is picked up by its own trigger; the case waits for the player in its zone;
+            // the sticker is given by a separate trigger
+            SkateCollectible tape = Collectible<SkateCollectible>("Tape", root, TapeSpot, true);
+            SkateCollectibleExtendable tapeCase = Collectible<SkateCollectibleExtendable>("Tape Case", root, CaseSpot, false);
+            tapeCase.Set("ourTrigger", Zone("Case Pickup", tapeCase.gameObject, CaseSpot, 1f));
+            SkateCollectible sticker = Collectible<SkateCollectible>("Sticker", root, StickerSpot, false);
+            Build.Component<TriggeredSkateCollectible>("Sticker Giver", sticker.gameObject)
+                .Set("ourTrigger", Zone("Sticker Pickup", sticker.gameObject, StickerSpot, 1f))
+                .Set("ourCollectible", sticker);
+            PlayerTrigger dropZone = Zone("Tape Drop Zone", root, DropSpot, 3f);
 
             Toggled("Lesson Cones", root, OllieLesson, false, false, true, false);
             Toggled("Tape Shelf", root, TapeRun, true, true, true, true);
@@ -74,7 +79,7 @@ namespace Host
                     missionName = TapeRun, timeLimit = TapeRunTime, doInOrder = true, enabledDuringMission = new GameObject[0],
                     goals = new[]
                     {
-                        new MissionGoalDef { goalType = MissionGoalTypes.CollectItem, collectionItems = new[] { tape } },
+                        new MissionGoalDef { goalType = MissionGoalTypes.CollectItem, collectionItems = new[] { tape, tapeCase, sticker } },
                         new MissionGoalDef { goalType = MissionGoalTypes.TouchThis, playerDetector = new[] { dropZone } },
                     },
                 },
@@ -125,19 +130,36 @@ namespace Host
             return director;
         }
 
-        static SkateCollectible Collectible(GameObject root, Vector3 position)
+        static T Collectible<T>(string name, GameObject root, Vector3 position, bool ownTrigger) where T : SkateCollectible
         {
-            GameObject made = Build.Object("Tape", root);
-            made.transform.position = position;
-            BoxCollider box = made.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(1f, 0.9f, 1f);
-            return made.AddComponent<SkateCollectible>()
-                .Set("ourCollider", box)
-                .Set("ourUIRepresentation", new Sprite { name = "tape_icon" })
+            GameObject made = Build.Object(name, root);
+            made.transform.position = position + new Vector3(0f, 0.5f, 0f);
+            T collectible = made.AddComponent<T>();
+            if (ownTrigger)
+            {
+                BoxCollider box = made.AddComponent<BoxCollider>();
+                box.isTrigger = true;
+                box.size = new Vector3(1f, 0.9f, 1f);
+                collectible.Set("ourCollider", box);
+            }
+            return collectible
+                .Set("ourUIRepresentation", new Sprite { name = name.ToLowerInvariant() + "_icon" })
                 .Set("showIfCollected", Build.Object("Collected", made))
                 .Set("showIfNotCollected", Build.Object("Not Collected", made))
                 .Set("showIfLocked", Build.Object("Locked", made));
+        }
+
+        /// <summary>
+        /// A zone that reports the player while the player is inside it.
+        /// </summary>
+        static PlayerTrigger Zone(string name, GameObject parent, Vector3 position, float size)
+        {
+            GameObject made = Build.Object(name, parent);
+            made.transform.position = position + new Vector3(0f, 0.5f, 0f);
+            BoxCollider box = made.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(size, 0.9f, size);
+            return made.AddComponent<PlayerTrigger>();
         }
 
         static void Toggled(string name, GameObject root, string mission, bool whenCompleted, bool inCutscene, bool inMission, bool outside)

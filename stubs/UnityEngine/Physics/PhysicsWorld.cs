@@ -445,22 +445,33 @@ namespace UnityEngine.StandIn
 						if (!PhysGeometry.Penetration(sa, sb, out Vector3 n, out float depth, out Vector3 point) || depth <= 1E-5f) continue;
 						t.position += n * depth;
 						moved = true;
-						Vector3 rel = v - (rbB != null && !rbB.isKinematic ? rbB.m_Velocity : Vector3.zero);
-						// a body free to turn is stopped at the contact point, which turns it (no bounce)
+						// a body free to turn is stopped where it bears on the surface, which turns it (no bounce)
 						bool turns = (rb.constraints & RigidbodyConstraints.FreezeRotation) == 0;
-						if (turns && !sa.IsSphere) point = Bearing(sa, n);
-						Vector3 r = point - rb.worldCenterOfMass;
-						float vn = Vector3.Dot(turns ? rel + Vector3.Cross(rb.m_AngularVelocity, r) : rel, n);
-						if (vn < 0f)
+						Vector3 vB = rbB != null && !rbB.isKinematic ? rbB.m_Velocity : Vector3.zero;
+						var points = turns && !sa.IsSphere ? Bearing(sa, n) : new List<Vector3> { point };
+						float total = 0f;
+						for (int pass = 0; pass < (points.Count > 1 ? 4 : 1); pass++)
 						{
-							Vector3 rn = Vector3.Cross(r, n);
-							float k = turns ? 1f / rb.mass + Vector3.Dot(Vector3.Cross(rb.ApplyInertia(rn, false), r), n) : 1f / rb.mass;
-							float j = -vn / k;
-							v += n * (j / rb.mass);
-							if (turns) rb.m_AngularVelocity += rb.ApplyInertia(rn * j, false);
+							foreach (var at in points)
+							{
+								Vector3 r = turns ? at - rb.worldCenterOfMass : Vector3.zero;
+								float vn = Vector3.Dot(v - vB + (turns ? Vector3.Cross(rb.m_AngularVelocity, r) : Vector3.zero), n);
+								if (vn >= 0f) continue;
+								Vector3 rn = Vector3.Cross(r, n);
+								float k = 1f / rb.mass + (turns ? Vector3.Dot(Vector3.Cross(rb.ApplyInertia(rn, false), r), n) : 0f);
+								float j = -vn / k;
+								v += n * (j / rb.mass);
+								if (turns) rb.m_AngularVelocity += rb.ApplyInertia(rn * j, false);
+								total += j;
+							}
+						}
+						// lying on a face it can turn about the normal only
+						if (turns && points.Count >= 3 && total > 0f) rb.m_AngularVelocity = n * Vector3.Dot(rb.m_AngularVelocity, n);
+						if (total > 0f)
+						{
 							var key = (a.GetInstanceID(), b.GetInstanceID());
 							impulses.TryGetValue(key, out Vector3 imp);
-							impulses[key] = imp + n * j;
+							impulses[key] = imp + n * total;
 						}
 					}
 				}
@@ -469,22 +480,18 @@ namespace UnityEngine.StandIn
 			return v;
 		}
 
-		/// <summary>Where a box bears on a surface facing n: the middle of its corners within a centimetre of
-		/// the lowest one, so a box lying flat bears under its centre and a tilted one on its lowest edge.</summary>
-		static Vector3 Bearing(in PhysShape box, Vector3 n)
+		/// <summary>Where a box bears on a surface facing n: its corners within a centimetre of the lowest one.</summary>
+		static List<Vector3> Bearing(in PhysShape box, Vector3 n)
 		{
 			var corners = box.Corners();
 			float lowest = float.PositiveInfinity;
 			foreach (var c in corners) lowest = Math.Min(lowest, Vector3.Dot(c, n));
-			Vector3 sum = Vector3.zero;
-			int count = 0;
+			var bearing = new List<Vector3>();
 			foreach (var c in corners)
 			{
-				if (Vector3.Dot(c, n) > lowest + 0.01f) continue;
-				sum += c;
-				count++;
+				if (Vector3.Dot(c, n) <= lowest + 0.01f) bearing.Add(c);
 			}
-			return sum / count;
+			return bearing;
 		}
 
 		static void Receivers(Collider c, List<GameObject> into)
