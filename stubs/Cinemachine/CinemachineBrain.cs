@@ -10,7 +10,7 @@ namespace Cinemachine
 	public class CinemachineBrain : MonoBehaviour
 	{
 		/// <summary>The top-level camera shown this frame.</summary>
-		public ICinemachineCamera ActiveVirtualCamera => CinemachineCore.Instance.TopCamera;
+		[System.Obsolete("TRIM#Cinemachine/CinemachineBrain.cs|Cinemachine.CinemachineBrain.ActiveVirtualCamera#")] public ICinemachineCamera ActiveVirtualCamera => CinemachineCore.Instance.TopCamera;
 
 		private void LateUpdate()
 		{

@@ -10,7 +10,7 @@ namespace Cinemachine
 	{
 		string Name { get; }
 		GameObject VirtualCameraGameObject { get; }
-		CameraState State { get; }
+		[System.Obsolete("TRIM#Cinemachine/CinemachineCore.cs|Cinemachine.ICinemachineCamera.State#")] CameraState State { get; }
 	}
 
 	public sealed class CinemachineCore

@@ -10,8 +10,8 @@ namespace Cinemachine
 		public int m_Priority = 10;
 
 		public int Priority { get { return m_Priority; } set { m_Priority = value; } }
-		public string Name => name;
-		public GameObject VirtualCameraGameObject => this == null ? null : gameObject;
+		[System.Obsolete("TRIM#Cinemachine/CinemachineVirtualCameraBase.cs|Cinemachine.CinemachineVirtualCameraBase.Name#")] public string Name => name;
+		[System.Obsolete("TRIM#Cinemachine/CinemachineVirtualCameraBase.cs|Cinemachine.CinemachineVirtualCameraBase.VirtualCameraGameObject#")] public GameObject VirtualCameraGameObject => this == null ? null : gameObject;
 		public abstract Transform LookAt { get; set; }
 		public abstract Transform Follow { get; set; }
 
@@ -19,7 +19,7 @@ namespace Cinemachine
 		public CameraState State { get; protected set; }
 
 		/// <summary>The camera manager (state-driven camera) on the parent object, or null.</summary>
-		public ICinemachineCamera ParentCamera => ParentManager;
+		[System.Obsolete("TRIM#Cinemachine/CinemachineVirtualCameraBase.cs|Cinemachine.CinemachineVirtualCameraBase.ParentCamera#")] public ICinemachineCamera ParentCamera => ParentManager;
 
 		internal CinemachineStateDrivenCamera ParentManager
 		{

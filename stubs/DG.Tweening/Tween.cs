@@ -16,8 +16,8 @@ namespace DG.Tweening
 	public enum Ease
 	{
 		Unset,
-		Linear,
-		InQuad,
+		[System.Obsolete("TRIM#DG.Tweening/Tween.cs|DG.Tweening.Ease.Linear#")] Linear,
+		[System.Obsolete("TRIM#DG.Tweening/Tween.cs|DG.Tweening.Ease.InQuad#")] InQuad,
 		OutQuad,
 		InOutQuad
 	}

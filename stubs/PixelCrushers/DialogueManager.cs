@@ -42,7 +42,7 @@ namespace PixelCrushers.DialogueSystem
 			StartConversation(title, null, null);
 		}
 
-		public static void StartConversation(string title, Transform actor)
+		[System.Obsolete("TRIM#PixelCrushers/DialogueManager.cs|PixelCrushers.DialogueSystem.DialogueManager.StartConversation(string,Transform)#")] public static void StartConversation(string title, Transform actor)
 		{
 			StartConversation(title, actor, null);
 		}
@@ -114,7 +114,7 @@ namespace PixelCrushers.DialogueSystem
 
 		public virtual bool isPlaying => typing;
 
-		public virtual void StartTyping(string text)
+		[System.Obsolete("TRIM#PixelCrushers/DialogueManager.cs|PixelCrushers.DialogueSystem.AbstractTypewriterEffect.StartTyping(string)#")] public virtual void StartTyping(string text)
 		{
 			typing = !string.IsNullOrEmpty(text);
 		}

@@ -20,11 +20,11 @@ namespace PixelCrushers.DialogueSystem
 			public Result(object value) { this.value = value; }
 			public bool isNil => value == null;
 			public string asString => value == null ? string.Empty : Convert.ToString(value, CultureInfo.InvariantCulture);
-			public bool asBool => value is bool b ? b : (value is string s && string.Equals(s, "true", StringComparison.OrdinalIgnoreCase));
-			public float asFloat => value == null ? 0f : TryNumber(value, out var d) ? (float)d : 0f;
-			public int asInt => value == null ? 0 : TryNumber(value, out var d) ? (int)d : 0;
+			[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.Result.asBool#")] public bool asBool => value is bool b ? b : (value is string s && string.Equals(s, "true", StringComparison.OrdinalIgnoreCase));
+			[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.Result.asFloat#")] public float asFloat => value == null ? 0f : TryNumber(value, out var d) ? (float)d : 0f;
+			[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.Result.asInt#")] public int asInt => value == null ? 0 : TryNumber(value, out var d) ? (int)d : 0;
 
-			private static bool TryNumber(object v, out double d)
+			[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.Result.TryNumber(object,double)#")] private static bool TryNumber(object v, out double d)
 			{
 				if (v is string s) return double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d);
 				try { d = Convert.ToDouble(v, CultureInfo.InvariantCulture); return true; } catch { d = 0; return false; }
@@ -60,7 +60,7 @@ namespace PixelCrushers.DialogueSystem
 			if (functionName != null) functions.Remove(functionName);
 		}
 
-		public static bool IsFunctionRegistered(string functionName)
+		[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.IsFunctionRegistered(string)#")] public static bool IsFunctionRegistered(string functionName)
 		{
 			return functionName != null && functions.ContainsKey(functionName);
 		}
@@ -168,7 +168,7 @@ namespace PixelCrushers.DialogueSystem
 			return new Lua.Result(v);
 		}
 
-		public static bool DoesVariableExist(string variable)
+		[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.DialogueLua.DoesVariableExist(string)#")] public static bool DoesVariableExist(string variable)
 		{
 			return variable != null && Lua.variables.ContainsKey(variable);
 		}

@@ -31,7 +31,7 @@ namespace UnityEngine
 			if ((current.s0 | current.s1 | current.s2 | current.s3) == 0) current.s3 = 1;
 		}
 
-		public static State state { get => current; set => current = value; }
+		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.state#")] public static State state { get => current; set => current = value; }
 
 		static uint NextUInt()
 		{
@@ -55,7 +55,7 @@ namespace UnityEngine
 			return minInclusive;
 		}
 
-		public static Vector3 onUnitSphere
+		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.onUnitSphere#")] public static Vector3 onUnitSphere
 		{
 			get
 			{
@@ -65,8 +65,8 @@ namespace UnityEngine
 				return new Vector3(r * (float)Math.Cos(t), r * (float)Math.Sin(t), z);
 			}
 		}
-		public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
-		public static Vector2 insideUnitCircle
+		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.insideUnitSphere#")] public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
+		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.insideUnitCircle#")] public static Vector2 insideUnitCircle
 		{
 			get
 			{
@@ -75,8 +75,8 @@ namespace UnityEngine
 				return new Vector2(r * (float)Math.Cos(t), r * (float)Math.Sin(t));
 			}
 		}
-		public static Quaternion rotation => rotationUniform;
-		public static Quaternion rotationUniform
+		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.rotation#")] public static Quaternion rotation => rotationUniform;
+		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.rotationUniform#")] public static Quaternion rotationUniform
 		{
 			get
 			{
@@ -85,8 +85,8 @@ namespace UnityEngine
 				return new Quaternion(a * (float)Math.Sin(u2), a * (float)Math.Cos(u2), b * (float)Math.Sin(u3), b * (float)Math.Cos(u3));
 			}
 		}
-		public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-		public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
+		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.ColorHSV()#")] public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
+		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.ColorHSV(float,float,float,float,float,float,float,float)#")] public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
 		{
 			Color c = Color.HSVToRGB(Mathf.Lerp(hueMin, hueMax, value), Mathf.Lerp(saturationMin, saturationMax, value), Mathf.Lerp(valueMin, valueMax, value), true);
 			c.a = Mathf.Lerp(alphaMin, alphaMax, value);
