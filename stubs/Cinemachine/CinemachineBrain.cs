@@ -9,9 +9,6 @@ namespace Cinemachine
 {
 	public class CinemachineBrain : MonoBehaviour
 	{
-		/// <summary>The top-level camera shown this frame.</summary>
-		[System.Obsolete("TRIM#Cinemachine/CinemachineBrain.cs|Cinemachine.CinemachineBrain.ActiveVirtualCamera#")] public ICinemachineCamera ActiveVirtualCamera => CinemachineCore.Instance.TopCamera;
-
 		private void LateUpdate()
 		{
 			float dt = Time.deltaTime;

@@ -10,7 +10,6 @@ namespace Cinemachine
 	{
 		string Name { get; }
 		GameObject VirtualCameraGameObject { get; }
-		[System.Obsolete("TRIM#Cinemachine/CinemachineCore.cs|Cinemachine.ICinemachineCamera.State#")] CameraState State { get; }
 	}
 
 	public sealed class CinemachineCore

@@ -10,16 +10,13 @@ namespace Cinemachine
 		public int m_Priority = 10;
 
 		public int Priority { get { return m_Priority; } set { m_Priority = value; } }
-		[System.Obsolete("TRIM#Cinemachine/CinemachineVirtualCameraBase.cs|Cinemachine.CinemachineVirtualCameraBase.Name#")] public string Name => name;
-		[System.Obsolete("TRIM#Cinemachine/CinemachineVirtualCameraBase.cs|Cinemachine.CinemachineVirtualCameraBase.VirtualCameraGameObject#")] public GameObject VirtualCameraGameObject => this == null ? null : gameObject;
+		public string Name => name;
+		public GameObject VirtualCameraGameObject => this == null ? null : gameObject;
 		public abstract Transform LookAt { get; set; }
 		public abstract Transform Follow { get; set; }
 
 		/// <summary>The result of the last pipeline run.</summary>
 		public CameraState State { get; protected set; }
-
-		/// <summary>The camera manager (state-driven camera) on the parent object, or null.</summary>
-		[System.Obsolete("TRIM#Cinemachine/CinemachineVirtualCameraBase.cs|Cinemachine.CinemachineVirtualCameraBase.ParentCamera#")] public ICinemachineCamera ParentCamera => ParentManager;
 
 		internal CinemachineStateDrivenCamera ParentManager
 		{

@@ -16,8 +16,8 @@ namespace DG.Tweening
 	public enum Ease
 	{
 		Unset,
-		[System.Obsolete("TRIM#DG.Tweening/Tween.cs|DG.Tweening.Ease.Linear#")] Linear,
-		[System.Obsolete("TRIM#DG.Tweening/Tween.cs|DG.Tweening.Ease.InQuad#")] InQuad,
+		Linear,
+		InQuad,
 		OutQuad,
 		InOutQuad
 	}

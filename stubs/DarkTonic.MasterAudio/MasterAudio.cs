@@ -50,9 +50,6 @@ namespace DarkTonic.MasterAudio
 			}
 		}
 
-		/// <summary>Every group name played so far, in order (the stand-in's record of sounds).</summary>
-		[System.Obsolete("TRIM#DarkTonic.MasterAudio/MasterAudio.cs|DarkTonic.MasterAudio.MasterAudio.SoundsPlayed#")] public static IReadOnlyList<string> SoundsPlayed => soundsPlayed;
-
 		#region Sound groups and buses
 		/// <summary>Puts a sound group on a bus; a group never routed plays on no bus.</summary>
 		public static void RouteGroupToBus(string sType, string busName)

@@ -10,7 +10,7 @@ namespace DarkTonic.MasterAudio
 	public class PlaylistController : MonoBehaviour
 	{
 		/// <summary>Ready: nothing played since the controller was made or its playlist changed.</summary>
-		public enum PlaylistStates { [System.Obsolete("TRIM#DarkTonic.MasterAudio/PlaylistController.cs|DarkTonic.MasterAudio.PlaylistController.PlaylistStates.NotInScene#")] NotInScene, Ready, Stopped, Playing, Paused, [System.Obsolete("TRIM#DarkTonic.MasterAudio/PlaylistController.cs|DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Crossfading#")] Crossfading }
+		public enum PlaylistStates { Ready, Stopped, Playing, Paused }
 
 		public delegate void SongChangedEventHandler(string newSongName, MusicSetting song);
 

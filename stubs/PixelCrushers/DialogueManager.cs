@@ -42,11 +42,6 @@ namespace PixelCrushers.DialogueSystem
 			StartConversation(title, null, null);
 		}
 
-		[System.Obsolete("TRIM#PixelCrushers/DialogueManager.cs|PixelCrushers.DialogueSystem.DialogueManager.StartConversation(string,Transform)#")] public static void StartConversation(string title, Transform actor)
-		{
-			StartConversation(title, actor, null);
-		}
-
 		public static void StartConversation(string title, Transform actor, Transform conversant)
 		{
 			if (string.IsNullOrEmpty(title))
@@ -113,11 +108,6 @@ namespace PixelCrushers.DialogueSystem
 		protected bool typing;
 
 		public virtual bool isPlaying => typing;
-
-		[System.Obsolete("TRIM#PixelCrushers/DialogueManager.cs|PixelCrushers.DialogueSystem.AbstractTypewriterEffect.StartTyping(string)#")] public virtual void StartTyping(string text)
-		{
-			typing = !string.IsNullOrEmpty(text);
-		}
 
 		/// <summary>Finishes typing at once.</summary>
 		public virtual void Stop()

@@ -20,15 +20,6 @@ namespace PixelCrushers.DialogueSystem
 			public Result(object value) { this.value = value; }
 			public bool isNil => value == null;
 			public string asString => value == null ? string.Empty : Convert.ToString(value, CultureInfo.InvariantCulture);
-			[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.Result.asBool#")] public bool asBool => value is bool b ? b : (value is string s && string.Equals(s, "true", StringComparison.OrdinalIgnoreCase));
-			[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.Result.asFloat#")] public float asFloat => value == null ? 0f : TryNumber(value, out var d) ? (float)d : 0f;
-			[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.Result.asInt#")] public int asInt => value == null ? 0 : TryNumber(value, out var d) ? (int)d : 0;
-
-			[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.Result.TryNumber(object,double)#")] private static bool TryNumber(object v, out double d)
-			{
-				if (v is string s) return double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d);
-				try { d = Convert.ToDouble(v, CultureInfo.InvariantCulture); return true; } catch { d = 0; return false; }
-			}
 		}
 
 		private struct Registered
@@ -58,11 +49,6 @@ namespace PixelCrushers.DialogueSystem
 		public static void UnregisterFunction(string functionName)
 		{
 			if (functionName != null) functions.Remove(functionName);
-		}
-
-		[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.Lua.IsFunctionRegistered(string)#")] public static bool IsFunctionRegistered(string functionName)
-		{
-			return functionName != null && functions.ContainsKey(functionName);
 		}
 
 		/// <summary>Runs a call statement such as <c>SpawnVideoTapeSet("Park")</c> (an optional
@@ -166,11 +152,6 @@ namespace PixelCrushers.DialogueSystem
 			object v = null;
 			if (variable != null) Lua.variables.TryGetValue(variable, out v);
 			return new Lua.Result(v);
-		}
-
-		[System.Obsolete("TRIM#PixelCrushers/Lua.cs|PixelCrushers.DialogueSystem.DialogueLua.DoesVariableExist(string)#")] public static bool DoesVariableExist(string variable)
-		{
-			return variable != null && Lua.variables.ContainsKey(variable);
 		}
 	}
 

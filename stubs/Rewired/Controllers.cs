@@ -11,7 +11,7 @@ namespace Rewired
 		Keyboard,
 		Mouse,
 		Joystick,
-		[System.Obsolete("TRIM#Rewired/Controllers.cs|Rewired.ControllerType.Custom#")] Custom
+		Custom
 	}
 
 	public abstract class Controller
@@ -19,7 +19,7 @@ namespace Rewired
 		readonly string baseName;
 		internal readonly IControllerTemplate[] templates;
 
-		[System.Obsolete("TRIM#Rewired/Controllers.cs|Rewired.Controller..ctor(int,string,ControllerType,IControllerTemplate[])#")] internal Controller(int id, string name, ControllerType type, params IControllerTemplate[] templates)
+		internal Controller(int id, string name, ControllerType type, params IControllerTemplate[] templates)
 		{
 			this.id = id;
 			baseName = name;
@@ -27,7 +27,7 @@ namespace Rewired
 			this.templates = templates;
 		}
 
-		[System.Obsolete("TRIM#Rewired/Controllers.cs|Rewired.Controller.id#")] public int id { get; private set; }
+		public int id { get; private set; }
 		public ControllerType type { get; private set; }
 
 		/// <summary>The gamepad's name is the one the host gave (StandInDevices.GamepadName).</summary>
@@ -55,7 +55,7 @@ namespace Rewired
 
 	public class CustomController : Controller
 	{
-		[System.Obsolete("TRIM#Rewired/Controllers.cs|Rewired.CustomController..ctor(int,string)#")] internal CustomController(int id, string name) : base(id, name, ControllerType.Custom) { }
+		internal CustomController(int id, string name) : base(id, name, ControllerType.Custom) { }
 	}
 
 	/// <summary>What an element map points at, for asking a controller template about it.</summary>
@@ -76,7 +76,7 @@ namespace Rewired
 
 	public struct ControllerTemplateElementTarget
 	{
-		[System.Obsolete("TRIM#Rewired/Controllers.cs|Rewired.ControllerTemplateElementTarget..ctor(string)#")] internal ControllerTemplateElementTarget(string descriptiveName) { this.descriptiveName = descriptiveName; }
+		internal ControllerTemplateElementTarget(string descriptiveName) { this.descriptiveName = descriptiveName; }
 
 		public string descriptiveName { get; private set; }
 	}
@@ -90,7 +90,7 @@ namespace Rewired
 	/// <summary>The gamepad template: each gamepad element is the template element of the same name.</summary>
 	internal sealed class GamepadTemplate : IControllerTemplate
 	{
-		[System.Obsolete("TRIM#Rewired/Controllers.cs|Rewired.GamepadTemplate.GetElementTargets(ControllerElementTarget,IList<ControllerTemplateElementTarget>)#")] public int GetElementTargets(ControllerElementTarget target, IList<ControllerTemplateElementTarget> results)
+		public int GetElementTargets(ControllerElementTarget target, IList<ControllerTemplateElementTarget> results)
 		{
 			if (target.controllerType != ControllerType.Joystick || string.IsNullOrEmpty(target.elementIdentifierName) || results == null)
 				return 0;

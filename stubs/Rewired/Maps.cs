@@ -38,7 +38,7 @@ namespace Rewired
 
 	public sealed class RuleSet
 	{
-		[System.Obsolete("TRIM#Rewired/Maps.cs|Rewired.RuleSet..ctor(string,bool)#")] internal RuleSet(string tag, bool enabled) { this.tag = tag; this.enabled = enabled; }
+		internal RuleSet(string tag, bool enabled) { this.tag = tag; this.enabled = enabled; }
 
 		public string tag { get; private set; }
 		public bool enabled { get; set; }
@@ -48,7 +48,7 @@ namespace Rewired
 	{
 		readonly Player player;
 
-		[System.Obsolete("TRIM#Rewired/Maps.cs|Rewired.LayoutManager..ctor(Player)#")] internal LayoutManager(Player player)
+		internal LayoutManager(Player player)
 		{
 			this.player = player;
 			ruleSets = new List<RuleSet> { new RuleSet("Default", true), new RuleSet(InputActions.SwapConfirmCancelTag, false) };

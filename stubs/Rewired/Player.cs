@@ -113,7 +113,7 @@ namespace Rewired
 			{
 				readonly Player player;
 
-				[System.Obsolete("TRIM#Rewired/Player.cs|Rewired.Player.ControllerHelper.MapHelper..ctor(Player)#")] internal MapHelper(Player player)
+				internal MapHelper(Player player)
 				{
 					this.player = player;
 					layoutManager = new LayoutManager(player);

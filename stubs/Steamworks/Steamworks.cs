@@ -6,9 +6,6 @@ namespace Steamworks
 {
 	public static class SteamClient
 	{
-		/// <summary>Always false: the client never starts.</summary>
-		[System.Obsolete("TRIM#Steamworks/Steamworks.cs|Steamworks.SteamClient.IsValid#")] public static bool IsValid { get { return false; } }
-
 		/// <summary>Logs and throws, as it does when Steam is not running.</summary>
 		public static void Init(uint appid, bool asyncCallbacks = true)
 		{

@@ -26,7 +26,4 @@ namespace TMPro
 
 	/// <summary>TextMesh Pro text on a UI canvas.</summary>
 	public class TextMeshProUGUI : TMP_Text { }
-
-	/// <summary>TextMesh Pro text in the world.</summary>
-	public class TextMeshPro : TMP_Text { }
 }

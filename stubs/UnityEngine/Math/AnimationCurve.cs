@@ -22,7 +22,6 @@ namespace UnityEngine
 	{
 		readonly List<Keyframe> m_Keys = new List<Keyframe>();
 
-		[System.Obsolete("TRIM#UnityEngine/Math/AnimationCurve.cs|UnityEngine.AnimationCurve..ctor()#")] public AnimationCurve() { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
 		public Keyframe[] keys
@@ -35,27 +34,6 @@ namespace UnityEngine
 				m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
 			}
 		}
-		[System.Obsolete("TRIM#UnityEngine/Math/AnimationCurve.cs|UnityEngine.AnimationCurve.length#")] public int length => m_Keys.Count;
-		[System.Obsolete("TRIM#UnityEngine/Math/AnimationCurve.cs|UnityEngine.AnimationCurve.this(int)#")] public Keyframe this[int index] => m_Keys[index];
-
-		[System.Obsolete("TRIM#UnityEngine/Math/AnimationCurve.cs|UnityEngine.AnimationCurve.AddKey(float,float)#")] public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-		[System.Obsolete("TRIM#UnityEngine/Math/AnimationCurve.cs|UnityEngine.AnimationCurve.AddKey(Keyframe)#")] public int AddKey(Keyframe key)
-		{
-			for (int i = 0; i < m_Keys.Count; i++)
-			{
-				if (m_Keys[i].time == key.time) return -1;
-				if (m_Keys[i].time > key.time) { m_Keys.Insert(i, key); return i; }
-			}
-			m_Keys.Add(key);
-			return m_Keys.Count - 1;
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/AnimationCurve.cs|UnityEngine.AnimationCurve.MoveKey(int,Keyframe)#")] public int MoveKey(int index, Keyframe key)
-		{
-			m_Keys.RemoveAt(index);
-			int i = AddKey(key);
-			return i;
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/AnimationCurve.cs|UnityEngine.AnimationCurve.RemoveKey(int)#")] public void RemoveKey(int index) => m_Keys.RemoveAt(index);
 
 		public float Evaluate(float time)
 		{
@@ -81,12 +59,6 @@ namespace UnityEngine
 			float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
 		}
-		[System.Obsolete("TRIM#UnityEngine/Math/AnimationCurve.cs|UnityEngine.AnimationCurve.EaseInOut(float,float,float,float)#")] public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/AnimationCurve.cs|UnityEngine.AnimationCurve.Constant(float,float,float)#")] public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
 
 		public bool Equals(AnimationCurve other)
 		{

@@ -12,14 +12,6 @@ namespace UnityEngine
 		public float m02, m12, m22, m32;
 		public float m03, m13, m23, m33;
 
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4..ctor(Vector4,Vector4,Vector4,Vector4)#")] public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-		{
-			m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
-			m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
-			m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
-			m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
-		}
-
 		public float this[int row, int column]
 		{
 			get => this[row + column * 4];
@@ -55,11 +47,6 @@ namespace UnityEngine
 		public static Matrix4x4 zero => new Matrix4x4();
 		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
 
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.GetColumn(int)#")] public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.GetRow(int)#")] public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.SetColumn(int,Vector4)#")] public void SetColumn(int index, Vector4 column) { this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w; }
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.SetRow(int,Vector4)#")] public void SetRow(int index, Vector4 row) { this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w; }
-
 		public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
 		{
 			Matrix4x4 r = new Matrix4x4();
@@ -73,24 +60,6 @@ namespace UnityEngine
 			return r;
 		}
 
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.op*(Matrix4x4,Vector4)#")] public static Vector4 operator *(Matrix4x4 lhs, Vector4 v) => new Vector4(
-			lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w,
-			lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
-			lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
-			lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
-
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.op==(Matrix4x4,Matrix4x4)#")] public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) => lhs.Equals(rhs);
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.op!=(Matrix4x4,Matrix4x4)#")] public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) => !lhs.Equals(rhs);
-
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.MultiplyPoint(Vector3)#")] public Vector3 MultiplyPoint(Vector3 point)
-		{
-			float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-			float y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-			float z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-			float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-			w = 1f / w;
-			return new Vector3(x * w, y * w, z * w);
-		}
 		public Vector3 MultiplyPoint3x4(Vector3 point) => new Vector3(
 			m00 * point.x + m01 * point.y + m02 * point.z + m03,
 			m10 * point.x + m11 * point.y + m12 * point.z + m13,
@@ -100,8 +69,6 @@ namespace UnityEngine
 			m10 * vector.x + m11 * vector.y + m12 * vector.z,
 			m20 * vector.x + m21 * vector.y + m22 * vector.z);
 
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.Translate(Vector3)#")] public static Matrix4x4 Translate(Vector3 vector) { Matrix4x4 m = identity; m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z; return m; }
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.Scale(Vector3)#")] public static Matrix4x4 Scale(Vector3 vector) { Matrix4x4 m = identity; m.m00 = vector.x; m.m11 = vector.y; m.m22 = vector.z; return m; }
 		public static Matrix4x4 Rotate(Quaternion q)
 		{
 			Matrix4x4 m = identity;
@@ -119,36 +86,6 @@ namespace UnityEngine
 			m.m02 *= s.z; m.m12 *= s.z; m.m22 *= s.z;
 			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
 			return m;
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.SetTRS(Vector3,Quaternion,Vector3)#")] public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.transpose#")] public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 r = new Matrix4x4();
-				for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) r[i, j] = this[j, i];
-				return r;
-			}
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.Transpose(Matrix4x4)#")] public static Matrix4x4 Transpose(Matrix4x4 m) => m.transpose;
-
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.isIdentity#")] public bool isIdentity => this == identity;
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.lossyScale#")] public Vector3 lossyScale => new Vector3(((Vector3)GetColumn(0)).magnitude, ((Vector3)GetColumn(1)).magnitude, ((Vector3)GetColumn(2)).magnitude);
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.rotation#")] public Quaternion rotation
-		{
-			get
-			{
-				Vector3 f = GetColumn(2), u = GetColumn(1);
-				return Quaternion.LookRotation(f, u);
-			}
-		}
-
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.determinant#")] public float determinant => Determinant(this);
-		[System.Obsolete("TRIM#UnityEngine/Math/Matrix4x4.cs|UnityEngine.Matrix4x4.Determinant(Matrix4x4)#")] public static float Determinant(Matrix4x4 m)
-		{
-			Inverse(m, out float det);
-			return det;
 		}
 
 		public Matrix4x4 inverse => Inverse(this);

@@ -16,15 +16,7 @@ namespace UnityEngine
 
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.this(int)#")] public float this[int index]
-		{
-			get { switch (index) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
-			set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
-		}
-
 		public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
-
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.Set(float,float,float,float)#")] public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
 
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs) => new Quaternion(
 			lhs.w * rhs.x + lhs.x * rhs.w + lhs.y * rhs.z - lhs.z * rhs.y,
@@ -45,8 +37,6 @@ namespace UnityEngine
 		}
 
 		static bool IsEqualUsingDot(float dot) => dot > 1f - kEpsilon;
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.op==(Quaternion,Quaternion)#")] public static bool operator ==(Quaternion lhs, Quaternion rhs) => IsEqualUsingDot(Dot(lhs, rhs));
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.op!=(Quaternion,Quaternion)#")] public static bool operator !=(Quaternion lhs, Quaternion rhs) => !(lhs == rhs);
 
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		public static float Angle(Quaternion a, Quaternion b)
@@ -62,15 +52,6 @@ namespace UnityEngine
 			float half = angle * Mathf.Deg2Rad * 0.5f;
 			float s = (float)Math.Sin(half);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-		}
-
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.ToAngleAxis(float,Vector3)#")] public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-			axis = s > 1E-4f ? new Vector3(q.x / s, q.y / s, q.z / s) : Vector3.right;
 		}
 
 		public static Quaternion Euler(float x, float y, float z)
@@ -171,8 +152,6 @@ namespace UnityEngine
 			return FromBasis(r, u, f);
 		}
 		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.SetLookRotation(Vector3)#")] public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.SetLookRotation(Vector3,Vector3)#")] public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
 
 		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
 		{
@@ -189,7 +168,6 @@ namespace UnityEngine
 			Vector3 c = Vector3.Cross(a, b);
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
 		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.SetFromToRotation(Vector3,Vector3)#")] public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
 
 		public static Quaternion Inverse(Quaternion rotation)
 		{
@@ -204,10 +182,7 @@ namespace UnityEngine
 			if (mag < Mathf.Epsilon) return identity;
 			return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
 		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.Normalize()#")] public void Normalize() { this = Normalize(this); }
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.normalized#")] public Quaternion normalized => Normalize(this);
 
-		[System.Obsolete("TRIM#UnityEngine/Math/Quaternion.cs|UnityEngine.Quaternion.Lerp(Quaternion,Quaternion,float)#")] public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
 		{
 			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);

@@ -31,8 +31,6 @@ namespace UnityEngine
 			if ((current.s0 | current.s1 | current.s2 | current.s3) == 0) current.s3 = 1;
 		}
 
-		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.state#")] public static State state { get => current; set => current = value; }
-
 		static uint NextUInt()
 		{
 			uint t = current.s0 ^ (current.s0 << 11);
@@ -53,44 +51,6 @@ namespace UnityEngine
 			if (minInclusive < maxExclusive) return (int)(minInclusive + (long)(NextUInt() % (uint)((long)maxExclusive - minInclusive)));
 			if (minInclusive > maxExclusive) return (int)(minInclusive - (long)(NextUInt() % (uint)((long)minInclusive - maxExclusive)));
 			return minInclusive;
-		}
-
-		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.onUnitSphere#")] public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float z = Range(-1f, 1f);
-				float t = Range(0f, Mathf.PI * 2f);
-				float r = (float)Math.Sqrt(Math.Max(0f, 1f - z * z));
-				return new Vector3(r * (float)Math.Cos(t), r * (float)Math.Sin(t), z);
-			}
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.insideUnitSphere#")] public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
-		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.insideUnitCircle#")] public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float t = Range(0f, Mathf.PI * 2f);
-				float r = (float)Math.Sqrt(value);
-				return new Vector2(r * (float)Math.Cos(t), r * (float)Math.Sin(t));
-			}
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.rotation#")] public static Quaternion rotation => rotationUniform;
-		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.rotationUniform#")] public static Quaternion rotationUniform
-		{
-			get
-			{
-				float u1 = value, u2 = Range(0f, Mathf.PI * 2f), u3 = Range(0f, Mathf.PI * 2f);
-				float a = (float)Math.Sqrt(1f - u1), b = (float)Math.Sqrt(u1);
-				return new Quaternion(a * (float)Math.Sin(u2), a * (float)Math.Cos(u2), b * (float)Math.Sin(u3), b * (float)Math.Cos(u3));
-			}
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.ColorHSV()#")] public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-		[System.Obsolete("TRIM#UnityEngine/Math/Random.cs|UnityEngine.Random.ColorHSV(float,float,float,float,float,float,float,float)#")] public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
-		{
-			Color c = Color.HSVToRGB(Mathf.Lerp(hueMin, hueMax, value), Mathf.Lerp(saturationMin, saturationMax, value), Mathf.Lerp(valueMin, valueMax, value), true);
-			c.a = Mathf.Lerp(alphaMin, alphaMax, value);
-			return c;
 		}
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public float z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3..ctor(float,float)#")] public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
 		public float this[int index]
 		{
@@ -29,16 +28,11 @@ namespace UnityEngine
 		public static Vector3 left => new Vector3(-1f, 0f, 0f);
 		public static Vector3 right => new Vector3(1f, 0f, 0f);
 		public static Vector3 forward => new Vector3(0f, 0f, 1f);
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.back#")] public static Vector3 back => new Vector3(0f, 0f, -1f);
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.positiveInfinity#")] public static Vector3 positiveInfinity => new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.negativeInfinity#")] public static Vector3 negativeInfinity => new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
 
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.Set(float,float,float)#")] public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public Vector3 normalized => Normalize(this);
 		public void Normalize() { this = Normalize(this); }
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.Scale(Vector3)#")] public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
 
 		public static Vector3 Normalize(Vector3 value)
 		{
@@ -46,7 +40,6 @@ namespace UnityEngine
 			return mag > kEpsilon ? value / mag : zero;
 		}
 		public static float Magnitude(Vector3 v) => (float)Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.SqrMagnitude(Vector3)#")] public static float SqrMagnitude(Vector3 v) => v.x * v.x + v.y * v.y + v.z * v.z;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -62,37 +55,18 @@ namespace UnityEngine
 			if (dist == 0f || (maxDistanceDelta >= 0f && dist <= maxDistanceDelta)) return target;
 			return current + d / dist * maxDistanceDelta;
 		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.ClampMagnitude(Vector3,float)#")] public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-		{
-			float sq = vector.sqrMagnitude;
-			if (sq > maxLength * maxLength) return vector / (float)Math.Sqrt(sq) * maxLength;
-			return vector;
-		}
 		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
 		{
 			float sq = Dot(onNormal, onNormal);
 			if (sq < Mathf.Epsilon) return zero;
 			return onNormal * (Dot(vector, onNormal) / sq);
 		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.ProjectOnPlane(Vector3,Vector3)#")] public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-		{
-			float sq = Dot(planeNormal, planeNormal);
-			if (sq < Mathf.Epsilon) return vector;
-			return vector - planeNormal * (Dot(vector, planeNormal) / sq);
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.Reflect(Vector3,Vector3)#")] public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) => -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
 		public static float Angle(Vector3 from, Vector3 to)
 		{
 			float denom = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
 			if (denom < kEpsilonNormalSqrt) return 0f;
 			float dot = Mathf.Clamp(Dot(from, to) / denom, -1f, 1f);
 			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.SignedAngle(Vector3,Vector3,Vector3)#")] public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-		{
-			float angle = Angle(from, to);
-			float s = Dot(axis, Cross(from, to));
-			return s < 0f ? -angle : angle;
 		}
 		public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
 		{
@@ -111,37 +85,6 @@ namespace UnityEngine
 			Quaternion q = Quaternion.AngleAxis(maxRadiansDelta * Mathf.Rad2Deg, axis.normalized);
 			return (q * a).normalized * newMag;
 		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.Slerp(Vector3,Vector3,float)#")] public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.SlerpUnclamped(Vector3,Vector3,float)#")] public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-		{
-			float am = a.magnitude, bm = b.magnitude;
-			if (am < kEpsilon || bm < kEpsilon) return LerpUnclamped(a, b, t);
-			Vector3 an = a / am, bn = b / bm;
-			float angle = Angle(an, bn);
-			Vector3 axis = Cross(an, bn);
-			if (axis.sqrMagnitude < 1E-12f) { if (Dot(an, bn) > 0f) return LerpUnclamped(a, b, t); axis = Cross(an, Math.Abs(an.x) < 0.9f ? right : up); }
-			return (Quaternion.AngleAxis(angle * t, axis.normalized) * an) * Mathf.LerpUnclamped(am, bm, t);
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.SmoothDamp(Vector3,Vector3,Vector3,float,float,float)#")] public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			float vx = currentVelocity.x, vy = currentVelocity.y, vz = currentVelocity.z;
-			// Clamp the whole vector's change by maxSpeed, then damp each axis.
-			Vector3 change = current - target;
-			float maxChange = maxSpeed * Math.Max(0.0001f, smoothTime);
-			Vector3 clampedTarget = current - ClampMagnitude(change, maxChange);
-			float rx = Mathf.SmoothDamp(current.x, clampedTarget.x, ref vx, smoothTime, float.PositiveInfinity, deltaTime);
-			float ry = Mathf.SmoothDamp(current.y, clampedTarget.y, ref vy, smoothTime, float.PositiveInfinity, deltaTime);
-			float rz = Mathf.SmoothDamp(current.z, clampedTarget.z, ref vz, smoothTime, float.PositiveInfinity, deltaTime);
-			currentVelocity = new Vector3(vx, vy, vz);
-			return new Vector3(rx, ry, rz);
-		}
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.SmoothDamp(Vector3,Vector3,Vector3,float,float)#")] public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed) => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.SmoothDamp(Vector3,Vector3,Vector3,float)#")] public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime) => SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.OrthoNormalize(Vector3,Vector3)#")] public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent)
-		{
-			normal = normal.normalized;
-			tangent = ProjectOnPlane(tangent, normal).normalized;
-		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -155,14 +98,11 @@ namespace UnityEngine
 			return dx * dx + dy * dy + dz * dz < kEpsilon * kEpsilon;
 		}
 		public static bool operator !=(Vector3 lhs, Vector3 rhs) => !(lhs == rhs);
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.convimplicit:Vector2(Vector3)#")] public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.convimplicit:Vector3(Vector2)#")] public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
 		public override bool Equals(object other) => other is Vector3 v && Equals(v);
 		public bool Equals(Vector3 other) => x == other.x && y == other.y && z == other.z;
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 		public override string ToString() => ToString("F2", CultureInfo.InvariantCulture);
-		[System.Obsolete("TRIM#UnityEngine/Math/Vector3.cs|UnityEngine.Vector3.ToString(string)#")] public string ToString(string format) => ToString(format, CultureInfo.InvariantCulture);
 		public string ToString(string format, IFormatProvider formatProvider)
 		{
 			if (string.IsNullOrEmpty(format)) format = "F2";
