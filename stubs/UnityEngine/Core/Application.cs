@@ -6,9 +6,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16, Switch = 32 }
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Russian = 30, Spanish = 34, Chinese = 6, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Application
     {
@@ -19,22 +17,8 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isFocused => true;
-        public static bool isBatchMode => true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
-        public static bool runInBackground { get; set; } = true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static string version => "1.0";
-        public static string unityVersion => "2019.4.0f1";
-        public static string productName => "Game";
-        public static string companyName => "";
-        public static string identifier => "";
         public static int targetFrameRate { get; set; } = -1;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-        public static string dataPath => AppContext.BaseDirectory;
 
         /// <summary>The folder GAME_DATA_PATH names, else ~/.local/share/skategame; created when missing.</summary>
         public static string persistentDataPath
@@ -58,10 +42,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(p);
                 return p;
             }
-        }
-        public static string temporaryCachePath
-        {
-            get { var p = Path.Combine(Path.GetTempPath(), "skategame-cache"); Directory.CreateDirectory(p); return p; }
         }
 
         static bool s_Quitting;

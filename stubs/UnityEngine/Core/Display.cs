@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Screen, Resolution, QualitySettings and Cursor keep
 // what is set on them and hand it back; nothing is drawn.
-using System;
 
 namespace UnityEngine
 {
@@ -11,9 +10,6 @@ namespace UnityEngine
         public int refreshRate { get; set; }
         public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
-
-    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public static class Screen
     {
@@ -26,39 +22,27 @@ namespace UnityEngine
         };
         static int s_Width, s_Height, s_Refresh;
         static bool s_FullScreen;
-        static FullScreenMode s_Mode;
         static Screen() { Reset(); }
 
         public static int width => s_Width;
         public static int height => s_Height;
-        public static float dpi => 96f;
         public static Resolution[] resolutions => (Resolution[])s_Resolutions.Clone();
         public static Resolution currentResolution => new Resolution { width = s_Width, height = s_Height, refreshRate = s_Refresh };
         public static bool fullScreen
         {
             get => s_FullScreen;
-            set { s_FullScreen = value; s_Mode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
+            set { s_FullScreen = value; }
         }
-        public static FullScreenMode fullScreenMode { get => s_Mode; set { s_Mode = value; s_FullScreen = value != FullScreenMode.Windowed; } }
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static Rect safeArea => new Rect(0, 0, s_Width, s_Height);
 
-        public static void SetResolution(int width, int height, bool fullscreen) => SetResolution(width, height, fullscreen, 0);
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
         {
             s_Width = width; s_Height = height;
             if (preferredRefreshRate > 0) s_Refresh = preferredRefreshRate;
             fullScreen = fullscreen;
         }
-        public static void SetResolution(int width, int height, FullScreenMode mode, int preferredRefreshRate = 0)
-        {
-            SetResolution(width, height, mode != FullScreenMode.Windowed, preferredRefreshRate);
-            s_Mode = mode;
-        }
         internal static void Reset()
         {
-            s_Width = 1920; s_Height = 1080; s_Refresh = 60; s_FullScreen = true; s_Mode = FullScreenMode.FullScreenWindow;
+            s_Width = 1920; s_Height = 1080; s_Refresh = 60; s_FullScreen = true;
         }
     }
 
@@ -74,8 +58,6 @@ namespace UnityEngine
             if (index < 0 || index >= s_Names.Length) { Debug.LogWarning("SetQualityLevel: no quality level " + index); return; }
             s_Level = index;
         }
-        public static void IncreaseLevel(bool applyExpensiveChanges = false) { if (s_Level < s_Names.Length - 1) s_Level++; }
-        public static void DecreaseLevel(bool applyExpensiveChanges = false) { if (s_Level > 0) s_Level--; }
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }
         public static float shadowDistance { get; set; } = 150f;
@@ -84,7 +66,7 @@ namespace UnityEngine
         internal static void Reset() { s_Level = 2; vSyncCount = 1; antiAliasing = 0; shadowDistance = 150f; lodBias = 1f; masterTextureLimit = 0; }
     }
 
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum CursorLockMode { None = 0, Locked = 1 }
 
     public static class Cursor
     {

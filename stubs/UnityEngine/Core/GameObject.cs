@@ -17,10 +17,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Engine.NewObjectIsAsset) { }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool asset)
         {
             m_Name = name ?? "";
@@ -61,7 +57,6 @@ namespace UnityEngine
             m_ActiveSelf = value;
             Engine.RefreshHierarchy(this);
         }
-        [Obsolete] public bool active { get => activeSelf; set => SetActive(value); }
 
         // ---- components ----
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -73,28 +68,15 @@ namespace UnityEngine
             foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
         public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
         public void GetComponents<T>(List<T> results)
         {
             results.Clear();
             foreach (var c in m_Components) if (!c.m_Destroyed && c is T t) results.Add(t);
         }
-        public Component[] GetComponents(Type type)
-        {
-            var l = new List<Component>();
-            foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) l.Add(c);
-            return l.ToArray();
-        }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             foreach (var go in Engine.Walk(this, includeInactive))
@@ -106,24 +88,15 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
             foreach (var go in Engine.Walk(this, includeInactive))
                 foreach (var c in go.m_Components) if (!c.m_Destroyed && c is T t) results.Add(t);
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var l = new List<Component>();
-            foreach (var go in Engine.Walk(this, includeInactive))
-                foreach (var c in go.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) l.Add(c);
-            return l.ToArray();
-        }
 
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
             for (var t = m_Transform; t != null; t = t.m_Parent)
@@ -134,43 +107,13 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var l = new List<T>();
-            for (var t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-                foreach (var c in t.m_GameObject.m_Components) if (!c.m_Destroyed && c is T x) l.Add(x);
-            }
-            return l.ToArray();
-        }
 
         // ---- messages ----
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (var go in Engine.Walk(this, false)) any |= Messages.Send(go, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (var t = m_Transform; t != null; t = t.m_Parent) any |= Messages.Send(t.m_GameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
 
         // ---- finding ----
@@ -195,18 +138,6 @@ namespace UnityEngine
             foreach (var go in Engine.SceneObjects())
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var go in Engine.SceneObjects()) if (go.tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (var go in Engine.SceneObjects()) if (go.tag == tag && go.activeInHierarchy) l.Add(go);
-            return l.ToArray();
         }
 
         internal override void OnEngineDestroy() { m_Destroyed = true; }

@@ -1,39 +1,14 @@
 // Stand-in for the Unity engine (UnityEngine): Input reads the host's keyboard through
 // StandIn.InputDevice; there is no mouse or touch.
-using System;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
     public static class Input
     {
-        public static bool GetKey(KeyCode key) => InputDevice.KeyHeld(key);
         public static bool GetKeyDown(KeyCode key) => InputDevice.KeyDown(key);
-        public static bool GetKeyUp(KeyCode key) => InputDevice.KeyUp(key);
-        public static bool GetKey(string name) => TryKey(name, out var k) && GetKey(k);
-        public static bool GetKeyDown(string name) => TryKey(name, out var k) && GetKeyDown(k);
-        public static bool GetKeyUp(string name) => TryKey(name, out var k) && GetKeyUp(k);
-        static bool TryKey(string name, out KeyCode k) => Enum.TryParse(name?.Replace(" ", ""), true, out k);
 
         public static string inputString => InputDevice.s_InputString;
-        public static bool anyKey => InputDevice.AnyKeyHeld();
-        public static bool anyKeyDown => InputDevice.AnyKeyDown();
-
-        public static bool GetButton(string buttonName) => InputDevice.GetButton(buttonName);
-        public static bool GetButtonDown(string buttonName) => InputDevice.GetButtonDown(buttonName);
-        public static bool GetButtonUp(string buttonName) => InputDevice.GetButtonUp(buttonName);
-        public static float GetAxis(string axisName) => InputDevice.GetAxis(axisName);
-        public static float GetAxisRaw(string axisName) => InputDevice.GetAxis(axisName);
-
-        public static Vector3 mousePosition => Vector3.zero;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static bool mousePresent => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static int touchCount => 0;
-        public static string[] GetJoystickNames() => new string[0];
-        public static void ResetInputAxes() { }
     }
 
     public enum KeyCode

@@ -39,13 +39,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
-        }
-        public static void DestroyObject(Object obj) => Destroy(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             if (IsNull(target)) return;
@@ -57,20 +50,11 @@ namespace UnityEngine
 
         // ---- instantiation ----
         public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Instantiate(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, true, position, rotation);
 
         // ---- finding ----
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
         public static Object FindObjectOfType(Type type, bool includeInactive)
         {
             foreach (var o in Engine.FindObjects(type, includeInactive)) return o;
@@ -83,7 +67,6 @@ namespace UnityEngine
             foreach (var o in Engine.FindObjects(typeof(T), includeInactive)) list.Add((T)o);
             return list.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
             var list = new List<Object>(Engine.FindObjects(type, includeInactive));

@@ -16,13 +16,9 @@ namespace UnityEngine
         public static float unscaledTime => (float)s_Realtime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float realtimeSinceStartup => (float)s_Realtime;
-        public static double realtimeSinceStartupAsDouble => s_Realtime;
-        public static double timeAsDouble => s_Time;
         public static float smoothDeltaTime => s_DeltaTime;
         public static float fixedTime => (float)s_FixedTime;
-        public static float fixedUnscaledTime => (float)s_FixedTime;
         public static float fixedDeltaTime { get => s_FixedDeltaTime; set => s_FixedDeltaTime = Math.Max(0.0001f, value); }
-        public static float fixedUnscaledDeltaTime => s_FixedDeltaTime;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeSinceLevelLoad => (float)(s_Time - s_LevelLoadTime);
         public static float timeScale
@@ -31,8 +27,6 @@ namespace UnityEngine
             set { if (value < 0f) { Debug.LogError("Time.timeScale is out of range. Needs to be between 0 and 100."); return; } s_TimeScale = value; }
         }
         public static int frameCount => s_FrameCount;
-        public static bool inFixedTimeStep => s_InFixedStep;
-        public static int captureFramerate { get; set; }
 
         internal static void Advance(float frameTime)
         {

@@ -62,50 +62,16 @@ namespace UnityEngine
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-        public void GetPositionAndRotation(out Vector3 position, out Quaternion rotation) { position = this.position; rotation = this.rotation; }
-
         public Vector3 TransformPoint(Vector3 position) => localToWorldMatrix.MultiplyPoint3x4(position);
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 position) => worldToLocalMatrix.MultiplyPoint3x4(position);
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
-        public Vector3 TransformVector(Vector3 vector) => localToWorldMatrix.MultiplyVector(vector);
         public Vector3 InverseTransformVector(Vector3 vector) => worldToLocalMatrix.MultiplyVector(vector);
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
-
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
             if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var d = worldPosition - position;
-            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
         }
 
         // ---- hierarchy ----
@@ -137,7 +103,6 @@ namespace UnityEngine
             hasChanged = true;
             Engine.OnParentChanged(this);
         }
-        public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOfRef(this) : Engine.RootIndex(m_GameObject);
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) { Engine.SetRootIndex(m_GameObject, index); return; }
@@ -147,7 +112,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
         public bool IsChildOf(Transform parent)
         {
             for (var t = this; t != null; t = t.m_Parent) if (t == parent) return true;
@@ -168,7 +132,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
     }
 
@@ -189,11 +152,6 @@ namespace UnityEngine
             get => new Vector2(localPosition.x, localPosition.y);
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Vector3 anchoredPosition3D
-        {
-            get => localPosition;
-            set => localPosition = value;
-        }
         /// <summary>The size: sizeDelta plus the part of the parent's size spanned by the anchors.</summary>
         public Rect rect
         {
@@ -206,29 +164,5 @@ namespace UnityEngine
                 return new Rect(-m_Pivot.x * w, -m_Pivot.y * h, w, h);
             }
         }
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot);
-            set { var d = value - offsetMin; m_SizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot); }
-        }
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot);
-            set { var d = value - offsetMax; m_SizeDelta += d; anchoredPosition += Vector2.Scale(d, m_Pivot); }
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var r = rect;
-            if (axis == Axis.Horizontal) m_SizeDelta.x += size - r.width; else m_SizeDelta.y += size - r.height;
-        }
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            var r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-        }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): what a coroutine can yield - Coroutine, WaitForSeconds,
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil/WaitWhile and AsyncOperation.
+// WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate and AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,14 +12,11 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
-        internal IEnumerator m_Root;
         internal object m_Wait;
         internal int m_Phase, m_Frame;
         internal double m_Until;
         internal bool m_Done;
-        internal string m_MethodName;
         internal Coroutine() { }
-        internal IEnumerator Root { get { if (m_Root == null) foreach (var e in m_Stack) m_Root = e; return m_Root; } }
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -57,20 +54,6 @@ namespace UnityEngine
         public override void Reset() { m_WaitUntil = -1; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     /// <summary>A background operation (scene load, web request); yield it to wait until it is done.</summary>
     public class AsyncOperation : YieldInstruction
     {
@@ -80,13 +63,7 @@ namespace UnityEngine
 
         public bool isDone => m_IsDone;
         public float progress => m_Progress;
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) value?.Invoke(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
         internal void Complete()
         {
             m_Progress = 1f;

@@ -3,9 +3,7 @@ namespace UnityEngine.EventSystems
 {
 	public abstract class AbstractEventData
 	{
-		protected bool m_Used;
-		public virtual void Use() { m_Used = true; }
-		public virtual bool used { get { return m_Used; } }
+		public virtual void Use() { }
 	}
 
 	public class BaseEventData : AbstractEventData
@@ -30,8 +28,6 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-		public InputButton button { get; set; }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 }

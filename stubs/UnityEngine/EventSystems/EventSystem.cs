@@ -54,8 +54,6 @@ namespace UnityEngine.EventSystems
 		private MoveDirection m_HeldDir = MoveDirection.None;
 		private float m_NextRepeatTime;
 
-		public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
-		public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
 		public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
 		public bool alreadySelecting { get { return m_SelectionGuard; } }
 

@@ -11,22 +11,14 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         internal byte[] m_Data;
-        public byte[] data => m_Data;
-        public string text => m_Data == null ? null : System.Text.Encoding.UTF8.GetString(m_Data);
         public bool isDone { get; internal set; }
         public virtual void Dispose() { }
     }
-    public class DownloadHandlerBuffer : DownloadHandler { }
 
     public sealed class DownloadHandlerAudioClip : DownloadHandler
     {
         internal AudioClip m_Clip;
-        internal readonly string m_Uri;
-        internal readonly AudioType m_Type;
-        public DownloadHandlerAudioClip(string url, AudioType audioType) { m_Uri = url; m_Type = audioType; }
-        public bool streamAudio { get; set; }
-        public bool compressed { get; set; }
-        public AudioClip audioClip => m_Clip;
+        public DownloadHandlerAudioClip(string url, AudioType audioType) { }
         public static AudioClip GetContent(UnityWebRequest www)
         {
             var h = www?.downloadHandler as DownloadHandlerAudioClip;
@@ -59,7 +51,6 @@ namespace UnityEngine.Networking
                     {
                         int bytes = Math.Min(size, d.Length - pos - 8);
                         int frames = bytes / (channels * bits / 8);
-                        clip.m_Channels = channels; clip.m_Frequency = rate; clip.m_Samples = frames;
                         clip.m_Length = (float)frames / rate;
                         return;
                     }
@@ -77,7 +68,6 @@ namespace UnityEngine.Networking
                     if (d[p] == 'O' && d[p + 1] == 'g' && d[p + 2] == 'g' && d[p + 3] == 'S') { granule = BitConverter.ToInt64(d, p + 6); break; }
                 if (rate > 0 && granule > 0)
                 {
-                    clip.m_Channels = channels; clip.m_Frequency = rate; clip.m_Samples = (int)granule;
                     clip.m_Length = (float)((double)granule / rate);
                 }
             }
@@ -102,32 +92,21 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
+        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3 }
         public const string kHttpVerbGET = "GET";
 
         public string url { get; set; }
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public int timeout { get; set; }
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isDone { get; private set; }
-        public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
         public Result result { get; private set; } = Result.InProgress;
-        public float downloadProgress => isDone ? 1f : 0f;
-        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
 
         public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, object uploadHandler) { this.url = url; this.method = method; this.downloadHandler = downloadHandler; }
-
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
-        public void SetRequestHeader(string name, string value) { }
-        public string GetResponseHeader(string name) => null;
-        public void Abort() { }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

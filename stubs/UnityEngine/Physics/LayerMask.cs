@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): LayerMask and the layer-name table (Unity's built-in names plus the
 // ones the host defines with UnityEngine.StandIn.Layers.Define).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -10,12 +9,9 @@ namespace UnityEngine
 	{
 		int m_Mask;
 
-		public int value { get => m_Mask; set => m_Mask = value; }
-
 		public static implicit operator int(LayerMask mask) => mask.m_Mask;
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
-		public static string LayerToName(int layer) => StandIn.Layers.Name(layer);
 		public static int NameToLayer(string layerName) => StandIn.Layers.Index(layerName);
 
 		/// <summary>Mask with the bits of the named layers; unknown names add nothing.</summary>
@@ -58,7 +54,6 @@ namespace UnityEngine.StandIn
 			s_Names[layer] = string.IsNullOrEmpty(name) ? null : name;
 		}
 
-		internal static string Name(int layer) => layer >= 0 && layer < 32 ? (s_Names[layer] ?? "") : "";
 		internal static int Index(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return -1;

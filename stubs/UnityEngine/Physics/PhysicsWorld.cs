@@ -14,7 +14,6 @@ namespace UnityEngine.StandIn
 		internal static Vector3 s_Gravity = DefaultGravity;
 		internal static bool s_QueriesHitTriggers = true;
 		internal static bool s_AutoSimulation = true;
-		internal static float s_DefaultContactOffset = 0.01f;
 
 		static readonly List<Collider> s_Colliders = new List<Collider>();
 		static readonly List<Rigidbody> s_Bodies = new List<Rigidbody>();
@@ -42,8 +41,6 @@ namespace UnityEngine.StandIn
 			Engine.OnReset += Reset;
 		}
 
-		internal static void Touch() { }
-
 		static void Reset()
 		{
 			s_Colliders.Clear();
@@ -56,7 +53,6 @@ namespace UnityEngine.StandIn
 			s_Gravity = DefaultGravity;
 			s_QueriesHitTriggers = true;
 			s_AutoSimulation = true;
-			s_DefaultContactOffset = 0.01f;
 		}
 
 		// ------------------------------------------------------------ registry
@@ -87,18 +83,6 @@ namespace UnityEngine.StandIn
 			foreach (var c in s_Colliders)
 				if (Live(c) && (!solidOnly || !c.isTrigger) && AttachedBody(c) == rb) l.Add(c);
 			return l;
-		}
-
-		internal static Bounds BodyBounds(Rigidbody rb)
-		{
-			bool any = false;
-			Bounds b = new Bounds(rb.transform.position, Vector3.zero);
-			foreach (var c in BodyColliders(rb, false))
-			{
-				if (!any) { b = c.WorldShape().Bounds; any = true; }
-				else b.Encapsulate(c.WorldShape().Bounds);
-			}
-			return b;
 		}
 
 		/// <summary>Local centre of the body's solid colliders (zero without any).</summary>
@@ -146,19 +130,12 @@ namespace UnityEngine.StandIn
 			int x = a.GetInstanceID(), y = b.GetInstanceID();
 			return x < y ? (x, y) : (y, x);
 		}
-		internal static void IgnoreCollision(Collider a, Collider b, bool ignore)
-		{
-			if (a == null || b == null) return;
-			if (ignore) s_IgnoredPairs.Add(Key(a, b)); else s_IgnoredPairs.Remove(Key(a, b));
-		}
-		internal static bool GetIgnoreCollision(Collider a, Collider b) => a != null && b != null && s_IgnoredPairs.Contains(Key(a, b));
 		internal static void IgnoreLayerCollision(int l1, int l2, bool ignore)
 		{
 			if (l1 < 0 || l1 > 31 || l2 < 0 || l2 > 31) throw new ArgumentException("layer numbers must be between 0 and 31");
 			if (ignore) { s_LayerIgnore[l1] |= 1 << l2; s_LayerIgnore[l2] |= 1 << l1; }
 			else { s_LayerIgnore[l1] &= ~(1 << l2); s_LayerIgnore[l2] &= ~(1 << l1); }
 		}
-		internal static bool GetIgnoreLayerCollision(int l1, int l2) => l1 >= 0 && l1 < 32 && l2 >= 0 && l2 < 32 && (s_LayerIgnore[l1] & (1 << l2)) != 0;
 		static bool Ignored(Collider a, Collider b)
 			=> (s_LayerIgnore[a.gameObject.layer & 31] & (1 << (b.gameObject.layer & 31))) != 0 || (s_IgnoredPairs.Count > 0 && s_IgnoredPairs.Contains(Key(a, b)));
 
@@ -216,16 +193,6 @@ namespace UnityEngine.StandIn
 				if (firstOnly && found.Count > 0) break;
 			}
 			return found;
-		}
-
-		/// <summary>A capsule as a row of spheres along its segment.</summary>
-		internal static PhysShape[] CapsuleSpheres(Vector3 p0, Vector3 p1, float radius)
-		{
-			float len = (p1 - p0).magnitude;
-			int n = radius > 0f ? Mathf.Clamp((int)Math.Ceiling(len / (radius * 0.5f)) + 1, 2, 32) : 2;
-			var r = new PhysShape[n];
-			for (int i = 0; i < n; i++) r[i] = PhysShape.Sphere(Vector3.Lerp(p0, p1, i / (float)(n - 1)), radius);
-			return r;
 		}
 
 		// ------------------------------------------------------------ the step

@@ -33,17 +33,8 @@ namespace UnityEngine
 		public RigidbodyInterpolation interpolation { get => m_Interpolate; set => m_Interpolate = value; }
 		public CollisionDetectionMode collisionDetectionMode { get => m_CollisionDetection; set => m_CollisionDetection = value; }
 		public RigidbodyConstraints constraints { get => m_Constraints; set => m_Constraints = value; }
-		public bool freezeRotation
-		{
-			get => (m_Constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
-			set => m_Constraints = value ? m_Constraints | RigidbodyConstraints.FreezeRotation : m_Constraints & ~RigidbodyConstraints.FreezeRotation;
-		}
 		public bool detectCollisions { get; set; } = true;
 		public float maxAngularVelocity { get; set; } = 7f;
-		public float maxDepenetrationVelocity { get; set; } = 1E+32f;
-		public float sleepThreshold { get; set; } = 0.005f;
-		public int solverIterations { get; set; } = 6;
-		public int solverVelocityIterations { get; set; } = 1;
 
 		public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
 		public Vector3 angularVelocity { get => m_AngularVelocity; set { m_AngularVelocity = value; m_Sleeping = false; } }
@@ -58,7 +49,6 @@ namespace UnityEngine
 			get => m_CenterOfMassSet ? m_CenterOfMass : PhysicsWorld.ColliderCenter(this);
 			set { m_CenterOfMass = value; m_CenterOfMassSet = true; }
 		}
-		public void ResetCenterOfMass() => m_CenterOfMassSet = false;
 		public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
 		/// <summary>Diagonal inertia in local axes: as set, or a solid box the size of the body's colliders.</summary>
@@ -68,11 +58,8 @@ namespace UnityEngine
 			set { m_Inertia = value; m_InertiaSet = true; }
 		}
 		public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
-		public void ResetInertiaTensor() => m_InertiaSet = false;
 
 		public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-		public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z), ForceMode.Force);
-		public void AddForce(float x, float y, float z, ForceMode mode) => AddForce(new Vector3(x, y, z), mode);
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (m_IsKinematic || IsBad(force)) return;
@@ -86,12 +73,9 @@ namespace UnityEngine
 			m_Sleeping = false;
 		}
 		public void AddRelativeForce(Vector3 force) => AddForce(transform.TransformDirection(force), ForceMode.Force);
-		public void AddRelativeForce(Vector3 force, ForceMode mode) => AddForce(transform.TransformDirection(force), mode);
-		public void AddRelativeForce(float x, float y, float z) => AddRelativeForce(new Vector3(x, y, z));
 
 		/// <summary>Torques are kept as world angular momentum (Force/Impulse) or angular velocity (Acceleration/VelocityChange) until the step.</summary>
 		public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
-		public void AddTorque(float x, float y, float z) => AddTorque(new Vector3(x, y, z), ForceMode.Force);
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
 			if (m_IsKinematic || IsBad(torque)) return;
@@ -106,8 +90,6 @@ namespace UnityEngine
 			m_Sleeping = false;
 		}
 		public void AddRelativeTorque(Vector3 torque) => AddTorque(transform.TransformDirection(torque), ForceMode.Force);
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode) => AddTorque(transform.TransformDirection(torque), mode);
-		public void AddRelativeTorque(float x, float y, float z) => AddRelativeTorque(new Vector3(x, y, z));
 
 		public void AddForceAtPosition(Vector3 force, Vector3 position) => AddForceAtPosition(force, position, ForceMode.Force);
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
@@ -115,29 +97,13 @@ namespace UnityEngine
 			AddForce(force, mode);
 			AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
 		}
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-		{
-			Vector3 c = worldCenterOfMass;
-			Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
-			Vector3 d = c - from;
-			float dist = d.magnitude;
-			if (explosionRadius > 0f && dist > explosionRadius) return;
-			float scale = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-			AddForce((dist > 1E-6f ? d / dist : Vector3.up) * explosionForce * scale, mode);
-		}
 
 		public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
-		public Vector3 GetRelativePointVelocity(Vector3 relativePoint) => GetPointVelocity(transform.TransformPoint(relativePoint));
-		public Vector3 ClosestPointOnBounds(Vector3 position) => PhysicsWorld.BodyBounds(this).ClosestPoint(position);
 
 		/// <summary>Moves the body there at the next physics step.</summary>
 		public void MovePosition(Vector3 position) { m_MovePosition = position; m_HasMovePosition = true; m_Sleeping = false; }
 		/// <summary>Turns the body to that rotation at the next physics step.</summary>
 		public void MoveRotation(Quaternion rot) { m_MoveRotation = rot; m_HasMoveRotation = true; m_Sleeping = false; }
-
-		public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }
-		public void WakeUp() => m_Sleeping = false;
-		public bool IsSleeping() => m_Sleeping;
 
 		/// <summary>World angular momentum to angular velocity (or back when inverse), through the local inertia.</summary>
 		internal Vector3 ApplyInertia(Vector3 v, bool inverse)

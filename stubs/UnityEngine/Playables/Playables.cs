@@ -8,23 +8,12 @@ using UnityEngine.Timeline;
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState { Paused = 0, Playing = 1, Delayed = 2 }
+    public enum PlayState { Paused = 0, Playing = 1 }
     public enum DirectorWrapMode { Hold = 0, Loop = 1, None = 2 }
-    public enum DirectorUpdateMode { DSPClock = 0, GameTime = 1, UnscaledGameTime = 2, Manual = 3 }
-    public enum DataStreamType { Animation = 0, Audio = 1, Texture = 2, None = 3 }
+    public enum DirectorUpdateMode { DSPClock = 0, GameTime = 1, Manual = 3 }
 
     public interface IExposedPropertyTable
     {
-        void SetReferenceValue(PropertyName id, Object value);
-        Object GetReferenceValue(PropertyName id, out bool idValid);
-        void ClearReferenceValue(PropertyName id);
-    }
-    public struct PropertyName
-    {
-        readonly string m_Name;
-        public PropertyName(string name) { m_Name = name; }
-        public override string ToString() => m_Name ?? "";
-        public static implicit operator PropertyName(string name) => new PropertyName(name);
     }
 
     public interface IPlayable { PlayableHandle GetHandle(); }
@@ -53,7 +42,6 @@ namespace UnityEngine.Playables
         internal readonly List<PlayableNode> inputs = new List<PlayableNode>();
         internal readonly List<float> weights = new List<float>();
         internal double time, duration = double.MaxValue, speed = 1;
-        internal PlayState state = PlayState.Playing;
         internal bool destroyed;
     }
     internal sealed class GraphData
@@ -67,26 +55,13 @@ namespace UnityEngine.Playables
     public struct PlayableHandle
     {
         internal PlayableNode m_Node;
-        public static PlayableHandle Null => default;
-        public bool IsValid() => m_Node != null && !m_Node.destroyed;
     }
 
     public struct FrameData
     {
-        public enum EvaluationType { Evaluate = 0, Playback = 1 }
         internal float m_DeltaTime, m_Weight, m_EffectiveWeight;
         internal ulong m_FrameId;
         internal PlayState m_PlayState;
-        public ulong frameId => m_FrameId;
-        public float deltaTime => m_DeltaTime;
-        public float weight => m_Weight;
-        public float effectiveWeight => m_EffectiveWeight;
-        public float effectiveSpeed => 1f;
-        public EvaluationType evaluationType => EvaluationType.Playback;
-        public bool seekOccurred => false;
-        public bool timeLooped => false;
-        public bool timeHeld => false;
-        public PlayState effectivePlayState => m_PlayState;
     }
 
     public struct Playable : IPlayable, IEquatable<Playable>
@@ -96,8 +71,6 @@ namespace UnityEngine.Playables
         public static Playable Null => default;
         public static Playable Create(PlayableGraph graph, int inputCount = 0) => new Playable(graph.NewNode(null, inputCount));
         public PlayableHandle GetHandle() => new PlayableHandle { m_Node = m_Node };
-        public bool IsPlayableOfType<T>() where T : struct, IPlayable => typeof(T) == typeof(Playable) || (m_Node?.behaviour != null && typeof(T).IsGenericType && typeof(T).GetGenericArguments()[0].IsInstanceOfType(m_Node.behaviour));
-        public Type GetPlayableType() => m_Node?.behaviour?.GetType();
         public bool Equals(Playable other) => m_Node == other.m_Node;
         public override bool Equals(object o) => o is Playable p && Equals(p);
         public override int GetHashCode() => m_Node?.GetHashCode() ?? 0;
@@ -107,7 +80,6 @@ namespace UnityEngine.Playables
     {
         internal PlayableNode m_Node;
         internal ScriptPlayable(PlayableNode node) { m_Node = node; }
-        public static ScriptPlayable<T> Null => default;
         public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0) => Create(graph, new T(), inputCount);
         public static ScriptPlayable<T> Create(PlayableGraph graph, T template, int inputCount = 0)
         {
@@ -129,15 +101,9 @@ namespace UnityEngine.Playables
         public bool Equals(ScriptPlayable<T> other) => m_Node == other.m_Node;
     }
 
-    public struct PlayableOutput
-    {
-        public static PlayableOutput Null => default;
-    }
-
     public struct PlayableGraph
     {
         internal GraphData m_Data;
-        public static PlayableGraph Create() => Create(null);
         public static PlayableGraph Create(string name) => new PlayableGraph { m_Data = new GraphData { name = name } };
         internal PlayableNode NewNode(object behaviour, int inputCount)
         {
@@ -149,17 +115,7 @@ namespace UnityEngine.Playables
         public IExposedPropertyTable GetResolver() => m_Data?.resolver;
         public void SetResolver(IExposedPropertyTable resolver) { if (m_Data != null) m_Data.resolver = resolver; }
         public bool IsValid() => m_Data != null && !m_Data.destroyed;
-        public bool IsPlaying() => m_Data != null && m_Data.playing;
-        public bool IsDone() => false;
-        public string GetEditorName() => m_Data?.name;
-        public int GetPlayableCount() => m_Data?.nodes.Count ?? 0;
-        public int GetRootPlayableCount() => GetPlayableCount() > 0 ? 1 : 0;
-        public Playable GetRootPlayable(int index) => m_Data != null && m_Data.nodes.Count > 0 ? new Playable(m_Data.nodes[m_Data.nodes.Count - 1]) : Playable.Null;
-        public void SetTimeUpdateMode(DirectorUpdateMode value) { }
         public void Play() { if (m_Data != null) m_Data.playing = true; }
-        public void Stop() { if (m_Data != null) m_Data.playing = false; }
-        public void Evaluate() { }
-        public void Evaluate(float deltaTime) { }
         public void Destroy()
         {
             if (m_Data == null) return;
@@ -174,12 +130,6 @@ namespace UnityEngine.Playables
             d.inputs[destinationInputPort] = s;
             return true;
         }
-        public void Disconnect<U>(U input, int inputPort) where U : struct, IPlayable
-        {
-            var d = input.GetHandle().m_Node;
-            if (d != null && inputPort < d.inputs.Count) d.inputs[inputPort] = null;
-        }
-        public void DestroyPlayable<U>(U playable) where U : struct, IPlayable { var n = playable.GetHandle().m_Node; if (n != null) n.destroyed = true; }
     }
 
     public static class PlayableExtensions
@@ -187,7 +137,6 @@ namespace UnityEngine.Playables
         static PlayableNode N<U>(U p) where U : struct, IPlayable => p.GetHandle().m_Node;
         public static bool IsNull<U>(this U playable) where U : struct, IPlayable => N(playable) == null || N(playable).destroyed;
         public static bool IsValid<U>(this U playable) where U : struct, IPlayable => !IsNull(playable);
-        public static void Destroy<U>(this U playable) where U : struct, IPlayable { var n = N(playable); if (n != null) n.destroyed = true; }
         public static PlayableGraph GetGraph<U>(this U playable) where U : struct, IPlayable => new PlayableGraph { m_Data = N(playable)?.graph };
         public static int GetInputCount<U>(this U playable) where U : struct, IPlayable => N(playable)?.inputs.Count ?? 0;
         public static void SetInputCount<U>(this U playable, int value) where U : struct, IPlayable
@@ -211,30 +160,8 @@ namespace UnityEngine.Playables
             var n = N(playable);
             if (n != null && inputIndex >= 0 && inputIndex < n.weights.Count) n.weights[inputIndex] = weight;
         }
-        public static int GetOutputCount<U>(this U playable) where U : struct, IPlayable => 1;
-        public static double GetTime<U>(this U playable) where U : struct, IPlayable => N(playable)?.time ?? 0;
         public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable { var n = N(playable); if (n != null) n.time = value; }
-        public static double GetDuration<U>(this U playable) where U : struct, IPlayable => N(playable)?.duration ?? 0;
         public static void SetDuration<U>(this U playable, double value) where U : struct, IPlayable { var n = N(playable); if (n != null) n.duration = value; }
-        public static double GetSpeed<U>(this U playable) where U : struct, IPlayable => N(playable)?.speed ?? 1;
-        public static void SetSpeed<U>(this U playable, double value) where U : struct, IPlayable { var n = N(playable); if (n != null) n.speed = value; }
-        public static PlayState GetPlayState<U>(this U playable) where U : struct, IPlayable => N(playable)?.state ?? PlayState.Paused;
-        public static void Play<U>(this U playable) where U : struct, IPlayable { var n = N(playable); if (n != null) n.state = PlayState.Playing; }
-        public static void Pause<U>(this U playable) where U : struct, IPlayable { var n = N(playable); if (n != null) n.state = PlayState.Paused; }
-        public static bool IsDone<U>(this U playable) where U : struct, IPlayable { var n = N(playable); return n != null && n.time >= n.duration; }
-        public static bool ConnectInput<U, V>(this U playable, int inputIndex, V sourcePlayable, int sourceOutputIndex, float weight = 0f) where U : struct, IPlayable where V : struct, IPlayable
-        {
-            var g = playable.GetGraph();
-            if (!g.Connect(sourcePlayable, sourceOutputIndex, playable, inputIndex)) return false;
-            SetInputWeight(playable, inputIndex, weight);
-            return true;
-        }
-        public static int AddInput<U, V>(this U playable, V sourcePlayable, int sourceOutputIndex, float weight = 0f) where U : struct, IPlayable where V : struct, IPlayable
-        {
-            int i = GetInputCount(playable);
-            ConnectInput(playable, i, sourcePlayable, sourceOutputIndex, weight);
-            return i;
-        }
     }
 
     public abstract class PlayableBehaviour : IPlayableBehaviour, ICloneable
@@ -259,7 +186,6 @@ namespace UnityEngine.Playables
     public class PlayableDirector : Behaviour, IExposedPropertyTable
     {
         readonly Dictionary<Object, Object> m_Bindings = new Dictionary<Object, Object>();
-        readonly Dictionary<string, Object> m_References = new Dictionary<string, Object>();
         PlayableGraph m_Graph;
         Playable m_Root;
         readonly List<TrackRun> m_Tracks = new List<TrackRun>();
@@ -278,10 +204,8 @@ namespace UnityEngine.Playables
         public DirectorUpdateMode timeUpdateMode { get; set; } = DirectorUpdateMode.GameTime;
         public bool playOnAwake { get; set; }
         public double initialTime { get; set; }
-        public double time { get => m_Time; set => m_Time = Math.Max(0, value); }
         public double duration => playableAsset != null ? playableAsset.duration : 0;
         public PlayState state => m_State;
-        public PlayableGraph playableGraph => m_Graph;
 
         public event Action<PlayableDirector> played;
         public event Action<PlayableDirector> paused;
@@ -289,13 +213,7 @@ namespace UnityEngine.Playables
 
         public void SetGenericBinding(Object key, Object value) { if (key != null) m_Bindings[key] = value; }
         public Object GetGenericBinding(Object key) => key != null && m_Bindings.TryGetValue(key, out var v) ? v : null;
-        public void ClearGenericBinding(Object key) { if (key != null) m_Bindings.Remove(key); }
-        public void SetReferenceValue(PropertyName id, Object value) => m_References[id.ToString()] = value;
-        public Object GetReferenceValue(PropertyName id, out bool idValid) { idValid = m_References.TryGetValue(id.ToString(), out var v); return v; }
-        public void ClearReferenceValue(PropertyName id) => m_References.Remove(id.ToString());
 
-        public void Play(PlayableAsset asset) { if (m_State == PlayState.Playing) Stop(); playableAsset = asset; DestroyGraph(); Play(); }
-        public void Play(PlayableAsset asset, DirectorWrapMode mode) { extrapolationMode = mode; Play(asset); }
         /// <summary>Starts from the beginning, or goes on from where it was paused.</summary>
         public void Play()
         {
@@ -316,7 +234,6 @@ namespace UnityEngine.Playables
             m_State = PlayState.Paused;
             Raise(paused);
         }
-        public void Resume() => Play();
         public void Stop()
         {
             bool wasActive = m_Graph.IsValid();
@@ -325,8 +242,6 @@ namespace UnityEngine.Playables
             DestroyGraph();
             if (wasActive) Raise(stopped);
         }
-        public void Evaluate() { if (!m_Graph.IsValid()) RebuildGraph(); Process(0f); }
-        public void DeferredEvaluate() => Evaluate();
 
         public void RebuildGraph()
         {

@@ -10,28 +10,14 @@ using UnityEngine.StandIn;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
-
-    public struct LoadSceneParameters
-    {
-        public LoadSceneMode loadSceneMode { get; set; }
-        public LoadSceneParameters(LoadSceneMode mode) { loadSceneMode = mode; }
-    }
 
     public struct Scene : IEquatable<Scene>
     {
         readonly SceneData m_Data;
         internal Scene(SceneData data) { m_Data = data; }
-        internal SceneData Data => m_Data;
 
         public int handle => m_Data?.handle ?? 0;
         public string name => m_Data?.name;
-        public string path => m_Data == null ? null : "Assets/Scenes/" + m_Data.name + ".unity";
-        public int buildIndex => m_Data?.buildIndex ?? -1;
-        public bool isLoaded => m_Data != null && m_Data.loaded;
-        public bool isDirty => false;
-        public bool IsValid() => m_Data != null && m_Data.loaded;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             var l = new List<GameObject>();
@@ -45,8 +31,6 @@ namespace UnityEngine.SceneManagement
             foreach (var go in Engine.s_All)
                 if (!go.m_Destroyed && !go.m_IsAsset && go.m_Scene == m_Data && go.m_Transform.m_Parent == null) rootGameObjects.Add(go);
         }
-        public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
-        public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
         public bool Equals(Scene other) => m_Data == other.m_Data;
         public override bool Equals(object o) => o is Scene s && Equals(s);
         public override int GetHashCode() => handle;
@@ -59,54 +43,16 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount => SceneLoads.s_Loaded.Count;
-        public static int sceneCountInBuildSettings => Engine.s_SceneBuilders.Count;
         public static Scene GetActiveScene() => new Scene(SceneLoads.Active);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.IsValid() || scene.Data == SceneLoads.KeptSceneIfAny) return false;
-            SceneLoads.SetActive(scene.Data);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) => new Scene(SceneLoads.s_Loaded[index]);
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (var s in SceneLoads.s_Loaded) if (s.name == name) return new Scene(s);
-            return default;
-        }
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (var s in SceneLoads.s_Loaded) if (s.buildIndex == buildIndex) return new Scene(s);
-            return default;
-        }
-        public static Scene CreateScene(string sceneName) => new Scene(SceneLoads.Create(sceneName, true));
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => SceneLoads.Request(sceneName, mode, null);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(SceneLoads.NameOfIndex(sceneBuildIndex));
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(SceneLoads.NameOfIndex(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
             SceneLoads.Request(sceneName, mode, op);
             return op;
-        }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(SceneLoads.NameOfIndex(sceneBuildIndex), mode);
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            if (!scene.IsValid()) return null;
-            SceneLoads.Unload(scene.Data);
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go == null || !scene.IsValid() || go.m_Transform.m_Parent != null) return;
-            foreach (var g in Engine.Walk(go, true)) g.m_Scene = scene.Data;
         }
 
         internal static void RaiseLoaded(SceneData s, LoadSceneMode mode)
@@ -150,7 +96,6 @@ namespace UnityEngine.StandIn
         static int s_NextHandle;
         internal readonly int handle = ++s_NextHandle;
         internal string name;
-        internal int buildIndex = -1;
         internal bool loaded, running;
     }
 
@@ -177,35 +122,14 @@ namespace UnityEngine.StandIn
                 return s_Kept;
             }
         }
-        internal static SceneData KeptSceneIfAny => s_Kept;
         /// <summary>Where a new GameObject lands: the scene being built, else the active scene.</summary>
         internal static SceneData TargetScene => s_BuildTarget ?? Active;
 
         internal static SceneData Create(string name, bool running)
         {
-            var s = new SceneData { name = name, loaded = true, running = running, buildIndex = IndexOfName(name) };
+            var s = new SceneData { name = name, loaded = true, running = running };
             s_Loaded.Add(s);
             return s;
-        }
-        static int IndexOfName(string name)
-        {
-            int i = 0;
-            foreach (var k in Engine.s_SceneBuilders.Keys) { if (k == name) return i; i++; }
-            return -1;
-        }
-        internal static string NameOfIndex(int index)
-        {
-            int i = 0;
-            foreach (var k in Engine.s_SceneBuilders.Keys) { if (i == index) return k; i++; }
-            return "#" + index;
-        }
-
-        internal static void SetActive(SceneData s)
-        {
-            var old = s_Active;
-            if (old == s) return;
-            s_Active = s;
-            SceneManager.RaiseActiveChanged(old, s);
         }
 
         internal static void Request(string name, LoadSceneMode mode, AsyncOperation op)
@@ -267,16 +191,6 @@ namespace UnityEngine.StandIn
                 if (!go.m_Destroyed && (go.m_Scene == scene || go.m_Scene == s_Kept) && go.m_Transform.m_Parent == null) Engine.RefreshHierarchy(go);
             if (mode == LoadSceneMode.Single && oldActive != scene) SceneManager.RaiseActiveChanged(oldActive, scene);
             SceneManager.RaiseLoaded(scene, mode);
-        }
-
-        internal static void Unload(SceneData s)
-        {
-            foreach (var go in Engine.s_All.ToArray())
-                if (!go.m_Destroyed && go.m_Scene == s && go.m_Transform.m_Parent == null) Engine.DestroyGameObject(go);
-            s.loaded = false;
-            s_Loaded.Remove(s);
-            if (s_Active == s) { s_Active = null; if (s_Loaded.Count > 0) SetActive(s_Loaded[0]); }
-            SceneManager.RaiseUnloaded(s);
         }
 
         internal static void Reset()

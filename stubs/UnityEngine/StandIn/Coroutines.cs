@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.StandIn): the coroutine scheduler and Invoke timers.
+// Stand-in for the Unity engine (UnityEngine.StandIn): the coroutine scheduler.
 // A coroutine runs at once up to its first yield, then resumes in the loop's phases: after Update
 // (null, WaitForSeconds by scaled time, CustomYieldInstruction, AsyncOperation, another Coroutine),
 // after FixedUpdate (WaitForFixedUpdate) or at the end of the frame (WaitForEndOfFrame).
@@ -27,16 +27,6 @@ namespace UnityEngine.StandIn
             if (c.m_Done) return;
             c.m_Done = true;
             s_Running.Remove(c);
-        }
-        internal static void StopRoutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in s_Running.ToArray())
-                if (c.m_Owner == (object)owner && c.m_Stack.Count > 0 && c.Root == routine) Stop(c);
-        }
-        internal static void StopNamed(MonoBehaviour owner, string name)
-        {
-            foreach (var c in s_Running.ToArray())
-                if (c.m_Owner == (object)owner && c.m_MethodName == name) Stop(c);
         }
         internal static void StopAll(MonoBehaviour owner)
         {
@@ -129,37 +119,5 @@ namespace UnityEngine.StandIn
         internal static void ResumeAfterUpdate() => Resume(Phase.AfterUpdate);
         internal static void ResumeFixed() => Resume(Phase.Fixed);
         internal static void ResumeEndOfFrame() => Resume(Phase.EndOfFrame);
-    }
-
-    /// <summary>Invoke/InvokeRepeating timers on scaled time, run after the coroutines of each frame.</summary>
-    internal static class Invokes
-    {
-        class Entry { public MonoBehaviour target; public string method; public double due; public float repeat; public bool cancelled; }
-        static readonly List<Entry> s_Entries = new List<Entry>();
-
-        internal static void Add(MonoBehaviour target, string method, float time, float repeat)
-            => s_Entries.Add(new Entry { target = target, method = method, due = Time.s_Time + Math.Max(0f, time), repeat = repeat });
-        internal static void Cancel(MonoBehaviour target, string method)
-        {
-            foreach (var e in s_Entries) if (e.target == (object)target && (method == null || e.method == method)) e.cancelled = true;
-            s_Entries.RemoveAll(e => e.cancelled);
-        }
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-            => s_Entries.Exists(e => !e.cancelled && e.target == (object)target && (method == null || e.method == method));
-        internal static void Clear() => s_Entries.Clear();
-
-        internal static void Run()
-        {
-            foreach (var e in s_Entries.ToArray())
-            {
-                if (e.cancelled || e.due > Time.s_Time + 1e-6) continue;
-                if (e.target == null || e.target.m_Destroyed) { e.cancelled = true; continue; }
-                if (e.repeat > 0f) e.due += e.repeat; else e.cancelled = true;
-                if (!e.target.gameObject.activeInHierarchy) continue;
-                Messages.Call(e.target, e.method, null, out bool found);
-                if (!found) Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
-            }
-            s_Entries.RemoveAll(e => e.cancelled);
-        }
     }
 }

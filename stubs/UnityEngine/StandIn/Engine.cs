@@ -123,7 +123,6 @@ namespace UnityEngine.StandIn
             foreach (var c in LiveSnapshot())
                 if (c.m_OnEnabled && c.m_Started && !c.m_Destroyed) Messages.Lifecycle(c, Messages.Update);
             Coroutines.ResumeAfterUpdate();
-            Invokes.Run();
             foreach (var c in LiveSnapshot())
                 if (c.m_OnEnabled && c.m_Started && !c.m_Destroyed) Messages.Lifecycle(c, Messages.LateUpdate);
             Safe(LateFrame);
@@ -184,7 +183,6 @@ namespace UnityEngine.StandIn
             s_PendingDestroy.Clear();
             s_DelayedDestroy.Clear();
             Coroutines.Clear();
-            Invokes.Clear();
             SceneLoads.Reset();
             s_SceneBuilders.Clear();
             s_ResourceBuilders.Clear();

@@ -28,21 +28,7 @@ namespace UnityEngine.StandIn
         public static void SetKey(KeyCode key, bool down) { if (down) s_Keys.Add(key); else s_Keys.Remove(key); }
         public static void Type(string text) { s_PendingText += text ?? ""; }
 
-        internal static bool KeyHeld(KeyCode k) => s_Keys.Contains(k);
         internal static bool KeyDown(KeyCode k) => s_Keys.Contains(k) && !s_PrevKeys.Contains(k);
-        internal static bool KeyUp(KeyCode k) => !s_Keys.Contains(k) && s_PrevKeys.Contains(k);
-        internal static bool AnyKeyHeld()
-        {
-            if (s_Keys.Count > 0) return true;
-            foreach (var kv in s_Buttons) if (kv.Value) return true;
-            return false;
-        }
-        internal static bool AnyKeyDown()
-        {
-            foreach (var k in s_Keys) if (!s_PrevKeys.Contains(k)) return true;
-            foreach (var kv in s_Buttons) if (kv.Value && !s_PrevButtons.Contains(kv.Key)) return true;
-            return false;
-        }
 
         internal static void BeginFrame()
         {

@@ -67,16 +67,6 @@ namespace UnityEngine.StandIn
                 if (!o.m_Destroyed && type.IsInstanceOfType(o)) yield return o;
         }
 
-        internal static int RootIndex(GameObject go)
-        {
-            int i = 0;
-            foreach (var g in s_All)
-            {
-                if (g == go) return i;
-                if (g.m_Transform.m_Parent == null && g.m_Scene == go.m_Scene && g.m_IsAsset == go.m_IsAsset) i++;
-            }
-            return -1;
-        }
         internal static void SetRootIndex(GameObject go, int index)
         {
             s_All.RemoveRef(go);
@@ -118,7 +108,7 @@ namespace UnityEngine.StandIn
                 return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (var req in new[] { rc.m_Type0 })
                     if (req != null && go.GetComponent(req) == null && !req.IsAbstract) AddComponent(go, req);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = go;
@@ -256,7 +246,7 @@ namespace UnityEngine.StandIn
                 s_Live.RemoveRef(c);
                 Messages.Lifecycle(c, Messages.OnDisable);
             }
-            if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Invokes.Cancel(mb, null); }
+            if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
             if (c.m_Awoken) Messages.Lifecycle(c, Messages.OnDestroy);
             c.m_Destroyed = true;
             go?.m_Components.RemoveRef(c);
@@ -278,7 +268,7 @@ namespace UnityEngine.StandIn
             foreach (var go in objs)
                 foreach (var c in go.m_Components.ToArray())
                 {
-                    if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Invokes.Cancel(mb, null); }
+                    if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
                     if (c.m_Awoken && !c.m_Destroyed) Messages.Lifecycle(c, Messages.OnDestroy);
                 }
             var parent = root.m_Transform.m_Parent;

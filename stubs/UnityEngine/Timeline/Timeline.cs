@@ -16,8 +16,6 @@ namespace UnityEngine.Timeline
         public double start { get; set; }
         public double duration { get; set; } = 1.0;
         public double end => start + duration;
-        public double timeScale { get; set; } = 1.0;
-        public double clipIn { get; set; }
         public TrackAsset parentTrack { get; internal set; }
         public override string ToString() => displayName;
     }
@@ -29,8 +27,6 @@ namespace UnityEngine.Timeline
         public TimelineAsset timelineAsset { get; internal set; }
         public TrackAsset parent { get; internal set; }
         public IEnumerable<TimelineClip> GetClips() => m_Clips.ToArray();
-        public bool hasClips => m_Clips.Count > 0;
-        public double start => m_Clips.Count == 0 ? 0 : m_Clips.ConvertAll(c => c.start).Min();
         public double end { get { double e = 0; foreach (var c in m_Clips) e = Math.Max(e, c.end); return e; } }
         public override double duration => end;
 
@@ -42,21 +38,9 @@ namespace UnityEngine.Timeline
             m_Clips.Add(clip);
             return clip;
         }
-        public TimelineClip CreateDefaultClip()
-        {
-            var clip = new TimelineClip { start = end, parentTrack = this };
-            m_Clips.Add(clip);
-            return clip;
-        }
-        public bool DeleteClip(TimelineClip clip) => m_Clips.Remove(clip);
 
         public virtual Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount) => Playable.Create(graph, inputCount);
         public override Playable CreatePlayable(PlayableGraph graph, GameObject go) => Playable.Null;
-    }
-
-    static class Ext
-    {
-        internal static double Min(this List<double> l) { double m = double.MaxValue; foreach (var v in l) m = Math.Min(m, v); return m; }
     }
 
     public class TimelineAsset : PlayableAsset
@@ -76,12 +60,7 @@ namespace UnityEngine.Timeline
                 return e;
             }
         }
-        public int outputTrackCount => m_Tracks.Count;
-        public int rootTrackCount => m_Tracks.Count;
         public IEnumerable<TrackAsset> GetOutputTracks() => m_Tracks.ToArray();
-        public IEnumerable<TrackAsset> GetRootTracks() => m_Tracks.ToArray();
-        public TrackAsset GetOutputTrack(int index) => m_Tracks[index];
-        public TrackAsset GetRootTrack(int index) => m_Tracks[index];
         public T CreateTrack<T>(string name) where T : TrackAsset, new() => CreateTrack<T>(null, name);
         public T CreateTrack<T>(TrackAsset parent, string name) where T : TrackAsset, new()
         {
@@ -92,22 +71,18 @@ namespace UnityEngine.Timeline
             m_Tracks.Add(t);
             return t;
         }
-        public bool DeleteTrack(TrackAsset track) => m_Tracks.Remove(track);
         public override Playable CreatePlayable(PlayableGraph graph, GameObject go) => Playable.Create(graph, m_Tracks.Count);
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackBindingTypeAttribute : Attribute
     {
-        public readonly Type type;
-        public TrackBindingTypeAttribute(Type type) { this.type = type; }
+        public TrackBindingTypeAttribute(Type type) { }
     }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class TrackClipTypeAttribute : Attribute
     {
-        public readonly Type inspectedType;
-        public TrackClipTypeAttribute(Type clipClass) { inspectedType = clipClass; }
-        public TrackClipTypeAttribute(Type clipClass, bool allowAutoCreate) { inspectedType = clipClass; }
+        public TrackClipTypeAttribute(Type clipClass) { }
     }
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackColorAttribute : Attribute

@@ -1,11 +1,11 @@
 // Stand-in for Unity UI (UnityEngine.UI): a button whose onClick listeners run when it is submitted
-// or clicked while active and interactable.
+// while active and interactable.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, ISubmitHandler
 	{
 		[System.Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
@@ -18,11 +18,6 @@ namespace UnityEngine.UI
 		{
 			if (!IsActive() || !IsInteractable()) return;
 			m_OnClick.Invoke();
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (eventData.button == PointerEventData.InputButton.Left) Press();
 		}
 
 		public virtual void OnSubmit(BaseEventData eventData) { Press(); }

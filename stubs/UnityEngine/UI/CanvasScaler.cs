@@ -5,8 +5,8 @@ namespace UnityEngine.UI
 {
 	public class CanvasScaler : UIBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-		public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
+		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
+		public enum ScreenMatchMode { MatchWidthOrHeight }
 
 		public ScaleMode uiScaleMode { get; set; }
 		public ScreenMatchMode screenMatchMode { get; set; }

@@ -26,7 +26,7 @@ namespace UnityEngine.UI
 		public static Navigation defaultNavigation { get { return new Navigation { m_Mode = Mode.Automatic }; } }
 	}
 
-	public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler,
+	public class Selectable : UIBehaviour, IMoveHandler,
 		IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
 		// Enabled selectables in the order they were enabled.
@@ -82,14 +82,6 @@ namespace UnityEngine.UI
 		public virtual void OnDeselect(BaseEventData eventData) { }
 		public virtual void OnPointerEnter(PointerEventData eventData) { }
 		public virtual void OnPointerExit(PointerEventData eventData) { }
-
-		public virtual void OnPointerDown(PointerEventData eventData)
-		{
-			if (eventData.button != PointerEventData.InputButton.Left) return;
-			if (IsInteractable() && navigation.mode != Navigation.Mode.None) Select();
-		}
-
-		public virtual void OnPointerUp(PointerEventData eventData) { }
 
 		/// <summary>Moves the selection to the neighbour in the move's direction, if there is one.</summary>
 		public virtual void OnMove(AxisEventData eventData)

@@ -17,13 +17,7 @@ namespace UnityEngine.UI
 		[SerializeField] private float m_Value;
 		[SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 		public float value { get { return m_Value; } set { Set(value, true); } }
-
-		public void SetValueWithoutNotify(float input) { Set(input, false); }
 
 		private float ClampValue(float input)
 		{

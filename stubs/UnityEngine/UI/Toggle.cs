@@ -1,11 +1,11 @@
 // Stand-in for Unity UI (UnityEngine.UI): a toggle; setting isOn to a new value calls the
-// onValueChanged listeners, and submitting or clicking it while active and interactable flips it.
+// onValueChanged listeners, and submitting it while active and interactable flips it.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable, ISubmitHandler
 	{
 		[System.Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
@@ -24,17 +24,10 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public void SetIsOnWithoutNotify(bool value) { m_IsOn = value; }
-
 		private void InternalToggle()
 		{
 			if (!IsActive() || !IsInteractable()) return;
 			isOn = !isOn;
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (eventData.button == PointerEventData.InputButton.Left) InternalToggle();
 		}
 
 		public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
