@@ -2,7 +2,9 @@ using Skatebirb.Managers;
 
 namespace Skatebirb.Util
 {
+	/// <summary>
 	/// Tells which platform the game is running on.
+	/// </summary>
 	public static class PlatformSpecifics
 	{
 		/// <summary>
