@@ -3,11 +3,13 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace Host
 {
     /// <summary>
-    /// Carries out one input line: press, hold, axis, wait, console, screen or quit. Returns false
+    /// Carries out one input line: press, hold, axis, wait, console, screen, object, controller or
+    /// quit. Returns false
     /// when the host should end.
     /// </summary>
     public class LineRunner
@@ -68,6 +70,12 @@ namespace Host
                 case "screen":
                     output.Write(ScreenPrinter.Print());
                     break;
+                case "object":
+                    output.WriteLine(Describe(rest));
+                    break;
+                case "controller":
+                    Controller(words[1]);
+                    break;
                 case "quit":
                     return false;
                 default:
@@ -101,6 +109,51 @@ namespace Host
             Engine.Frame();
             PressKey(KeyCode.Return);
             return ReflexCLI.UI.ReflexUIManager.LastReply ?? "(the console did not take the line)";
+        }
+
+        /// <summary>
+        /// The first object of that name in the loaded scenes, active or not: its state, world
+        /// position, rotation and local scale, and a light's intensity, an image's or text's alpha or a
+        /// camera's field of view where it has one.
+        /// </summary>
+        public static string Describe(string name)
+        {
+            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>(true))
+            {
+                if (node.name != name)
+                {
+                    continue;
+                }
+                string line = name + ": " + (node.gameObject.activeInHierarchy ? "active" : "inactive")
+                    + ", position " + node.position + ", rotation " + node.eulerAngles.ToString("F1", CultureInfo.InvariantCulture) + ", scale " + node.localScale;
+                Light light = node.GetComponent<Light>();
+                Graphic graphic = node.GetComponent<Graphic>();
+                Camera camera = node.GetComponent<Camera>();
+                if (light != null)
+                {
+                    line += ", intensity " + light.intensity.ToString("0.00", CultureInfo.InvariantCulture);
+                }
+                if (graphic != null)
+                {
+                    line += ", alpha " + graphic.color.a.ToString("0.00", CultureInfo.InvariantCulture);
+                }
+                if (camera != null)
+                {
+                    line += ", field of view " + camera.fieldOfView.ToString("0.#", CultureInfo.InvariantCulture);
+                }
+                return line;
+            }
+            return "no object '" + name + "'";
+        }
+
+        /// <summary>
+        /// Makes the keyboard, a gamepad or a Switch pad the last-used controller.
+        /// </summary>
+        public static void Controller(string kind)
+        {
+            Rewired.StandInDevices.LastActive = kind == "keyboard" ? Rewired.ControllerType.Keyboard : Rewired.ControllerType.Joystick;
+            Rewired.StandInDevices.GamepadName = kind == "switch" ? "Nintendo Switch Pro Controller" : "Gamepad";
+            Engine.Frame();
         }
 
         private static void PressKey(KeyCode key)
