@@ -43,6 +43,7 @@ namespace Host
             TitleUI();
             TitleUnlocks();
             TitleMusic();
+            TitleMissions();
             FinishUI();
         }
 
@@ -54,6 +55,7 @@ namespace Host
             LevelHud(scene);
             LevelMissions(scene);
             LevelMachinery(scene);
+            LevelMotion(scene);
             LevelEffects(scene);
             LevelBirb(scene);
             LevelGlyphs(scene);
@@ -72,6 +74,7 @@ namespace Host
             AddManagers();
             CreditsScreen();
             CreditsMusic();
+            CreditsMotion();
             FinishUI();
         }
 
@@ -79,12 +82,14 @@ namespace Host
         static partial void TitleUI();
         static partial void TitleUnlocks();
         static partial void TitleMusic();
+        static partial void TitleMissions();
         static partial void FinishUI();
         static partial void LevelWorld(string scene);
         static partial void LevelUI(string scene);
         static partial void LevelHud(string scene);
         static partial void LevelMissions(string scene);
         static partial void LevelMachinery(string scene);
+        static partial void LevelMotion(string scene);
         static partial void LevelEffects(string scene);
         static partial void LevelBirb(string scene);
         static partial void LevelGlyphs(string scene);
@@ -93,5 +98,6 @@ namespace Host
         static partial void LoadingScreen();
         static partial void CreditsScreen();
         static partial void CreditsMusic();
+        static partial void CreditsMotion();
     }
 }
