@@ -42,6 +42,10 @@ namespace Game.Tests
                 PersistenceManager.SaveInt("kept", 1, true);
                 Assert.Equal("\n", game.Run("console Persistence.ClearValuesForScene"));
                 Assert.Equal(0, PersistenceManager.LoadInt("kept", true));
+                // a missing word for a string parameter with no default reaches the command as empty
+                PersistenceManager.SaveInt("kept", 1, true);
+                Assert.Equal("Clearing all mission progress for current level\n", game.Run("console ResetAllMissionsForLevel"));
+                Assert.Equal(0, PersistenceManager.LoadInt("kept", true));
 
                 string unknown = game.Run("console NoSuchCommand");
                 string badWord = game.Run("console Options.SetBirbLevel abc");

@@ -84,10 +84,10 @@ namespace ReflexCLI
 
                 if (i >= words.Count)
                 {
-                    if (!parameter.HasDefaultValue)
+                    if (!parameter.HasDefaultValue && type != typeof(string))
                         return CommandRegistry.Error("missing " + parameter.Name + ". Usage: " + GetCommandFormat());
 
-                    args[i] = parameter.DefaultValue;
+                    args[i] = parameter.HasDefaultValue ? parameter.DefaultValue : "";
                     continue;
                 }
 
