@@ -75,11 +75,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheNearbySignShowsInsideItsDistanceAndHidesOnlyPastTheSlosh()
+        public void SignsNearTheRiderShowOrHideInsideTheirDistanceAndTurnBackOnlyPastTheSlosh()
         {
             using (var game = InLevel())
             {
-                EnableBasedOnDistanceToPlayer sign = Find<EnableBasedOnDistanceToPlayer>(s => true);
+                EnableBasedOnDistanceToPlayer sign = Find<EnableBasedOnDistanceToPlayer>(s => s.enableIfCloseEnough != null);
                 bool ShownAt(float distance)
                 {
                     sign.transform.position = BoardPosition + new Vector3(distance, 0f, 0f);
@@ -94,6 +94,20 @@ namespace Game.Tests
                 Assert.False(ShownAt(3.3f));
                 Assert.True(ShownAt(0f));
                 Assert.Contains("hint_nearby_sign", game.Run("screen"));
+
+                // the keep off sign, the other way round: 2 metres near, 0.5 of slosh
+                EnableBasedOnDistanceToPlayer keepOff = Find<EnableBasedOnDistanceToPlayer>(s => s.enableIfCloseEnough == null);
+                bool StandsAt(float distance)
+                {
+                    keepOff.transform.position = BoardPosition + new Vector3(distance, 0f, 0f);
+                    game.Run("wait 0.05");
+                    return keepOff.disableIfCloseEnough.activeSelf;
+                }
+                Assert.True(StandsAt(2.3f));
+                Assert.False(StandsAt(1.9f));
+                Assert.False(StandsAt(2.3f));
+                Assert.True(StandsAt(2.6f));
+                Assert.True(StandsAt(2.3f));
             }
         }
 

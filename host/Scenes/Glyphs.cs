@@ -90,6 +90,13 @@ namespace Host
             nearby.betweenSlosh = NearbySignSlosh;
             nearby.enableIfCloseEnough = nearbyHint;
 
+            // a "keep off" sign beside the run-up that hides while the rider is near
+            EnableBasedOnDistanceToPlayer keepOff = Build.Component<EnableBasedOnDistanceToPlayer>("Keep Off Sign", signs);
+            keepOff.transform.position = new Vector3(-1.5f, 0f, 4f);
+            keepOff.closeEnough = 2f;
+            keepOff.betweenSlosh = 0.5f;
+            keepOff.disableIfCloseEnough = Build.Object("Keep Off", keepOff.gameObject);
+
             // holiday dressing: a banner on the HUD and a tree in the room, or the plain tree
             GameObject banner = Ui("Holiday Banner", UICanvas.gameObject);
             Label(banner, "Label", "holiday_banner_christmas");

@@ -68,7 +68,7 @@ namespace Skatebirb.Util
 				}
 				else
 				{
-					if (!disableIfCloseEnough.activeSelf)
+					if (disableIfCloseEnough.activeSelf)
 					{
 						if (distance < closeEnough)
 						{
