@@ -1,6 +1,7 @@
 using I2.Loc;
 using Skatebirb;
 using Skatebirb.Managers;
+using Skatebirb.Menus;
 using Skatebirb.Util;
 using TMPro;
 using UnityEngine;
@@ -70,6 +71,16 @@ namespace Host
             GameObject controls = Ui("Controls", hud);
             ButtonGlyph(controls, "Ollie");
             MultiGlyph(controls, "Steering", 2);
+            // the look hint: the right stick's glyph on a pad, the mouse's on the keyboard
+            GameObject lookHint = Ui("Look Hint", controls);
+            Label(lookHint, "Caption", "hint_look");
+            GameObject stickGlyph = Ui("Stick Glyph", lookHint);
+            stickGlyph.AddComponent<Image>().sprite = NamedSprite("Right Stick");
+            GameObject mouseGlyph = Ui("Mouse Glyph", lookHint);
+            mouseGlyph.AddComponent<Image>().sprite = NamedSprite("Mouse");
+            lookHint.AddComponent<EnableForGamepadOrKeyboard>()
+                .Set("enableForGamepad", stickGlyph)
+                .Set("enableForKB", mouseGlyph);
             GameObject menuControls = Ui("Menu Controls", hud);
             ButtonGlyph(menuControls, "UISubmit");
             ButtonGlyph(menuControls, "UICancel");
