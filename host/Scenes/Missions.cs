@@ -44,7 +44,9 @@ namespace Host
             riderSpot.position = GiverSpot;
             riderSpot.gameObject.AddComponent<DialogueActor>().actor = "Player";
             Giver(OllieLesson, root, GiverSpot + new Vector3(-2.5f, 0f, 0f), riderSpot, true);
-            Giver(TapeRun, root, GiverSpot + new Vector3(2.5f, 0f, 0f), riderSpot, false);
+            MissionGiver tapeRunGiver = Giver(TapeRun, root, GiverSpot + new Vector3(2.5f, 0f, 0f), riderSpot, false);
+            // the tape run's quest trigger comes and goes with its giver
+            Build.Component<TriggeredQuestGiver>("Triggered Quest Giver", tapeRunGiver.gameObject);
 
             GameObject sign = Build.Object("Lesson Sign", root);
             sign.transform.position = GiverSpot + new Vector3(0f, 0f, 2f);
