@@ -97,6 +97,14 @@ namespace Host
         }
 
         /// <summary>
+        /// The title's level select reads the mission counts' lines too.
+        /// </summary>
+        static partial void TitleMissions()
+        {
+            MissionTerms();
+        }
+
+        /// <summary>
         /// A giver with its markers (story or side mission) and, for the lesson, a short intro
         /// and success cutscene. Its actor names the mission music.
         /// </summary>
