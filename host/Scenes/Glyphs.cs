@@ -1,6 +1,7 @@
 using I2.Loc;
 using Skatebirb;
 using Skatebirb.Managers;
+using Skatebirb.Menus;
 using Skatebirb.Util;
 using TMPro;
 using UnityEngine;
@@ -70,6 +71,16 @@ namespace Host
             GameObject controls = Ui("Controls", hud);
             ButtonGlyph(controls, "Ollie");
             MultiGlyph(controls, "Steering", 2);
+            // the look hint: the right stick's glyph on a pad, the mouse's on the keyboard
+            GameObject lookHint = Ui("Look Hint", controls);
+            Label(lookHint, "Caption", "hint_look");
+            GameObject stickGlyph = Ui("Stick Glyph", lookHint);
+            stickGlyph.AddComponent<Image>().sprite = NamedSprite("Right Stick");
+            GameObject mouseGlyph = Ui("Mouse Glyph", lookHint);
+            mouseGlyph.AddComponent<Image>().sprite = NamedSprite("Mouse");
+            lookHint.AddComponent<EnableForGamepadOrKeyboard>()
+                .Set("enableForGamepad", stickGlyph)
+                .Set("enableForKB", mouseGlyph);
             GameObject menuControls = Ui("Menu Controls", hud);
             ButtonGlyph(menuControls, "UISubmit");
             ButtonGlyph(menuControls, "UICancel");
@@ -89,6 +100,13 @@ namespace Host
             nearby.closeEnough = NearbySignDistance;
             nearby.betweenSlosh = NearbySignSlosh;
             nearby.enableIfCloseEnough = nearbyHint;
+
+            // a "keep off" sign beside the run-up that hides while the rider is near
+            EnableBasedOnDistanceToPlayer keepOff = Build.Component<EnableBasedOnDistanceToPlayer>("Keep Off Sign", signs);
+            keepOff.transform.position = new Vector3(-1.5f, 0f, 4f);
+            keepOff.closeEnough = 2f;
+            keepOff.betweenSlosh = 0.5f;
+            keepOff.disableIfCloseEnough = Build.Object("Keep Off", keepOff.gameObject);
 
             // holiday dressing: a banner on the HUD and a tree in the room, or the plain tree
             GameObject banner = Ui("Holiday Banner", UICanvas.gameObject);
