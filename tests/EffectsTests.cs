@@ -46,6 +46,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TimescaleImmuneEffectKeepsItsTimeBehindThePauseMenu()
+        {
+            using (var game = InLevel())
+            {
+                Transform slowed = ParticlesManager.EmitParticles(ParticlesManager.Particles.Feather_Poof, Vector3.zero, Quaternion.identity, null, 0f, 1f);
+                Transform immune = ParticlesManager.EmitParticles(ParticlesManager.Particles.Feather_Poof, Vector3.one, Quaternion.identity, null, 0f, 1f);
+                immune.GetComponent<AutoDespawnParticle>().timescaleImmune = true;
+                game.Run("press Menu", "wait 1.1");
+                Assert.True(Time.timeScale < 0.05f);
+                Assert.True(slowed.gameObject.activeInHierarchy);
+                Assert.False(immune.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
         public void ReusedEffectStartsFromItsAuthoredRateAndColour()
         {
             using (var game = InLevel())

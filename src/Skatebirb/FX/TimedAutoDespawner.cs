@@ -51,7 +51,9 @@ namespace Skatebirb.FX
 				return;
 			}
 
-			despawnTimeRemaining -= PhysicsManager.GetDeltaTimeFor(gameObject);
+			// Timescale-immune effects count unscaled time, as their own dt does.
+			bool immune = (this is AutoDespawnParticle particle && particle.timescaleImmune) || (this is AutoDespawnMeshFX meshFX && meshFX.timescaleImmune);
+			despawnTimeRemaining -= immune ? Time.unscaledDeltaTime : PhysicsManager.GetDeltaTimeFor(gameObject);
 			if (despawnTimeRemaining > 0f)
 			{
 				return;
