@@ -105,6 +105,10 @@ namespace Game.Tests
         {
             using (var game = InLevel())
             {
+                // The level's poof, made a following effect as EmitForeverParticles needs.
+                GameObject poof = PoolManager.Pools[SpawnPools.ParticlesPool].prefabs["Feather_Poof"].gameObject;
+                poof.GetComponent<AutoDespawnParticle>().enabled = false;
+                poof.AddComponent<FollowingParticle>().particleRef = poof.GetComponent<ParticleSystem>();
                 var parent = new GameObject("Follow Me");
                 var spawner = parent.AddComponent<FollowingParticleSpawner>();
                 spawner.particleType = ParticlesManager.Particles.Feather_Poof;

@@ -48,8 +48,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The feather poof: a particle system that follows its parent while it lives, tinted and
-        /// scaled by the particle density option on each spawn.
+        /// The feather poof: a particle system that emits for its time and goes back to its pool,
+        /// tinted and scaled by the particle density option on each spawn.
         /// </summary>
         static GameObject FeatherPoofPrefab()
         {
@@ -57,7 +57,7 @@ namespace Host
             ParticleSystem particles = prefab.AddComponent<ParticleSystem>();
             ParticleSystem.EmissionModule emission = particles.emission;
             emission.rateOverTime = new ParticleSystem.MinMaxCurve(20f);
-            prefab.AddComponent<FollowingParticle>().particleRef = particles;
+            prefab.AddComponent<AutoDespawnParticle>().particleRef = particles;
             prefab.AddComponent<TintableParticlePerformance>().Set("particleRef", particles);
             return prefab;
         }
