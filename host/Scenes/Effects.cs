@@ -49,7 +49,9 @@ namespace Host
 
         /// <summary>
         /// The feather poof: a particle system that emits for its time and goes back to its pool,
-        /// tinted and scaled by the particle density option on each spawn.
+        /// tinted and scaled by the particle density option on each spawn; its feathers land on
+        /// floors, a dust cloud also follows the density option, and a ring of feathers starts
+        /// full and widens while the poof lives.
         /// </summary>
         static GameObject FeatherPoofPrefab()
         {
@@ -59,7 +61,26 @@ namespace Host
             emission.rateOverTime = new ParticleSystem.MinMaxCurve(20f);
             prefab.AddComponent<AutoDespawnParticle>().particleRef = particles;
             prefab.AddComponent<TintableParticlePerformance>().Set("particleRef", particles);
+            prefab.AddComponent<SurfaceInteractiveParticles>().Set("mainParticles", particles)
+                .Set("floorParticles", PoofPart(prefab, "Feather Landing"));
+            prefab.AddComponent<ParticlePerformance>().Set("particleRef", PoofPart(prefab, "Feather Dust"));
+            ParticleSystem ring = PoofPart(prefab, "Feather Ring");
+            ring.gameObject.AddComponent<ExpandingParticleRing>().Set("particleRing", ring);
+            SimpleColdStart coldStart = ring.gameObject.AddComponent<SimpleColdStart>();
+            coldStart.systemToStart = ring;
+            coldStart.coldCount = 10;
+            ring.gameObject.AddComponent<ParticleMaker>();
             return prefab;
+        }
+
+        /// <summary>
+        /// A particle system under the poof.
+        /// </summary>
+        static ParticleSystem PoofPart(GameObject poof, string name)
+        {
+            GameObject part = Engine.NewPrefab(name);
+            part.transform.SetParent(poof.transform, false);
+            return part.AddComponent<ParticleSystem>();
         }
 
         static GameObject GlowPrefab()
