@@ -11,6 +11,7 @@ using Skatebirb.VideoTapeScenes;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.Timeline;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -179,7 +180,10 @@ namespace Host
             if (FirstInScene<AbstractDialogueUI>() == null)
             {
                 GameObject dialogue = Build.Object("Dialogue Manager");
-                dialogue.AddComponent<DialogSubtitleContinueButton>().dialogueUI = dialogue.AddComponent<StandardDialogueUI>();
+                dialogue.AddComponent<Canvas>();
+                StandardDialogueUI ui = dialogue.AddComponent<StandardDialogueUI>();
+                ui.subtitlePanel = SubtitlePanel(dialogue);
+                dialogue.AddComponent<DialogSubtitleContinueButton>().dialogueUI = ui;
             }
             MissionGiver giver = System.Array.Find(AllInScene<MissionGiver>(), g => g.MissionCutscene != null);
             TimelineAsset timeline = giver == null ? null : giver.MissionCutscene.playableAsset as TimelineAsset;
@@ -200,6 +204,23 @@ namespace Host
             clip.duration = 1.0;
             ((DialogAsset)clip.asset).dialogName = CutsceneDialog;
             giver.MissionCutscene.SetGenericBinding(dialogTrack, giver);
+        }
+
+        /// <summary>
+        /// The subtitle panel, shown while a conversation runs: the speaker's name and line on a
+        /// background that the big dialog text and high contrast dialog options set as it comes on.
+        /// </summary>
+        static GameObject SubtitlePanel(GameObject dialogue)
+        {
+            GameObject panel = Ui("Subtitle Panel", dialogue);
+            panel.SetActive(false);
+            Image background = panel.AddComponent<Image>();
+            background.sprite = NamedSprite("dialog_background");
+            panel.AddComponent<DialogSubtitleAccessibility>()
+                .Set("portraitName", Text(panel, "Portrait Name", ""))
+                .Set("subtitleText", Text(panel, "Subtitle Text", ""))
+                .Set("subtitleBackground", background);
+            return panel;
         }
     }
 }

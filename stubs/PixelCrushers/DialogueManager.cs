@@ -97,9 +97,16 @@ namespace PixelCrushers.DialogueSystem
 		}
 	}
 
-	/// <summary>The Dialogue System's standard dialogue UI (nothing is shown).</summary>
+	/// <summary>The Dialogue System's standard dialogue UI (nothing is drawn): its subtitle panel is
+	/// shown while a conversation runs.</summary>
 	public class StandardDialogueUI : AbstractDialogueUI
 	{
+		public GameObject subtitlePanel;
+
+		void Update()
+		{
+			if (subtitlePanel != null) subtitlePanel.SetActive(DialogueManager.IsConversationActive);
+		}
 	}
 
 	/// <summary>Base of typewriter effects: plays while a text is being typed out.</summary>
