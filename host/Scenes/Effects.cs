@@ -173,7 +173,8 @@ namespace Host
 
         /// <summary>
         /// One dialog clip on the mission giver's intro cutscene (unless it has one), and the
-        /// dialogue UI whose continue button ends a conversation on submit or cancel.
+        /// dialogue UI whose continue button ends a conversation on submit or cancel, with the
+        /// intro conversation's record, whose start script spawns the level's tape set.
         /// </summary>
         static void AddCutsceneDialog()
         {
@@ -184,6 +185,11 @@ namespace Host
                 StandardDialogueUI ui = dialogue.AddComponent<StandardDialogueUI>();
                 ui.subtitlePanel = SubtitlePanel(dialogue);
                 dialogue.AddComponent<DialogSubtitleContinueButton>().dialogueUI = ui;
+                dialogue.AddComponent<DialogueSystemController>().conversations.Add(new Conversation
+                {
+                    Title = CutsceneDialog,
+                    startScript = "SpawnVideoTapeSet(\"" + VideoTapeSetName + "\")",
+                });
             }
             MissionGiver giver = System.Array.Find(AllInScene<MissionGiver>(), g => g.MissionCutscene != null);
             TimelineAsset timeline = giver == null ? null : giver.MissionCutscene.playableAsset as TimelineAsset;

@@ -2,7 +2,9 @@
 // database. A conversation is a plain run by title: StartConversation makes it active, it stays active until
 // the player continues it (AbstractDialogueUI.OnContinue) or StopConversation is called. Start and end send
 // OnConversationStart/OnConversationEnd(actor) to the actor and conversant, as the Dialogue System does.
-// One conversation at a time. Static state is cleared on Engine.OnReset.
+// One conversation at a time. Static state is cleared on Engine.OnReset. A conversation record that the
+// scene's DialogueSystemController holds may give a script that runs through Lua as the conversation starts.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PixelCrushers.DialogueSystem
@@ -60,6 +62,10 @@ namespace PixelCrushers.DialogueSystem
 			LastConversationStarted = title;
 			Debug.Log("Dialogue System: starting conversation '" + title + "'");
 			Notify("OnConversationStart");
+			DialogueSystemController controller = Object.FindObjectOfType<DialogueSystemController>();
+			Conversation record = controller == null ? null : controller.conversations.Find(c => c.Title == title);
+			if (record != null && !string.IsNullOrEmpty(record.startScript))
+				Debug.Log("Dialogue System: '" + title + "' runs " + record.startScript + ": " + Lua.Run(record.startScript).asString);
 		}
 
 		public static void StopConversation()
@@ -79,6 +85,20 @@ namespace PixelCrushers.DialogueSystem
 			if (activeActor != null) activeActor.SendMessage(message, activeActor, SendMessageOptions.DontRequireReceiver);
 			if (activeConversant != null && activeConversant != activeActor) activeConversant.SendMessage(message, activeActor, SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	/// <summary>A conversation record: its title and the Lua script of its first entry.</summary>
+	[System.Serializable]
+	public class Conversation
+	{
+		public string Title;
+		public string startScript;
+	}
+
+	/// <summary>The scene's Dialogue Manager, holding the conversation records the scene gives it.</summary>
+	public class DialogueSystemController : MonoBehaviour
+	{
+		public List<Conversation> conversations = new List<Conversation>();
 	}
 
 	/// <summary>Names the Dialogue System actor that its GameObject plays.</summary>
