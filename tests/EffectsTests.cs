@@ -46,6 +46,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TimescaleImmuneEffectKeepsItsTimeBehindThePauseMenu()
+        {
+            using (var game = InLevel())
+            {
+                Transform slowed = ParticlesManager.EmitParticles(ParticlesManager.Particles.Feather_Poof, Vector3.zero, Quaternion.identity, null, 0f, 1f);
+                Transform immune = ParticlesManager.EmitParticles(ParticlesManager.Particles.Feather_Poof, Vector3.one, Quaternion.identity, null, 0f, 1f);
+                immune.GetComponent<AutoDespawnParticle>().timescaleImmune = true;
+                game.Run("press Menu", "wait 1.1");
+                Assert.True(Time.timeScale < 0.05f);
+                Assert.True(slowed.gameObject.activeInHierarchy);
+                Assert.False(immune.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
         public void ReusedEffectStartsFromItsAuthoredRateAndColour()
         {
             using (var game = InLevel())
@@ -90,6 +105,10 @@ namespace Game.Tests
         {
             using (var game = InLevel())
             {
+                // The level's poof, made a following effect as EmitForeverParticles needs.
+                GameObject poof = PoolManager.Pools[SpawnPools.ParticlesPool].prefabs["Feather_Poof"].gameObject;
+                poof.GetComponent<AutoDespawnParticle>().enabled = false;
+                poof.AddComponent<FollowingParticle>().particleRef = poof.GetComponent<ParticleSystem>();
                 var parent = new GameObject("Follow Me");
                 var spawner = parent.AddComponent<FollowingParticleSpawner>();
                 spawner.particleType = ParticlesManager.Particles.Feather_Poof;

@@ -11,6 +11,7 @@ using Skatebirb.VideoTapeScenes;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.Timeline;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -48,8 +49,10 @@ namespace Host
         }
 
         /// <summary>
-        /// The feather poof: a particle system that follows its parent while it lives, tinted and
-        /// scaled by the particle density option on each spawn.
+        /// The feather poof: a particle system that emits for its time and goes back to its pool,
+        /// tinted and scaled by the particle density option on each spawn; its feathers land on
+        /// floors, a dust cloud also follows the density option, and a ring of feathers starts
+        /// full and widens while the poof lives.
         /// </summary>
         static GameObject FeatherPoofPrefab()
         {
@@ -57,9 +60,28 @@ namespace Host
             ParticleSystem particles = prefab.AddComponent<ParticleSystem>();
             ParticleSystem.EmissionModule emission = particles.emission;
             emission.rateOverTime = new ParticleSystem.MinMaxCurve(20f);
-            prefab.AddComponent<FollowingParticle>().particleRef = particles;
+            prefab.AddComponent<AutoDespawnParticle>().particleRef = particles;
             prefab.AddComponent<TintableParticlePerformance>().Set("particleRef", particles);
+            prefab.AddComponent<SurfaceInteractiveParticles>().Set("mainParticles", particles)
+                .Set("floorParticles", PoofPart(prefab, "Feather Landing"));
+            prefab.AddComponent<ParticlePerformance>().Set("particleRef", PoofPart(prefab, "Feather Dust"));
+            ParticleSystem ring = PoofPart(prefab, "Feather Ring");
+            ring.gameObject.AddComponent<ExpandingParticleRing>().Set("particleRing", ring);
+            SimpleColdStart coldStart = ring.gameObject.AddComponent<SimpleColdStart>();
+            coldStart.systemToStart = ring;
+            coldStart.coldCount = 10;
+            ring.gameObject.AddComponent<ParticleMaker>();
             return prefab;
+        }
+
+        /// <summary>
+        /// A particle system under the poof.
+        /// </summary>
+        static ParticleSystem PoofPart(GameObject poof, string name)
+        {
+            GameObject part = Engine.NewPrefab(name);
+            part.transform.SetParent(poof.transform, false);
+            return part.AddComponent<ParticleSystem>();
         }
 
         static GameObject GlowPrefab()
@@ -151,14 +173,23 @@ namespace Host
 
         /// <summary>
         /// One dialog clip on the mission giver's intro cutscene (unless it has one), and the
-        /// dialogue UI whose continue button ends a conversation on submit or cancel.
+        /// dialogue UI whose continue button ends a conversation on submit or cancel, with the
+        /// intro conversation's record, whose start script spawns the level's tape set.
         /// </summary>
         static void AddCutsceneDialog()
         {
             if (FirstInScene<AbstractDialogueUI>() == null)
             {
                 GameObject dialogue = Build.Object("Dialogue Manager");
-                dialogue.AddComponent<DialogSubtitleContinueButton>().dialogueUI = dialogue.AddComponent<StandardDialogueUI>();
+                dialogue.AddComponent<Canvas>();
+                StandardDialogueUI ui = dialogue.AddComponent<StandardDialogueUI>();
+                ui.subtitlePanel = SubtitlePanel(dialogue);
+                dialogue.AddComponent<DialogSubtitleContinueButton>().dialogueUI = ui;
+                dialogue.AddComponent<DialogueSystemController>().conversations.Add(new Conversation
+                {
+                    Title = CutsceneDialog,
+                    startScript = "SpawnVideoTapeSet(\"" + VideoTapeSetName + "\")",
+                });
             }
             MissionGiver giver = System.Array.Find(AllInScene<MissionGiver>(), g => g.MissionCutscene != null);
             TimelineAsset timeline = giver == null ? null : giver.MissionCutscene.playableAsset as TimelineAsset;
@@ -179,6 +210,23 @@ namespace Host
             clip.duration = 1.0;
             ((DialogAsset)clip.asset).dialogName = CutsceneDialog;
             giver.MissionCutscene.SetGenericBinding(dialogTrack, giver);
+        }
+
+        /// <summary>
+        /// The subtitle panel, shown while a conversation runs: the speaker's name and line on a
+        /// background that the big dialog text and high contrast dialog options set as it comes on.
+        /// </summary>
+        static GameObject SubtitlePanel(GameObject dialogue)
+        {
+            GameObject panel = Ui("Subtitle Panel", dialogue);
+            panel.SetActive(false);
+            Image background = panel.AddComponent<Image>();
+            background.sprite = NamedSprite("dialog_background");
+            panel.AddComponent<DialogSubtitleAccessibility>()
+                .Set("portraitName", Text(panel, "Portrait Name", ""))
+                .Set("subtitleText", Text(panel, "Subtitle Text", ""))
+                .Set("subtitleBackground", background);
+            return panel;
         }
     }
 }
