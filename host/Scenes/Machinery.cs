@@ -10,8 +10,9 @@ namespace Host
     /// A level's machinery, run by switches: a door pad in the rider's path (a region twiddler)
     /// opening a sliding door beside it; a bridge pad that only turns its switch on, a timed
     /// reset that turns it back off, and a drawbridge on it; a ceiling fan on an auto twiddler;
-    /// a row of three lamps lit in turn by a sequence; a shelf lift that tweens up when enabled;
-    /// and a sign window whose text is birbified at the player's birb level.
+    /// a row of three lamps lit in turn by a sequence, the first lit at the start; a shelf lift
+    /// that tweens up when enabled; and a sign window whose text is birbified at the player's
+    /// birb level.
     /// </summary>
     public static partial class Scenes
     {
@@ -75,17 +76,17 @@ namespace Host
             rotator.objToRotate = Build.Object("Fan Blades", fan);
             rotator.speed = 180f;
 
-            // three lamps lit one at a time, half a second each
+            // three lamps lit one at a time, half a second each, from the first (on at the start)
             GameObject lamps = Build.Object("Lamp Row", machinery);
             lamps.transform.position = new Vector3(-3f, 2f, 3f);
             var lampSwitches = new Switch[3];
             for (int i = 0; i < lampSwitches.Length; i++)
             {
-                lampSwitches[i] = Build.Component<Switch>("Lamp Switch " + (i + 1), lamps);
+                lampSwitches[i] = Build.Component<Switch>("Lamp Switch " + (i + 1), lamps).Set("switchState", i == 0);
                 GameObject light = Build.Object("Lamp " + (i + 1), lampSwitches[i].gameObject);
                 light.transform.localPosition = new Vector3(0f, 0f, i);
                 light.AddComponent<Light>();
-                light.SetActive(false);
+                light.SetActive(i == 0);
                 EnableDisableLogic lamp = lampSwitches[i].gameObject.AddComponent<EnableDisableLogic>();
                 lamp.logicSwitch = lampSwitches[i];
                 lamp.oneShot = false;
