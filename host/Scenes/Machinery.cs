@@ -8,8 +8,9 @@ namespace Host
 {
     /// <summary>
     /// A level's machinery, run by switches: a door pad in the rider's path (a region twiddler)
-    /// opening a sliding door beside it; a bridge pad that only turns its switch on, a timed
-    /// reset that turns it back off, and a drawbridge on it; a ceiling fan on an auto twiddler;
+    /// opening a sliding door beside it and crumbling the floor past it; a bridge pad that only
+    /// turns its switch on, a timed reset that turns it back off, and a drawbridge on it that
+    /// puffs feathers while it is down; a ceiling fan on an auto twiddler, with an on/off logic;
     /// a row of three lamps lit in turn by a sequence, the first lit at the start; a shelf lift
     /// that tweens up when enabled; and a sign window whose text is birbified at the player's
     /// birb level.
@@ -41,6 +42,12 @@ namespace Host
             doorLogic.openHeightForDoor = 3f;
             doorLogic.openSpeedForDoor = 3f;
 
+            // the floor past the door crumbles a second after the pad is pressed, back 3 s later
+            CrumbleLogic crumble = doorSwitch.gameObject.AddComponent<CrumbleLogic>();
+            crumble.parentSwitch = doorSwitch;
+            crumble.objToCrumble = Build.Object("Crumbling Floor", machinery);
+            crumble.objToCrumble.transform.position = new Vector3(3f, 0f, 7f);
+
             // the bridge pad turns its switch on only; the timed reset turns it off after 3 s
             Switch bridgeSwitch = Build.Component<Switch>("Bridge Switch", machinery);
             TwiddlerRegion bridgePad = bridgeSwitch.gameObject.AddComponent<TwiddlerRegion>();
@@ -62,6 +69,10 @@ namespace Host
                 bridgeLogic.bridgePieces[i] = Build.Object("Bridge Piece " + (i + 1), bridge);
                 bridgeLogic.bridgePieces[i].transform.localPosition = new Vector3(0f, 0f, i - 2f);
             }
+            SpawnLogic feathers = bridge.AddComponent<SpawnLogic>();
+            feathers.parentSwitch = bridgeSwitch;
+            feathers.spawnPool = "Particles";
+            feathers.spawnPrefabName = "Feather_Poof";
 
             // the ceiling fan turns while its auto switch is on: 1 s off, then 2 s on, 2 s off...
             Switch fanSwitch = Build.Component<Switch>("Fan Switch", machinery);
@@ -75,6 +86,7 @@ namespace Host
             rotator.parentSwitch = fanSwitch;
             rotator.objToRotate = Build.Object("Fan Blades", fan);
             rotator.speed = 180f;
+            fanSwitch.gameObject.AddComponent<OnAndOffLogic>().logicSwitch = fanSwitch;
 
             // three lamps lit one at a time, half a second each, from the first (on at the start)
             GameObject lamps = Build.Object("Lamp Row", machinery);
