@@ -1,6 +1,7 @@
 using I2.Loc;
 using MiveNix;
 using Skatebirb.Menus;
+using Skatebirb.Util;
 using TMPro;
 using UnityEngine;
 
@@ -11,9 +12,9 @@ namespace Host
     /// opening a sliding door beside it and crumbling the floor past it; a bridge pad that only
     /// turns its switch on, a timed reset that turns it back off, and a drawbridge on it that
     /// puffs feathers while it is down; a ceiling fan on an auto twiddler, with an on/off logic;
-    /// a row of three lamps lit in turn by a sequence, the first lit at the start; a shelf lift
-    /// that tweens up when enabled; and a sign window whose text is birbified at the player's
-    /// birb level.
+    /// a row of three lamps lit in turn by a sequence, the first lit at the start, each clicking
+    /// as it lights; a shelf lift that tweens up when enabled; and a sign window whose text is
+    /// birbified at the player's birb level.
     /// </summary>
     public static partial class Scenes
     {
@@ -98,6 +99,7 @@ namespace Host
                 GameObject light = Build.Object("Lamp " + (i + 1), lampSwitches[i].gameObject);
                 light.transform.localPosition = new Vector3(0f, 0f, i);
                 light.AddComponent<Light>();
+                light.AddComponent<PlaySoundOnEnable>().Set("groupName", "lamp click");
                 light.SetActive(i == 0);
                 EnableDisableLogic lamp = lampSwitches[i].gameObject.AddComponent<EnableDisableLogic>();
                 lamp.logicSwitch = lampSwitches[i];

@@ -1,3 +1,4 @@
+using Cinemachine;
 using DarkTonic.MasterAudio;
 using Skatebirb.Managers;
 using Skatebirb.Menus;
@@ -14,7 +15,9 @@ namespace Host
     /// Music and sound: every scene's SoundManager with the mixer, the Now Playing and Mixtape
     /// windows on the canvas, and the additive "MasterAudio" scene that SoundManager loads: the
     /// MasterAudio object with the sound groups routed to their buses, and the "Music" object
-    /// whose PlaylistController plays the mixtape and, during missions, the mission music.
+    /// whose PlaylistController plays the mixtape and, during missions, the mission music, and
+    /// which also reads the music list from resources. In a level, the main camera's audio
+    /// listener, which the level's own listener takes over and follows.
     /// </summary>
     public static partial class Scenes
     {
@@ -47,6 +50,7 @@ namespace Host
         static partial void RegisterAdditiveScenes()
         {
             Engine.RegisterScene(MasterAudioScene, BuildMasterAudio);
+            Engine.RegisterResource("SkateBIRD Music/toc", () => new TextAsset("Game OST - Title Theme\nGame OST - Credits Roll") { name = "toc" });
             RegisterSteamStoreScene();
         }
 
@@ -58,6 +62,7 @@ namespace Host
         static partial void LevelMusic(string scene)
         {
             AddSound();
+            AddListeners();
         }
 
         static partial void CreditsMusic()
@@ -73,6 +78,23 @@ namespace Host
                 AddNowPlayingWindow(UICanvas.gameObject);
                 AddMixtapeWindow(UICanvas.gameObject);
             }
+        }
+
+        /// <summary>
+        /// The main camera's audio listener, and the level's listener that turns it off and
+        /// follows the camera.
+        /// </summary>
+        static void AddListeners()
+        {
+            CinemachineBrain camera = FirstInScene<CinemachineBrain>();
+            if (camera == null)
+            {
+                return;
+            }
+            camera.gameObject.AddComponent<AudioListener>();
+            GameObject listener = Build.Object("Audio Listener");
+            listener.AddComponent<AudioListener>();
+            listener.AddComponent<AudioListenerUsurper>();
         }
 
         // ------------------------------------------------------------------ "MasterAudio"
@@ -98,6 +120,7 @@ namespace Host
                 {
                     new BuildPlaylistForMissions.MissionMusicDef { trackName = MissionMusicName, track = missionTrack },
                 });
+            music.AddComponent<BuildPlaylistFromResources>();
         }
 
         /// <summary>
@@ -117,7 +140,7 @@ namespace Host
             string[][] buses =
             {
                 new[] { "PC UI", "menu button", "music case handling", "mission complete checkbox", "mission complete", "checkbox check", "cheat success", "cheat failure" },
-                new[] { "PC FX", "menu open", "menu close", "fan boost", "bonus" },
+                new[] { "PC FX", "menu open", "menu close", "fan boost", "bonus", "lamp click" },
                 new[] { "PC Bird Voice", "screm", "happy bird", "angry bird" },
                 new[] { "PC Bird Body", "flapping" },
                 new[] { "PC Skate Impact", "board roll off", "landed loud", "landed middling", "landed quiet", "landed sketchy", "ollie", "stall ting" },
