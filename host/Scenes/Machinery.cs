@@ -1,6 +1,7 @@
 using I2.Loc;
 using MiveNix;
 using Skatebirb.Menus;
+using Skatebirb.Util;
 using TMPro;
 using UnityEngine;
 
@@ -8,10 +9,12 @@ namespace Host
 {
     /// <summary>
     /// A level's machinery, run by switches: a door pad in the rider's path (a region twiddler)
-    /// opening a sliding door beside it; a bridge pad that only turns its switch on, a timed
-    /// reset that turns it back off, and a drawbridge on it; a ceiling fan on an auto twiddler;
-    /// a row of three lamps lit in turn by a sequence; a shelf lift that tweens up when enabled;
-    /// and a sign window whose text is birbified at the player's birb level.
+    /// opening a sliding door beside it and crumbling the floor past it; a bridge pad that only
+    /// turns its switch on, a timed reset that turns it back off, and a drawbridge on it that
+    /// puffs feathers while it is down; a ceiling fan on an auto twiddler, with an on/off logic;
+    /// a row of three lamps lit in turn by a sequence, the first lit at the start, each clicking
+    /// as it lights; a shelf lift that tweens up when enabled; and a sign window whose text is
+    /// birbified at the player's birb level.
     /// </summary>
     public static partial class Scenes
     {
@@ -40,6 +43,12 @@ namespace Host
             doorLogic.openHeightForDoor = 3f;
             doorLogic.openSpeedForDoor = 3f;
 
+            // the floor past the door crumbles a second after the pad is pressed, back 3 s later
+            CrumbleLogic crumble = doorSwitch.gameObject.AddComponent<CrumbleLogic>();
+            crumble.parentSwitch = doorSwitch;
+            crumble.objToCrumble = Build.Object("Crumbling Floor", machinery);
+            crumble.objToCrumble.transform.position = new Vector3(3f, 0f, 7f);
+
             // the bridge pad turns its switch on only; the timed reset turns it off after 3 s
             Switch bridgeSwitch = Build.Component<Switch>("Bridge Switch", machinery);
             TwiddlerRegion bridgePad = bridgeSwitch.gameObject.AddComponent<TwiddlerRegion>();
@@ -61,6 +70,10 @@ namespace Host
                 bridgeLogic.bridgePieces[i] = Build.Object("Bridge Piece " + (i + 1), bridge);
                 bridgeLogic.bridgePieces[i].transform.localPosition = new Vector3(0f, 0f, i - 2f);
             }
+            SpawnLogic feathers = bridge.AddComponent<SpawnLogic>();
+            feathers.parentSwitch = bridgeSwitch;
+            feathers.spawnPool = "Particles";
+            feathers.spawnPrefabName = "Feather_Poof";
 
             // the ceiling fan turns while its auto switch is on: 1 s off, then 2 s on, 2 s off...
             Switch fanSwitch = Build.Component<Switch>("Fan Switch", machinery);
@@ -74,18 +87,20 @@ namespace Host
             rotator.parentSwitch = fanSwitch;
             rotator.objToRotate = Build.Object("Fan Blades", fan);
             rotator.speed = 180f;
+            fanSwitch.gameObject.AddComponent<OnAndOffLogic>().logicSwitch = fanSwitch;
 
-            // three lamps lit one at a time, half a second each
+            // three lamps lit one at a time, half a second each, from the first (on at the start)
             GameObject lamps = Build.Object("Lamp Row", machinery);
             lamps.transform.position = new Vector3(-3f, 2f, 3f);
             var lampSwitches = new Switch[3];
             for (int i = 0; i < lampSwitches.Length; i++)
             {
-                lampSwitches[i] = Build.Component<Switch>("Lamp Switch " + (i + 1), lamps);
+                lampSwitches[i] = Build.Component<Switch>("Lamp Switch " + (i + 1), lamps).Set("switchState", i == 0);
                 GameObject light = Build.Object("Lamp " + (i + 1), lampSwitches[i].gameObject);
                 light.transform.localPosition = new Vector3(0f, 0f, i);
                 light.AddComponent<Light>();
-                light.SetActive(false);
+                light.AddComponent<PlaySoundOnEnable>().Set("groupName", "lamp click");
+                light.SetActive(i == 0);
                 EnableDisableLogic lamp = lampSwitches[i].gameObject.AddComponent<EnableDisableLogic>();
                 lamp.logicSwitch = lampSwitches[i];
                 lamp.oneShot = false;
