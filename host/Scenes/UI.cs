@@ -286,6 +286,20 @@ namespace Host
                     OptionDef("high_contrast_dialog", MenuItemOptionTypes.Toggle),
                     OptionDef("disable_mission_timers", MenuItemOptionTypes.Toggle),
                     OptionDef("disable_ui", MenuItemOptionTypes.Toggle),
+                    OptionDef("ollie_also_fliptricks", MenuItemOptionTypes.Toggle),
+                    OptionDef("ollie_also_grinds", MenuItemOptionTypes.Toggle),
+                    OptionDef(null, MenuItemOptionTypes.Pagebreak),
+                    OptionDef("video", MenuItemOptionTypes.Spacer),
+                    OptionDef("anti_aliasing", MenuItemOptionTypes.Toggle),
+                    OptionDef("disable_dof", MenuItemOptionTypes.Toggle),
+                    OptionDef("disable_vignette", MenuItemOptionTypes.Toggle),
+                    OptionDef("gameplay", MenuItemOptionTypes.Spacer),
+                    OptionDef("invert_look_horiz", MenuItemOptionTypes.Toggle),
+                    OptionDef("borb_mode", MenuItemOptionTypes.Toggle),
+                    OptionDef("drop_camera", MenuItemOptionTypes.Toggle),
+                    OptionDef("drop_camera_fixed", MenuItemOptionTypes.Toggle),
+                    OptionDef("dude_the_birb", MenuItemOptionTypes.Toggle),
+                    OptionDef("happy_birds", MenuItemOptionTypes.Toggle),
                 });
         }
 
