@@ -131,12 +131,12 @@ namespace Game.Tests
                 species.SliderValueUp();
                 Assert.Equal("Pink", Skin);
 
-                // only one deck is unlocked: the slider stays on it; once unlocked it steps on
+                // the locked deck is stepped over; once unlocked it is stepped on
                 SliderOptionMenuItem deck = Slider("bird_skateboard");
                 deck.SliderValueUp();
-                Assert.Equal("skateboards_plain deck", Shows(deck));
+                Assert.Equal("skateboards_maple deck", Shows(deck));
                 UnlocksManager.UnlockGroup("Bedroom Deck", false);
-                deck.SliderValueUp();
+                deck.SliderValueDown();
                 Assert.Equal("skateboards_checkered deck", Shows(deck));
                 Assert.Equal("checkered deck", PersistenceManager.LoadString("skateboard_slots__Deck"));
                 Assert.Equal("checkered deck", ((Component)ImportantStuff.PlayerSkateboard).GetComponent<MeshRenderer>().sharedMaterials[0].name);

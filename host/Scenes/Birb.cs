@@ -32,8 +32,8 @@ namespace Host
         public static readonly string[] BirbNecks = { "bandana", "patreon scarf" };
         public static readonly string[] BirbBelts = { "fanny pack", "tool belt" };
         public static readonly string[] BirbBacks = { "backpack", "cape" };
-        public static readonly string[] BoardDecks = { "plain deck", "checkered deck" };
-        public static readonly string[] BoardWheelSets = { "white wheels", "glow wheels" };
+        public static readonly string[] BoardDecks = { "plain deck", "checkered deck", "maple deck" };
+        public static readonly string[] BoardWheelSets = { "white wheels", "glow wheels", "red wheels" };
 
         static readonly (string skin, BirbFactory.BirbBodyType body, string beak, string crest)[] SkinDefs =
         {
