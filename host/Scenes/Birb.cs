@@ -3,6 +3,7 @@ using I2.Loc;
 using PathologicalGames;
 using Skatebirb;
 using Skatebirb.Birbs;
+using Skatebirb.Gameplay;
 using Skatebirb.Managers;
 using Skatebirb.Menus;
 using Skatebirb.SkateControl;
@@ -54,6 +55,21 @@ namespace Host
             {
                 DressRider(Board);
             }
+        }
+
+        /// <summary>
+        /// The birb behind the title: the level's rider and camera rig, dressed as the level's,
+        /// so Customize can open from the title menu; its board is held still and takes no input.
+        /// </summary>
+        static void TitleBirb()
+        {
+            Board = BuildRider();
+            Board.RigidBody.isKinematic = true;
+            Board.Rider.GetComponent<ControlBoard>().enabled = false;
+            ManagersObject.GetComponent<ImportantStuff>().Set("playerSkateboard", Board);
+            BuildCameraRig();
+            AddBirbFactory();
+            DressRider(Board);
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace Host
     {
         static partial void TitleUI()
         {
-            PlainBirb();
+            TitleBirb();
             BuildUI();
             AddTitleWindow(UICanvas.gameObject);
         }
@@ -81,9 +81,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The birb that rides behind the title and the credits: the screens wait for a player
-        /// skateboard, and window sounds play at its rider. It stays still (inactive); levels get
-        /// the real rider from their own part.
+        /// The birb behind the credits: the screen waits for a player skateboard, and window
+        /// sounds play at its rider. It stays still (inactive); the title and levels get the
+        /// real rider from their own part.
         /// </summary>
         static void PlainBirb()
         {
@@ -198,6 +198,7 @@ namespace Host
                     ButtonDef("menu_button_options", "ShowOptions"),
                     ButtonDef("menu_button_instructions", "ShowInstructions"),
                     ButtonDef("menu_button_mixtape", "ShowMixtape"),
+                    ButtonDef("menu_button_customize_birb", "CustomizeBird"),
                     ButtonDef("menu_button_credits", "ShowCredits"),
                     OptionDef("language", MenuItemOptionTypes.Language),
                     ButtonDef("menu_button_quit_game", "QuitGame"),
