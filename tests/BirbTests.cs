@@ -185,7 +185,7 @@ namespace Game.Tests
                 Assert.True(ImportantStuff.PlayerSkateboard.IsOnAir);
                 game.Run(FromPause(3));
                 Assert.Equal(BasicWindow.WindowState.Hidden, pet.CurWindowState);
-                Assert.Contains("[PopupWindow] Popup\n    tutorials_cant_pet_the_bird", game.Run("screen"));
+                Assert.Contains("[TutorialWindow] Popup\n    tutorials_cant_pet_the_bird", game.Run("screen"));
 
                 game.Run("wait 3");
                 game.Run(FromPause(3));

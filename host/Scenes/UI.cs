@@ -30,7 +30,7 @@ namespace Host
 
         static partial void LevelUI(string scene)
         {
-            BuildUI();
+            BuildUI(true);
             AddPauseWindow(UICanvas.gameObject);
             // The pause menu switches the minimap camera on and off.
             ImportantStuff important = ManagersObject.GetComponent<ImportantStuff>();
@@ -100,9 +100,9 @@ namespace Host
 
         /// <summary>
         /// The canvas with UIManager, the event system, the FPS counter and the windows every
-        /// scene shows.
+        /// scene shows; a level's popup is its tutorial popup.
         /// </summary>
-        static void BuildUI()
+        static void BuildUI(bool level = false)
         {
             // The event system comes first, so it takes a press before the menus react to it:
             // the press that opens a menu does not also click the item it selects.
@@ -122,7 +122,7 @@ namespace Host
             AddLevelSelectWindow(canvas);
             AddCreditsWindow(canvas);
             AddConfirmationWindow(canvas);
-            AddPopupWindow(canvas);
+            AddPopupWindow(canvas, level);
             AddIndicateBusyWindow(canvas);
             Cover<HideTransitionWindow>(canvas, "Hide Transition", 0.5f);
             Cover<HideUntilLoadStartsWindow>(canvas, "Hide Until Load Starts", 1f);
@@ -418,10 +418,15 @@ namespace Host
                 .Set("cancelLoc", Label(window, "Cancel", "menu_button_cancel"));
         }
 
-        static void AddPopupWindow(GameObject canvas)
+        /// <summary>
+        /// The popup UIManager shows its messages in; in a level it is the tutorial popup, which
+        /// Submit or Cancel also closes.
+        /// </summary>
+        static void AddPopupWindow(GameObject canvas, bool tutorial)
         {
             GameObject window = Ui("Popup", canvas);
-            Window<PopupWindow>(window, false).Set("messageTxt", Text(window, "Message", ""));
+            PopupWindow popup = tutorial ? Window<TutorialWindow>(window, false) : Window<PopupWindow>(window, false);
+            popup.Set("messageTxt", Text(window, "Message", ""));
         }
 
         static void AddIndicateBusyWindow(GameObject canvas)
