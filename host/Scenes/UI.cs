@@ -173,7 +173,8 @@ namespace Host
         static void AddTitleWindow(GameObject canvas)
         {
             GameObject window = Ui("Title", canvas);
-            Label(window, "Logo", "menu_name_title");
+            // The logo's lettering shows only in the languages its font draws.
+            Label(window, "Logo", "menu_name_title").gameObject.AddComponent<ForceTMPSubMeshesToTop>();
             GameObject buttons = Ui("Buttons", window);
             GameObject tooltip = Tooltip(window);
             GameObject holiday = Ui("Holiday", window);
