@@ -503,6 +503,8 @@ namespace Host
             Selectable downButton = down.GetComponent<Selectable>(), upButton = up.GetComponent<Selectable>();
             downButton.navigation = new Navigation { mode = Navigation.Mode.Automatic, selectOnRight = upButton };
             upButton.navigation = new Navigation { mode = Navigation.Mode.Automatic, selectOnLeft = downButton };
+            // ">" has no label: selecting it also marks "<", which holds the row's label.
+            up.AddComponent<ButtonMenuItem_SelectEcho>().Set("selectEchoTo", down).Set("ourButton", (Button)upButton);
             item.AddComponent<SliderOptionMenuItem>()
                 .Set("textRef", value)
                 .Set("leftButtonMenuItemRef", down)
