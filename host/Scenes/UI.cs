@@ -412,11 +412,33 @@ namespace Host
         static void AddConfirmationWindow(GameObject canvas)
         {
             GameObject window = Ui("Confirmation", canvas);
-            Window<ConfirmationWindow>(window, true)
-                .Set("headerTxt", Text(window, "Header", ""))
-                .Set("bodyTxt", Text(window, "Body", ""))
-                .Set("confirmLoc", Label(window, "Confirm", "menu_button_confirm"))
-                .Set("cancelLoc", Label(window, "Cancel", "menu_button_cancel"));
+            TMP_Text header = Text(window, "Header", ""), body = Text(window, "Body", "");
+            Button confirm = ClickingButton(window, "Confirm", -100f), cancel = ClickingButton(window, "Cancel", 100f);
+            ConfirmationWindow confirmation = Window<ConfirmationWindow>(window, true)
+                .Set("initialSelection", confirm.gameObject)
+                .Set("headerTxt", header)
+                .Set("bodyTxt", body)
+                .Set("confirmLoc", Label(confirm.gameObject, "Label", "menu_button_confirm"))
+                .Set("cancelLoc", Label(cancel.gameObject, "Label", "menu_button_cancel"));
+            confirm.onClick.AddPersistentListener(confirmation.ConfirmPopup);
+            cancel.onClick.AddPersistentListener(confirmation.CancelPopup);
+        }
+
+        /// <summary>
+        /// A button that is no menu item: it grows and shows its marker while selected.
+        /// </summary>
+        static Button ClickingButton(GameObject parent, string name, float x)
+        {
+            GameObject item = Ui(name, parent);
+            item.transform.localPosition = new Vector3(x, 0f, 0f);
+            GameObject marker = Node("Selected", item);
+            marker.SetActive(false);
+            Button button = item.AddComponent<Button>();
+            item.AddComponent<SimpleClickingButton>()
+                .Set("selectionIndicator", marker)
+                .Set("ourSelectable", button)
+                .Set("scaleOnSelect", 1.1f);
+            return button;
         }
 
         /// <summary>
