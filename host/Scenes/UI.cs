@@ -215,7 +215,7 @@ namespace Host
             Window<PauseWindow>(window, true)
                 .Set("tooltipRef", tooltip)
                 .Set("mainMenuLevelLoc", levelName)
-                .Set("mainMenuButton", ButtonItem("Menu Button").transform)
+                .Set("mainMenuButton", ButtonItem("Menu Button", checkBox: true).transform)
                 .Set("mainMenuButtonParent", buttons.transform)
                 .Set("mainMenuButtonDefs", new[]
                 {
@@ -472,14 +472,21 @@ namespace Host
 
         /// <summary>
         /// A menu button (prefab): a Button clicking a TextButtonMenuItem that sends clickMsg to
-        /// clickTarget; a localized label (or none) and a selection marker.
+        /// clickTarget; a localized label (or none) and a selection marker; with a check box, a
+        /// ToggleManualMenuItem (the item's text item) passes the item's key on to the button.
         /// </summary>
         static GameObject ButtonItem(string name, GameObject parent = null, string term = null, GameObject clickTarget = null,
-            string clickMsg = null, bool labelled = true, bool selectable = true)
+            string clickMsg = null, bool labelled = true, bool selectable = true, bool checkBox = false)
         {
             GameObject item = Node(name, parent);
             Localize[] labels = labelled ? new[] { Label(item, "Label", term) } : new Localize[0];
             GameObject marker = Node("Selected", item);
+            if (checkBox)
+            {
+                Toggle check = Node("Check", item).AddComponent<Toggle>();
+                check.interactable = false;
+                item.AddComponent<ToggleManualMenuItem>().Set("toggleRef", check).Set("buttonMenuItemRef", item);
+            }
             TextButtonMenuItem button = item.AddComponent<TextButtonMenuItem>()
                 .Set("localizedTexts", labels)
                 .Set("selectionIndicator", marker)
