@@ -131,12 +131,12 @@ namespace Game.Tests
                 species.SliderValueUp();
                 Assert.Equal("Pink", Skin);
 
-                // only one deck is unlocked: the slider stays on it; once unlocked it steps on
+                // the locked deck is stepped over; once unlocked it is stepped on
                 SliderOptionMenuItem deck = Slider("bird_skateboard");
                 deck.SliderValueUp();
-                Assert.Equal("skateboards_plain deck", Shows(deck));
+                Assert.Equal("skateboards_maple deck", Shows(deck));
                 UnlocksManager.UnlockGroup("Bedroom Deck", false);
-                deck.SliderValueUp();
+                deck.SliderValueDown();
                 Assert.Equal("skateboards_checkered deck", Shows(deck));
                 Assert.Equal("checkered deck", PersistenceManager.LoadString("skateboard_slots__Deck"));
                 Assert.Equal("checkered deck", ((Component)ImportantStuff.PlayerSkateboard).GetComponent<MeshRenderer>().sharedMaterials[0].name);
@@ -185,7 +185,7 @@ namespace Game.Tests
                 Assert.True(ImportantStuff.PlayerSkateboard.IsOnAir);
                 game.Run(FromPause(3));
                 Assert.Equal(BasicWindow.WindowState.Hidden, pet.CurWindowState);
-                Assert.Contains("[PopupWindow] Popup\n    tutorials_cant_pet_the_bird", game.Run("screen"));
+                Assert.Contains("[TutorialWindow] Popup\n    tutorials_cant_pet_the_bird", game.Run("screen"));
 
                 game.Run("wait 3");
                 game.Run(FromPause(3));

@@ -23,14 +23,14 @@ namespace Host
     {
         static partial void TitleUI()
         {
-            PlainBirb();
+            TitleBirb();
             BuildUI();
             AddTitleWindow(UICanvas.gameObject);
         }
 
         static partial void LevelUI(string scene)
         {
-            BuildUI();
+            BuildUI(true);
             AddPauseWindow(UICanvas.gameObject);
             // The pause menu switches the minimap camera on and off.
             ImportantStuff important = ManagersObject.GetComponent<ImportantStuff>();
@@ -81,9 +81,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The birb that rides behind the title and the credits: the screens wait for a player
-        /// skateboard, and window sounds play at its rider. It stays still (inactive); levels get
-        /// the real rider from their own part.
+        /// The birb behind the credits: the screen waits for a player skateboard, and window
+        /// sounds play at its rider. It stays still (inactive); the title and levels get the
+        /// real rider from their own part.
         /// </summary>
         static void PlainBirb()
         {
@@ -100,9 +100,9 @@ namespace Host
 
         /// <summary>
         /// The canvas with UIManager, the event system, the FPS counter and the windows every
-        /// scene shows.
+        /// scene shows; a level's popup is its tutorial popup.
         /// </summary>
-        static void BuildUI()
+        static void BuildUI(bool level = false)
         {
             // The event system comes first, so it takes a press before the menus react to it:
             // the press that opens a menu does not also click the item it selects.
@@ -122,7 +122,7 @@ namespace Host
             AddLevelSelectWindow(canvas);
             AddCreditsWindow(canvas);
             AddConfirmationWindow(canvas);
-            AddPopupWindow(canvas);
+            AddPopupWindow(canvas, level);
             AddIndicateBusyWindow(canvas);
             Cover<HideTransitionWindow>(canvas, "Hide Transition", 0.5f);
             Cover<HideUntilLoadStartsWindow>(canvas, "Hide Until Load Starts", 1f);
@@ -173,7 +173,8 @@ namespace Host
         static void AddTitleWindow(GameObject canvas)
         {
             GameObject window = Ui("Title", canvas);
-            Label(window, "Logo", "menu_name_title");
+            // The logo's lettering shows only in the languages its font draws.
+            Label(window, "Logo", "menu_name_title").gameObject.AddComponent<ForceTMPSubMeshesToTop>();
             GameObject buttons = Ui("Buttons", window);
             GameObject tooltip = Tooltip(window);
             GameObject holiday = Ui("Holiday", window);
@@ -198,6 +199,7 @@ namespace Host
                     ButtonDef("menu_button_options", "ShowOptions"),
                     ButtonDef("menu_button_instructions", "ShowInstructions"),
                     ButtonDef("menu_button_mixtape", "ShowMixtape"),
+                    ButtonDef("menu_button_customize_birb", "CustomizeBird"),
                     ButtonDef("menu_button_credits", "ShowCredits"),
                     OptionDef("language", MenuItemOptionTypes.Language),
                     ButtonDef("menu_button_quit_game", "QuitGame"),
@@ -213,7 +215,7 @@ namespace Host
             Window<PauseWindow>(window, true)
                 .Set("tooltipRef", tooltip)
                 .Set("mainMenuLevelLoc", levelName)
-                .Set("mainMenuButton", ButtonItem("Menu Button").transform)
+                .Set("mainMenuButton", ButtonItem("Menu Button", checkBox: true).transform)
                 .Set("mainMenuButtonParent", buttons.transform)
                 .Set("mainMenuButtonDefs", new[]
                 {
@@ -286,6 +288,20 @@ namespace Host
                     OptionDef("high_contrast_dialog", MenuItemOptionTypes.Toggle),
                     OptionDef("disable_mission_timers", MenuItemOptionTypes.Toggle),
                     OptionDef("disable_ui", MenuItemOptionTypes.Toggle),
+                    OptionDef("ollie_also_fliptricks", MenuItemOptionTypes.Toggle),
+                    OptionDef("ollie_also_grinds", MenuItemOptionTypes.Toggle),
+                    OptionDef(null, MenuItemOptionTypes.Pagebreak),
+                    OptionDef("video", MenuItemOptionTypes.Spacer),
+                    OptionDef("anti_aliasing", MenuItemOptionTypes.Toggle),
+                    OptionDef("disable_dof", MenuItemOptionTypes.Toggle),
+                    OptionDef("disable_vignette", MenuItemOptionTypes.Toggle),
+                    OptionDef("gameplay", MenuItemOptionTypes.Spacer),
+                    OptionDef("invert_look_horiz", MenuItemOptionTypes.Toggle),
+                    OptionDef("borb_mode", MenuItemOptionTypes.Toggle),
+                    OptionDef("drop_camera", MenuItemOptionTypes.Toggle),
+                    OptionDef("drop_camera_fixed", MenuItemOptionTypes.Toggle),
+                    OptionDef("dude_the_birb", MenuItemOptionTypes.Toggle),
+                    OptionDef("happy_birds", MenuItemOptionTypes.Toggle),
                 });
         }
 
@@ -396,17 +412,44 @@ namespace Host
         static void AddConfirmationWindow(GameObject canvas)
         {
             GameObject window = Ui("Confirmation", canvas);
-            Window<ConfirmationWindow>(window, true)
-                .Set("headerTxt", Text(window, "Header", ""))
-                .Set("bodyTxt", Text(window, "Body", ""))
-                .Set("confirmLoc", Label(window, "Confirm", "menu_button_confirm"))
-                .Set("cancelLoc", Label(window, "Cancel", "menu_button_cancel"));
+            TMP_Text header = Text(window, "Header", ""), body = Text(window, "Body", "");
+            Button confirm = ClickingButton(window, "Confirm", -100f), cancel = ClickingButton(window, "Cancel", 100f);
+            ConfirmationWindow confirmation = Window<ConfirmationWindow>(window, true)
+                .Set("initialSelection", confirm.gameObject)
+                .Set("headerTxt", header)
+                .Set("bodyTxt", body)
+                .Set("confirmLoc", Label(confirm.gameObject, "Label", "menu_button_confirm"))
+                .Set("cancelLoc", Label(cancel.gameObject, "Label", "menu_button_cancel"));
+            confirm.onClick.AddPersistentListener(confirmation.ConfirmPopup);
+            cancel.onClick.AddPersistentListener(confirmation.CancelPopup);
         }
 
-        static void AddPopupWindow(GameObject canvas)
+        /// <summary>
+        /// A button that is no menu item: it grows and shows its marker while selected.
+        /// </summary>
+        static Button ClickingButton(GameObject parent, string name, float x)
+        {
+            GameObject item = Ui(name, parent);
+            item.transform.localPosition = new Vector3(x, 0f, 0f);
+            GameObject marker = Node("Selected", item);
+            marker.SetActive(false);
+            Button button = item.AddComponent<Button>();
+            item.AddComponent<SimpleClickingButton>()
+                .Set("selectionIndicator", marker)
+                .Set("ourSelectable", button)
+                .Set("scaleOnSelect", 1.1f);
+            return button;
+        }
+
+        /// <summary>
+        /// The popup UIManager shows its messages in; in a level it is the tutorial popup, which
+        /// Submit or Cancel also closes.
+        /// </summary>
+        static void AddPopupWindow(GameObject canvas, bool tutorial)
         {
             GameObject window = Ui("Popup", canvas);
-            Window<PopupWindow>(window, false).Set("messageTxt", Text(window, "Message", ""));
+            PopupWindow popup = tutorial ? Window<TutorialWindow>(window, false) : Window<PopupWindow>(window, false);
+            popup.Set("messageTxt", Text(window, "Message", ""));
         }
 
         static void AddIndicateBusyWindow(GameObject canvas)
@@ -429,14 +472,21 @@ namespace Host
 
         /// <summary>
         /// A menu button (prefab): a Button clicking a TextButtonMenuItem that sends clickMsg to
-        /// clickTarget; a localized label (or none) and a selection marker.
+        /// clickTarget; a localized label (or none) and a selection marker; with a check box, a
+        /// ToggleManualMenuItem (the item's text item) passes the item's key on to the button.
         /// </summary>
         static GameObject ButtonItem(string name, GameObject parent = null, string term = null, GameObject clickTarget = null,
-            string clickMsg = null, bool labelled = true, bool selectable = true)
+            string clickMsg = null, bool labelled = true, bool selectable = true, bool checkBox = false)
         {
             GameObject item = Node(name, parent);
             Localize[] labels = labelled ? new[] { Label(item, "Label", term) } : new Localize[0];
             GameObject marker = Node("Selected", item);
+            if (checkBox)
+            {
+                Toggle check = Node("Check", item).AddComponent<Toggle>();
+                check.interactable = false;
+                item.AddComponent<ToggleManualMenuItem>().Set("toggleRef", check).Set("buttonMenuItemRef", item);
+            }
             TextButtonMenuItem button = item.AddComponent<TextButtonMenuItem>()
                 .Set("localizedTexts", labels)
                 .Set("selectionIndicator", marker)
@@ -482,6 +532,8 @@ namespace Host
             Selectable downButton = down.GetComponent<Selectable>(), upButton = up.GetComponent<Selectable>();
             downButton.navigation = new Navigation { mode = Navigation.Mode.Automatic, selectOnRight = upButton };
             upButton.navigation = new Navigation { mode = Navigation.Mode.Automatic, selectOnLeft = downButton };
+            // ">" has no label: selecting it also marks "<", which holds the row's label.
+            up.AddComponent<ButtonMenuItem_SelectEcho>().Set("selectEchoTo", down).Set("ourButton", (Button)upButton);
             item.AddComponent<SliderOptionMenuItem>()
                 .Set("textRef", value)
                 .Set("leftButtonMenuItemRef", down)
