@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): joints. A FixedJoint holds its body at the pose it had on the connected
 // body when the joint first stepped. Each physics step what the joined body's velocity differs from the connected
-// body's velocity at its place (its friction, its contacts; not what both got alike) passes to the connected body as an
-// impulse there, then the joined body is put back on its place with the connected body's velocity there.
+// body's velocity at its place (its friction, its contacts; not what both got alike, nor what the connected body alone
+// was given) passes to the connected body as an impulse there, then the joined body is put back on its place with the
+// connected body's velocity there.
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -17,7 +18,7 @@ namespace UnityEngine
 		static readonly List<FixedJoint> s_Live = new List<FixedJoint>();
 
 		bool m_Anchored;
-		Vector3 m_LocalPos, m_Pre, m_Free, m_ConnectedPre;
+		Vector3 m_LocalPos, m_Pre, m_Free, m_ConnectedPre, m_Last;
 		Quaternion m_LocalRot;
 
 		static FixedJoint() { Engine.OnReset += s_Live.Clear; }
@@ -59,7 +60,7 @@ namespace UnityEngine
 				Vector3 place = c.position + c.rotation * j.m_LocalPos;
 				if (!b.isKinematic && !c.isKinematic)
 				{
-					Vector3 own = (j.m_Pre - j.m_ConnectedPre) + (b.m_Velocity - j.m_Free);
+					Vector3 own = (j.m_Pre == j.m_Last ? Vector3.zero : j.m_Pre - j.m_ConnectedPre) + (b.m_Velocity - j.m_Free);
 					float size = own.magnitude;
 					if (size > 1E-6f)
 					{
@@ -77,6 +78,7 @@ namespace UnityEngine
 				b.m_HasMovePosition = b.m_HasMoveRotation = false;
 				b.m_Velocity = c.GetPointVelocity(place);
 				b.m_AngularVelocity = c.m_AngularVelocity;
+				j.m_Last = b.m_Velocity;
 			}
 		}
 	}
