@@ -90,40 +90,23 @@ namespace Game.Tests
         {
             using (var game = InLevel())
             {
-                TrickGapGate flipGate = Gate<TrickGapGate>(new Vector3(10f, 1f, 0f));
-                flipGate.trickName = "Kickflip";
-                TrickCategoryGapGate grindGate = Gate<TrickCategoryGapGate>(new Vector3(-10f, 0.5f, 0f))
-                    .Set("trickCategory", PlayTrick.TrickCategory.Grind);
-                Scenes.Missions.Set("namedGaps", new[]
-                {
-                    new MissionManager.GapGateSequence { gapName = "Flip Gap", score = 10, gates = new GapGateZone[] { flipGate } },
-                    new MissionManager.GapGateSequence { gapName = "Grind Gap", score = 10, gates = new GapGateZone[] { grindGate } },
-                });
+                // the level's kickflip gate (its gap ends where the flip lands) and a grind gate of the rail
+                Vector3 flipGate = Object.FindObjectOfType<TrickGapGate>().transform.position;
+                Vector3 grindGate = Object.FindObjectOfType<TrickCategoryGapGate>().transform.position;
 
                 // rolling into either gate with no trick, or an ollie in the flip gate: nothing
-                Board.Teleport(new Vector3(10f, 0f, -1.5f), Quaternion.identity);
+                Board.Teleport(new Vector3(flipGate.x, 0f, flipGate.z - 1.5f), Quaternion.identity);
                 game.Run("axis Pushing 1 0.6", "wait 0.5", "press Ollie", "wait 1.5");
-                Board.Teleport(new Vector3(-10f, 0f, -1.5f), Quaternion.identity);
+                Board.Teleport(new Vector3(grindGate.x, 0f, grindGate.z - 1.5f), Quaternion.identity);
                 game.Run("axis Pushing 1 0.6", "wait 1");
-                Assert.DoesNotContain("Flip Gap", ComboNames());
-                Assert.DoesNotContain("Grind Gap", ComboNames());
+                Assert.DoesNotContain(Scenes.FlipGap, ComboNames());
+                Assert.DoesNotContain(Scenes.RailGap, ComboNames());
 
-                // a kickflip inside the flip gate counts
-                Board.Teleport(new Vector3(10f, 0f, -0.5f), Quaternion.identity);
-                game.Run("wait 0.5", "press Ollie", "wait 0.15", "press Flip", "wait 0.1");
-                Assert.Contains("Flip Gap", ComboNames());
+                // a kickflip inside the flip gate counts (once it lands past the gap)
+                Board.Teleport(new Vector3(flipGate.x, 0f, flipGate.z - 1.5f), Quaternion.identity);
+                game.Run("wait 0.5", "axis Pushing 1 0.3", "press Ollie", "wait 0.15", "press Flip", "wait 1");
+                Assert.Contains(Scenes.FlipGap, ComboNames());
             }
-        }
-
-        static T Gate<T>(Vector3 position) where T : GapGateZone
-        {
-            var gate = new GameObject(typeof(T).Name);
-            gate.layer = 2;
-            gate.transform.position = position;
-            BoxCollider box = gate.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(3f, 3f, 2f);
-            return gate.AddComponent<T>();
         }
 
         [Fact]

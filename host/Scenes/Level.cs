@@ -18,8 +18,9 @@ namespace Host
 {
     /// <summary>
     /// A level's world and gameplay HUD: the floor, the rider on its board with four wheels and
-    /// the camera rig, the tricks, a rail, a lip nubbin, a gap gate, a fan, a denial zone, reset
-    /// points, score and missions, and the combo, total, balancing and contextual help windows.
+    /// the camera rig, the tricks, a rail, a lip nubbin, gap gates, a spine of two quarter pipes,
+    /// a fan, a denial zone, reset points, score and missions, and the combo, total, balancing
+    /// and contextual help windows.
     /// </summary>
     public static partial class Scenes
     {
@@ -28,7 +29,7 @@ namespace Host
 
         /// <summary>
         /// What the level's parts share besides Board: the mission manager (no missions of its
-        /// own; the gap lives in its namedGaps), the rider's state-driven camera and the tricks.
+        /// own; the gaps live in its namedGaps), the rider's state-driven camera and the tricks.
         /// </summary>
         public static MissionManager Missions;
         public static CinemachineStateDrivenCamera RiderCamera;
@@ -40,6 +41,8 @@ namespace Host
         public static readonly Vector3 LevelStart = Vector3.zero;
         public static readonly Vector3 DeskResetPoint = new Vector3(-8f, 0f, -10f);
         public static readonly Vector3 RailStart = new Vector3(0.5f, -0.02f, 0.5f), RailEnd = new Vector3(0.5f, -0.02f, 4f);
+        public static readonly Vector3 SpineAt = new Vector3(0f, 0f, 100f);
+        public const string FlipGap = "Kickflip Gap", RailGap = "Rail Gap";
 
         static partial void LevelWorld(string scene)
         {
@@ -74,7 +77,16 @@ namespace Host
             nubbin.transform.position = new Vector3(-6f, 0f, 10f);
             nubbin.transform.rotation = Quaternion.LookRotation(Vector3.left);
 
+            // the rug's gate; a kickflip gate past it and where that flip lands; grind gates at the rail's two ends
             BasicGapGate gate = LevelZone<BasicGapGate>("Rug Gap Gate", world, new Vector3(0f, 0.5f, 12f), new Vector3(4f, 1f, 0.5f), 2);
+            TrickGapGate flipGate = LevelZone<TrickGapGate>("Kickflip Gap Gate", world, new Vector3(0f, 1f, 16f), new Vector3(4f, 2f, 2f), 2);
+            flipGate.trickName = "Kickflip";
+            BasicGapGate flipLanding = LevelZone<BasicGapGate>("Kickflip Gap Landing", world, new Vector3(0f, 0.5f, 20f), new Vector3(4f, 1f, 0.5f), 2);
+            TrickCategoryGapGate railFrom = LevelZone<TrickCategoryGapGate>("Rail Gap Gate", world, new Vector3(0.5f, 0.5f, 1.2f), new Vector3(0.6f, 1f, 0.5f), 2)
+                .Set("trickCategory", PlayTrick.TrickCategory.Grind);
+            TrickCategoryGapGate railTo = LevelZone<TrickCategoryGapGate>("Rail Gap Gate End", world, new Vector3(0.5f, 0.5f, 3.5f), new Vector3(0.6f, 1f, 0.5f), 2)
+                .Set("trickCategory", PlayTrick.TrickCategory.Grind);
+            LevelRamps(world);
             FanZone fan = LevelZone<FanZone>("Desk Fan", world, new Vector3(8f, 1f, 0f), new Vector3(2f, 2f, 2f), SkateZonesLayer);
             fan.fanPushForce = 15f;
             fan.upForceMult = 2f;
@@ -90,7 +102,52 @@ namespace Host
                 .Set("namedGaps", new[]
                 {
                     new MissionManager.GapGateSequence { gapName = RugGap, score = 250, gates = new GapGateZone[] { gate } },
+                    new MissionManager.GapGateSequence { gapName = FlipGap, score = 100, gates = new GapGateZone[] { flipGate, flipLanding } },
+                    new MissionManager.GapGateSequence { gapName = RailGap, score = 100, gates = new GapGateZone[] { railFrom, railTo } },
                 });
+        }
+
+        /// <summary>
+        /// A spine at the end of the run: two quarter pipes back to back with a flat deck a metre
+        /// wide between their copings, so a board goes vert up one and can transfer to the other.
+        /// </summary>
+        static void LevelRamps(GameObject world)
+        {
+            GameObject spine = Build.Object("Spine", world);
+            spine.transform.position = SpineAt;
+            BoxCollider top = spine.AddComponent<BoxCollider>();
+            top.center = new Vector3(0f, 1.5f, 0f);
+            top.size = new Vector3(4f, 3f, 1f);
+            QuarterPipe("Quarter Pipe", spine, 0f);
+            QuarterPipe("Back Quarter Pipe", spine, 180f);
+        }
+
+        /// <summary>
+        /// A quarter pipe against the spine's deck: its curve, four sloped boxes 2.5 high, in a
+        /// RampZone, and over its coping a VertZone facing its own side, whose plane stands just
+        /// off the deck's vertical side so a board coming down clears the coping.
+        /// </summary>
+        static void QuarterPipe(string name, GameObject spine, float yaw)
+        {
+            GameObject pipe = Build.Object(name, spine);
+            pipe.transform.localRotation = Quaternion.Euler(0f, yaw, 0f);
+            pipe.transform.localPosition = pipe.transform.localRotation * new Vector3(0f, 0f, -0.5f);
+            LevelZone<RampZone>(name + " Ramp", pipe, pipe.transform.position, new Vector3(4f, 3f, 2.5f), SkateZonesLayer)
+                .GetComponent<BoxCollider>().center = new Vector3(0f, 1.5f, -1.25f);
+            // the curve of radius 2.5 up to the coping at local z 0; the deck's side goes on up to 3
+            for (int i = 0; i < 4; i++)
+            {
+                float a = i * 22.5f * Mathf.Deg2Rad, b = a + 22.5f * Mathf.Deg2Rad;
+                Vector3 from = new Vector3(0f, 2.5f - 2.5f * Mathf.Cos(a), 2.5f * Mathf.Sin(a) - 2.5f);
+                Vector3 to = new Vector3(0f, 2.5f - 2.5f * Mathf.Cos(b), 2.5f * Mathf.Sin(b) - 2.5f);
+                BoxCollider slope = Build.Component<BoxCollider>(name + " Slope", pipe);
+                slope.transform.localRotation = Quaternion.LookRotation(to - from);
+                slope.transform.localPosition = (from + to) * 0.5f - slope.transform.localRotation * new Vector3(0f, 0.25f, 0f);
+                slope.size = new Vector3(4f, 0.5f, (to - from).magnitude + 0.02f);
+            }
+            VertZone vert = LevelZone<VertZone>(name + " Vert", pipe, pipe.transform.TransformPoint(new Vector3(0f, 4f, -0.05f)), new Vector3(4f, 4f, 0.6f), SkateZonesLayer);
+            vert.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+            vert.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0.3f);
         }
 
         /// <summary>
@@ -417,6 +474,8 @@ namespace Host
                 ["score_session"] = "Session: {0}",
                 ["gaps_points_refreshed"] = "points refreshed",
                 ["gaps_" + RugGap.ToLowerInvariant()] = RugGap,
+                ["gaps_" + FlipGap.ToLowerInvariant()] = FlipGap,
+                ["gaps_" + RailGap.ToLowerInvariant()] = RailGap,
             };
             foreach (Trick trick in TricksInLevel.Tricks)
             {
