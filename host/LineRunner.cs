@@ -113,8 +113,8 @@ namespace Host
 
         /// <summary>
         /// The first object of that name in the loaded scenes, active or not: its state, world
-        /// position, rotation and local scale, and a light's intensity, an image's or text's alpha or a
-        /// camera's field of view where it has one.
+        /// position, rotation and local scale, and a light's intensity, an image's or text's alpha, a
+        /// camera's field of view or whether a trail is emitting where it has one.
         /// </summary>
         public static string Describe(string name)
         {
@@ -129,6 +129,7 @@ namespace Host
                 Light light = node.GetComponent<Light>();
                 Graphic graphic = node.GetComponent<Graphic>();
                 Camera camera = node.GetComponent<Camera>();
+                TrailRenderer trail = node.GetComponent<TrailRenderer>();
                 if (light != null)
                 {
                     line += ", intensity " + light.intensity.ToString("0.00", CultureInfo.InvariantCulture);
@@ -140,6 +141,10 @@ namespace Host
                 if (camera != null)
                 {
                     line += ", field of view " + camera.fieldOfView.ToString("0.#", CultureInfo.InvariantCulture);
+                }
+                if (trail != null)
+                {
+                    line += ", trail " + (trail.emitting ? "emitting" : "off");
                 }
                 return line;
             }

@@ -151,8 +151,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The board: a deck body with trucks, force points and feet, four wheel bodies held to
-        /// it by joints, and the rider on it.
+        /// The board: a deck body with trucks, force points and feet, graphics that tilt with the
+        /// steering, four wheel bodies held to it by joints, each with a trail that shows behind
+        /// the way it rolls, and the rider on it.
         /// </summary>
         static SkateboardGateway BuildRider()
         {
@@ -171,6 +172,7 @@ namespace Host
                 .Set("SkatingForce", 40f)
                 .Set("BrakingForce", 20f);
 
+            Build.Component<RotateGraphicsOnDirectionApplied>("Board Graphics", deck).Set("movement", movement);
             Transform truckFront = RiderPoint("Truck Front", deck, 0.22f);
             Transform truckRear = RiderPoint("Truck Rear", deck, -0.22f);
             truckRear.localRotation = Quaternion.Euler(0f, 180f, 0f);
@@ -251,6 +253,10 @@ namespace Host
             body.mass = 0.25f;
             body.useGravity = false;
             wheel.AddComponent<FixedJoint>().connectedBody = deck.GetComponent<Rigidbody>();
+            wheel.AddComponent<WheelTrailHandler>()
+                .Set("ourTrail", wheel.AddComponent<TrailRenderer>())
+                .Set("ourSkateboard", deck.GetComponent<SkateboardGateway>())
+                .Set("isBackWheel", rear);
             return wheel.AddComponent<ApplyAnisotropicFriction>()
                 .Set("ourMovement", movement)
                 .Set("frictionDirection", Vector3.right)
