@@ -114,7 +114,8 @@ namespace Host
         /// <summary>
         /// The first object of that name in the loaded scenes, active or not: its state, world
         /// position, rotation and local scale, and a light's intensity, an image's or text's alpha, a
-        /// camera's field of view or a particle system's emission where it has one.
+        /// camera's field of view, a particle system's emission or whether a trail is emitting where
+        /// it has one.
         /// </summary>
         public static string Describe(string name)
         {
@@ -130,6 +131,7 @@ namespace Host
                 Graphic graphic = node.GetComponent<Graphic>();
                 Camera camera = node.GetComponent<Camera>();
                 ParticleSystem particles = node.GetComponent<ParticleSystem>();
+                TrailRenderer trail = node.GetComponent<TrailRenderer>();
                 if (light != null)
                 {
                     line += ", intensity " + light.intensity.ToString("0.00", CultureInfo.InvariantCulture);
@@ -145,6 +147,10 @@ namespace Host
                 if (particles != null)
                 {
                     line += ", emission " + (particles.emission.enabled ? "on " : "off ") + particles.emission.rateOverTime.constant.ToString("0.#", CultureInfo.InvariantCulture);
+                }
+                if (trail != null)
+                {
+                    line += ", trail " + (trail.emitting ? "emitting" : "off");
                 }
                 return line;
             }
