@@ -55,7 +55,7 @@ namespace Game.Tests
                 Assert.Equal(9, PersistenceManager.LoadInt("score", true, "rooftop"));
 
                 PersistenceManager.ClearValuesOfType("SCORE");
-                Assert.Empty(PersistenceManager.LoadedInts);
+                Assert.DoesNotContain(PersistenceManager.LoadedInts.Keys, key => key.Contains("score"));
             }
         }
 

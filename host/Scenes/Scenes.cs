@@ -11,6 +11,10 @@ namespace Host
     /// </summary>
     public static partial class Scenes
     {
+        /// <summary>
+        /// The scene the game boots into; it hands on to the title screen at once.
+        /// </summary>
+        public const string Boot = "boot";
         public const string Title = "title screen";
         public const string Loading = "loading";
         public const string Credits = "credits";
@@ -26,6 +30,7 @@ namespace Host
 
         public static void RegisterAll()
         {
+            Engine.RegisterScene(Boot, () => Build.Component<Skatebirb.Util.LoadSceneImmediately>("Load Title").Set("sceneToLoad", Title));
             Engine.RegisterScene(Title, BuildTitle);
             Engine.RegisterScene(Loading, BuildLoading);
             Engine.RegisterScene(Credits, BuildCredits);
