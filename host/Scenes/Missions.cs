@@ -6,6 +6,7 @@ using PixelCrushers.DialogueSystem;
 using Skatebirb.Gameplay;
 using Skatebirb.Managers;
 using Skatebirb.Menus;
+using Skatebirb.Util;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Playables;
@@ -17,9 +18,9 @@ namespace Host
     /// <summary>
     /// The level's missions: two givers ahead of the rider's start, the first ("ollie lesson",
     /// an ollie, with a short intro and success cutscene) opening the second ("tape run", pick up
-    /// a tape, its case and a sticker, then reach a zone against the clock); the objects they
-    /// switch, the objective
-    /// arrow, and the offer, active mission and celebration windows.
+    /// a tape, its case and a sticker, then reach a zone against the clock, its music started as
+    /// it runs); the objects they switch, the objective arrow, and the offer, active mission and
+    /// celebration windows (the mission music plays on while the celebration shows).
     /// </summary>
     public static partial class Scenes
     {
@@ -62,6 +63,11 @@ namespace Host
                 .Set("ourCollectible", sticker);
             PlayerTrigger dropZone = Zone("Tape Drop Zone", root, DropSpot, 3f);
 
+            // the tape run has no cutscene: its music starts late on the first frame it runs
+            GameObject tapeRunMusic = Build.Object("Tape Run Music", root);
+            tapeRunMusic.SetActive(false);
+            tapeRunMusic.AddComponent<PlayMissionMusicOnEnable>().Set("musicName", MissionMusicName).Set("startPlayingLate", true);
+
             Toggled("Lesson Cones", root, OllieLesson, false, false, true, false);
             Toggled("Tape Shelf", root, TapeRun, true, true, true, true);
 
@@ -78,7 +84,7 @@ namespace Host
                 },
                 new MissionDef
                 {
-                    missionName = TapeRun, timeLimit = TapeRunTime, doInOrder = true, enabledDuringMission = new GameObject[0],
+                    missionName = TapeRun, timeLimit = TapeRunTime, doInOrder = true, enabledDuringMission = new[] { tapeRunMusic },
                     goals = new[]
                     {
                         new MissionGoalDef { goalType = MissionGoalTypes.CollectItem, collectionItems = new[] { tape, tapeCase, sticker } },
@@ -226,7 +232,7 @@ namespace Host
             Window<ActiveMissionWindow>(active, false)
                 .Set("defaultToActive", true)
                 .Set("windowGroup", "gameplay")
-                .Set("missionGoal", GoalRow())
+                .Set("missionGoal", GoalRow(true))
                 .Set("collectionGoal", CollectionRow())
                 .Set("missionGoalsParent", activeGoals.GetComponent<RectTransform>())
                 .Set("missionTimer", timer);
@@ -242,19 +248,27 @@ namespace Host
                 texts.Add(Text(row, "Text", ""));
                 row.SetActive(false);
             }
+            // the mission music plays on while the celebration shows
+            celebration.AddComponent<KeepMissionMusicPlaying>();
             Window<CelebrationWindow>(celebration, false)
                 .Set("celebrationHeader", header)
                 .Set("celebrationTexts", texts.ToArray())
                 .Set("celebrationToggles", toggles.ToArray());
         }
 
-        static ToggleAndString GoalRow()
+        /// <summary>
+        /// A goal row: its text and a check; a running mission's row also has an X, shown once a
+        /// goal that was done is undone.
+        /// </summary>
+        static ToggleAndString GoalRow(bool withX = false)
         {
             GameObject row = Node("Goal", null);
             Toggle toggle = row.AddComponent<Toggle>();
-            return row.AddComponent<ToggleAndString>()
-                .Set("toggleRef", toggle)
-                .Set("textRef", Text(row, "Text", ""));
+            TMP_Text text = Text(row, "Text", "");
+            ToggleAndString goal = withX
+                ? row.AddComponent<ToggleAndStringWithX>().Set("antiToggleRef", Node("X", row).AddComponent<Toggle>())
+                : row.AddComponent<ToggleAndString>();
+            return goal.Set("toggleRef", toggle).Set("textRef", text);
         }
 
         static ToggleAndCollectibles CollectionRow()
