@@ -50,7 +50,7 @@ namespace Host
         static partial void RegisterAdditiveScenes()
         {
             Engine.RegisterScene(MasterAudioScene, BuildMasterAudio);
-            Engine.RegisterResource("SkateBIRD Music/toc", () => new TextAsset("Game OST - Title Theme\nGame OST - Credits Roll") { name = "toc" });
+            Engine.RegisterResource("SkateBIRD Music/toc", () => new TextAsset("Game OST - Title Theme") { name = "toc" });
             RegisterSteamStoreScene();
         }
 
