@@ -80,12 +80,15 @@ namespace Game.Tests
             using (var game = InLevel())
             {
                 EnableBasedOnDistanceToPlayer sign = Find<EnableBasedOnDistanceToPlayer>(s => s.enableIfCloseEnough != null);
-                bool ShownAt(float distance)
+                EnableBasedOnDistanceToPlayer keepOff = Find<EnableBasedOnDistanceToPlayer>(s => s.enableIfCloseEnough == null);
+                bool ActiveAt(EnableBasedOnDistanceToPlayer near, GameObject shown, float distance)
                 {
-                    sign.transform.position = BoardPosition + new Vector3(distance, 0f, 0f);
+                    near.transform.position = BoardPosition + new Vector3(distance, 0f, 0f);
                     game.Run("wait 0.05");
-                    return sign.enableIfCloseEnough.activeSelf;
+                    return shown.activeSelf;
                 }
+                bool ShownAt(float distance) => ActiveAt(sign, sign.enableIfCloseEnough, distance);
+                bool StandsAt(float distance) => ActiveAt(keepOff, keepOff.disableIfCloseEnough, distance);
                 // 3 metres near, 0.5 of slosh
                 Assert.False(ShownAt(3.3f));
                 Assert.True(ShownAt(2.9f));
@@ -96,13 +99,6 @@ namespace Game.Tests
                 Assert.Contains("hint_nearby_sign", game.Run("screen"));
 
                 // the keep off sign, the other way round: 2 metres near, 0.5 of slosh
-                EnableBasedOnDistanceToPlayer keepOff = Find<EnableBasedOnDistanceToPlayer>(s => s.enableIfCloseEnough == null);
-                bool StandsAt(float distance)
-                {
-                    keepOff.transform.position = BoardPosition + new Vector3(distance, 0f, 0f);
-                    game.Run("wait 0.05");
-                    return keepOff.disableIfCloseEnough.activeSelf;
-                }
                 Assert.True(StandsAt(2.3f));
                 Assert.False(StandsAt(1.9f));
                 Assert.False(StandsAt(2.3f));
