@@ -38,8 +38,9 @@ namespace MiveNix
 			}
 			else
 			{
-				// Each later enable puts the body back at its origin, but runningTime is kept, so
-				// it jumps straight to its reached fraction.
+				// Each later enable puts the body back at its origin and restarts runningTime, so
+				// the move replays from the start.
+				runningTime = 0;
 				rigidMover.MovePosition(originPos);
 				rigidMover.MoveRotation(originRot);
 			}
