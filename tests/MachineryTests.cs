@@ -96,6 +96,16 @@ namespace Game.Tests
                 game.Run("wait 4");
                 Assert.False(sw.SwitchState);
                 Assert.All(bridge.bridgePieces, piece => Assert.True(piece.activeSelf));
+
+                // allowed both ways, the reset still fires once and the switch stays off
+                sw.GetComponent<TwiddlerTimedReset>().offToOn = true;
+                Teleport(Scenes.BridgePadPosition);
+                game.Run("wait 0.2");
+                Teleport(Scenes.LevelStart);
+                game.Run("wait 3");
+                Assert.False(sw.SwitchState);
+                game.Run("wait 4");
+                Assert.False(sw.SwitchState);
             }
         }
 

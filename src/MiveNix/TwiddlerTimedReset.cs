@@ -66,7 +66,8 @@ namespace MiveNix
 					// Clearing the timer before Twiddle stops the resulting state change from
 					// restarting the countdown.
 					ResetTickTock();
-					Twiddle(!toTwiddle.SwitchState);
+					lastSwitchState = !toTwiddle.SwitchState;
+					Twiddle(lastSwitchState);
 				}
 				else if (tickTockAudioSource != null)
 				{
