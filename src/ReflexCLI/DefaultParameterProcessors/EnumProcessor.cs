@@ -32,7 +32,7 @@ namespace ReflexCLI.DefaultParameterProcessors
             {
                 string name = members[i].Name;
 
-                string value = ((int)Enum.Parse(type, name)).ToString();
+                string value = ((Enum)Enum.Parse(type, name)).ToString("D");
                 // Matches by name or by number: for Red = 2, typing "R" or "2" both offer "Red
                 // (2)".
                 if (StringStartsWith(name, subStr) || StringStartsWith(value, subStr))
