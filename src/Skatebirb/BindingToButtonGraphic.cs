@@ -58,7 +58,7 @@ namespace Skatebirb
 			{
 				ClearInput();
 
-				buttonImage.enabled = true;
+				buttonImage.enabled = (inputName == "UISubmit" || inputName == "UICancel");
 
 				if (inputName == "UISubmit")
 				{
