@@ -981,7 +981,7 @@ namespace Skatebirb.Birbs
             #region mission clothing handling
             // Mission clothing applies to the player only. The goal is a comma-separated item
             // list, for example "A,B".
-            if (ourSkater == ImportantStuff.PlayerSkateboard.Rider) { // only do this for the player
+            if (ImportantStuff.PlayerSkateboard != null && ourSkater == ImportantStuff.PlayerSkateboard.Rider) { // only do this for the player
 
                 if (MissionManager.MissionActive) {
                     string goalClothing = MissionManager.GetCurMissionGoalClothing ();
@@ -1488,7 +1488,7 @@ namespace Skatebirb.Birbs
 
             // vanish, potentially:
             // if we don't want to apply something we already have:
-            if (!evenIfAlreadyWorn && clothingNames[(int)slot] == newItemName) {
+            if (!evenIfAlreadyWorn && slot < ClothingSlots.NumSlots && clothingNames[(int)slot] == newItemName) {
                 BirbFactory.DespawnClothes(clothes);
                 return;
             }
