@@ -68,6 +68,7 @@ namespace Skatebirb.Camera
             if (transposerRef != null)
                 transposerRef.m_XAxis.m_InputAxisValue = 0f;
             isRecentering = true;
+            blockRecenteringUntilMove = false;
         }
 
         protected override void PostPipelineStageCallback(CinemachineVirtualCameraBase vcam, CinemachineCore.Stage stage, ref CameraState state, float deltaTime)
