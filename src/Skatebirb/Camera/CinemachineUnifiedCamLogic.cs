@@ -153,15 +153,14 @@ namespace Skatebirb.Camera
                 // Where we want to be.
                 float newOrbitHeight = 0f;
                 float newOrbitFollowDistanceZ = 0f;
-                // From here on PlayerSkateboard is dereferenced unchecked, so a null skateboard
-                // throws here despite the null branch above.
-                if (ImportantStuff.PlayerSkateboard.Movement.IsInVert == true)
+                // With no skateboard, the street targets are used.
+                if (ImportantStuff.PlayerSkateboard != null && ImportantStuff.PlayerSkateboard.Movement.IsInVert == true)
                 {
                     newOrbitFollowDistanceZ = -FollowDisForVert;
                     newOrbitHeight = OrbitHeightForVert;
                     wasUsingVertOffsets = true;
                 }
-                else if (ImportantStuff.PlayerSkateboard.Trick.IsPlayingLip() == true)
+                else if (ImportantStuff.PlayerSkateboard != null && ImportantStuff.PlayerSkateboard.Trick.IsPlayingLip() == true)
                 {
                     newOrbitFollowDistanceZ = -FollowDisForVert;
                     newOrbitHeight = OrbitHeightForVert;
