@@ -121,6 +121,13 @@ namespace Skatebirb.FX
 				c.a = 0.0f;
 				materialRef.SetColor(fadeColorName, c);
 			}
+			else if(materialRef != null)
+			{
+				// no fade-in, so start fully opaque
+				Color c = materialRef.GetColor(fadeColorName);
+				c.a = 1.0f;
+				materialRef.SetColor(fadeColorName, c);
+			}
 			base.OnSpawned(ourSpawnPool);
 		}
 
