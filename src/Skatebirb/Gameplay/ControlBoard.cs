@@ -162,7 +162,11 @@ namespace Skatebirb.Gameplay
 			{
 				ReflexCLI.User.ConsoleStatus.CloseConsole();
 			}
-			if (targetBoard.SkateCamera != null)
+			if (!ValidateReferences())
+			{
+				return;
+			}
+			if (targetBoard != null && targetBoard.SkateCamera != null)
 			{
 				float yMod = 1;
 				float xMod = 1;
@@ -361,6 +365,10 @@ namespace Skatebirb.Gameplay
 					targetBoard.TeleportToResetPosition();
 					lastResetTime = Time.timeSinceLevelLoad;
 				}
+			}
+			if (targetBoard == null)
+			{
+				return;
 			}
 			if (playerInput.GetButtonDown(Buttons.Screm))
 			{
