@@ -86,6 +86,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHeldManualScoresAtItsOwnPlaceInTheComboUndecayed()
+        {
+            using (var game = InLevel())
+            {
+                // a down-up flick starts a manual; the rug gap then follows it in the combo
+                game.Run("hold Pushing 1", "axis Pushing -1 0.1", "axis Pushing 1 0.1", "wait 1");
+                Assert.True(Board.Trick.IsPlayingManual());
+                Assert.Equal(new[] { "Manual", "Rug Gap" }, ComboNames());
+                float held = Board.Combo.CurComboHistory.First.Value.heldTime;
+                Assert.Equal(250 * 2 + (int)(100 * held), ScoreControl.CurComboScore);
+            }
+        }
+
+        [Fact]
         public void GapGatesCountOnlyWhatTheirRulesAsk()
         {
             using (var game = InLevel())

@@ -99,6 +99,7 @@ namespace Skatebirb.Gameplay
 		private int curComboScore = 0; // raw internal accumulation
 		private int curComboMult = 0;  // internal accumulated combo multiplier
 		private int lastTrickScore = 0;
+		private int comboPointsEaten = 0;
 
 		private float comboTimeoutRemaining = 0.0f;
 
@@ -151,6 +152,7 @@ namespace Skatebirb.Gameplay
 					// score skip decay evaluation so reuse entries are not added twice.
 					var node = ImportantStuff.PlayerSkateboard.Combo.CurComboHistory.First;
 					LinkedListNode<ComboHistory.ComboEntry> nodeToTempRemove = null;
+					int tempRemoveMult = 0;
 
 					while (node != null)
 					{
@@ -184,6 +186,7 @@ namespace Skatebirb.Gameplay
 						if (node.Value.theTrick != null)
 						{
 							nodeToTempRemove = node;
+							tempRemoveMult = curComboMult;
 						}
 						
 						node = node.Next;
@@ -193,9 +196,14 @@ namespace Skatebirb.Gameplay
 					if ((nodeToTempRemove != null) && (!MathHelper.IsNearZero(nodeToTempRemove.Value.heldTime)))
 					{
 						curComboScore -= nodeToTempRemove.Value.lastCalculatedScore;
+						int fullComboMult = curComboMult;
+						curComboMult = tempRemoveMult;
 						comboTimeoutRemaining = ScoreTrick(nodeToTempRemove.Value, true);
+						curComboMult = fullComboMult;
 						nodeToTempRemove.Value.lastCalculatedScore = lastTrickScore;
 					}
+
+					curComboScore -= comboPointsEaten;
 
 					comboTimeoutRemaining = Mathf.Max(curCombo_timeoutRemaining, comboTimeoutRemaining);
 					if (comboTimeStart < 0.0f)
@@ -377,6 +385,12 @@ namespace Skatebirb.Gameplay
 				node = node.Next;
 			}
 
+			// A rescore finds its own entry, added when it was first scored.
+			if (skipAddingReuse && numFound > 0)
+			{
+				numFound--;
+			}
+
 			if (whereThreadStarts != null)
 			{
 				// Each earlier occurrence costs a fixed share; e.g. 3 prior tricks give 1 -
@@ -484,6 +498,7 @@ namespace Skatebirb.Gameplay
 		public static void EatPointsFromCombo(int numPoints)
 		{
 			singleton.curComboScore -= numPoints;
+			singleton.comboPointsEaten += numPoints;
 		}
 
 		/// <summary>
@@ -503,6 +518,7 @@ namespace Skatebirb.Gameplay
 			// A leftover timeout would keep the combo alive and keep the update loop running for
 			// an empty combo.
 			singleton.comboTimeoutRemaining = 0.0f; // super important
+			singleton.comboPointsEaten = 0;
 			singleton.comboTimeStart = -1.0f;
 
 			// weird hack for resetting UI
@@ -526,6 +542,7 @@ namespace Skatebirb.Gameplay
 			ImportantStuff.PlayerSkateboard.Combo.ClearComboHistory();
 
 			singleton.comboTimeoutRemaining = 0.0f; // super important
+			singleton.comboPointsEaten = 0;
 			singleton.comboTimeStart = -1.0f;
 
 			if (singleton.OnComboBroken != null)
