@@ -675,10 +675,9 @@ namespace Skatebirb.Gameplay
 
 							safeFlatUp = ourSkateboard.Movement.VertPlaneNormal;
 
-							// This rotates the previous frame's safeFlatForward rather than the
-							// character forward just computed, unlike the flat-ground branch, so
-							// the result depends on what was stored last frame.
-							safeFlatForward = Quaternion.AngleAxis( -multVal * 90f, safeFlatUp ) * safeFlatForward;
+							// This rotates the character forward just computed, like the
+							// flat-ground branch, to get the flat forward.
+							safeFlatForward = Quaternion.AngleAxis( -multVal * 90f, safeFlatUp ) * safeFlatCharForward;
 						}
 					}
 					else
@@ -1019,7 +1018,7 @@ namespace Skatebirb.Gameplay
 								moveWasFound = true;
 
 								// try our next geom
-								girb = 0; continue;
+								girb = -1; continue;
 							}
 							else // if we're only bailing onto the ground, don't bother trying to get out of the ground
 							{
