@@ -3,6 +3,7 @@ using ReflexCLI;
 using ReflexCLI.Parameters;
 using Skatebirb.Managers;
 using Skatebirb.Util;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -53,6 +54,20 @@ namespace Game.Tests
                 Assert.StartsWith("Error:", badWord);
                 Assert.Single(badWord.Trim().Split('\n'));
                 Assert.Equal("Valid birb levels are 0 to 11, AAAAAAAA\n", game.Run("console Options.SetBirbLevel 12"));
+            }
+        }
+
+        [Fact]
+        public void TheTimescaleCommandHoldsInALevel()
+        {
+            using (var game = new TestGame())
+            {
+                OptionsManager.HasShownFirstOptions = true;
+                game.Run("console LoadLevel bedroom_1", "wait 3");
+                Settings.OpenConsoleKey = KeyCode.BackQuote;
+                Assert.Equal("New timescale set: 0.5\n", game.Run("console Physics.SetTimescale 0.5"));
+                game.Run("console Exit", "wait 1");
+                Assert.Equal(0.5f, Time.timeScale, 3);
             }
         }
 

@@ -33,6 +33,8 @@ namespace Skatebirb.Managers
 
         protected float targetTimescale = 1.0f;
 
+        private float consoleTimescale = 1.0f;
+
         List<TimescaleWindow> timescaleStack = new List<TimescaleWindow>();
         Dictionary<GameObject, float> timescaleExclusions = new Dictionary<GameObject, float>();
 
@@ -114,7 +116,7 @@ namespace Skatebirb.Managers
             {
                 return; //Wait until the game is active
             }
-            targetTimescale = OptionsManager.BaseGameSpeed;
+            targetTimescale = Mathf.Max(OptionsManager.BaseGameSpeed * consoleTimescale, MinTimescale);
 
             if (UIManager.ShouldBlurBehindUI())
             {
@@ -404,6 +406,10 @@ namespace Skatebirb.Managers
         {
             if(0f <= fVal && fVal <= 1f)
             {
+                if (singleton != null)
+                {
+                    singleton.consoleTimescale = fVal;
+                }
                 SetTimescale(fVal, false);
                 return "New timescale set: " + fVal;
             }
