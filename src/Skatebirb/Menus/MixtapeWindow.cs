@@ -368,6 +368,7 @@ namespace Skatebirb.Menus
             {
                 foreach (IMixtapeMenuItem item in mixtapeItems)
                 {
+                    item.gameObject.transform.SetParent(null, false);
                     Destroy(item.gameObject);
                 }
 
