@@ -223,6 +223,10 @@ namespace Skatebirb.Menus
                     return;
                 }
             }
+            else
+            {
+                fellOffBoardAt = -1f;
+            }
 
             if(MissionManager.MissionActive && MissionManager.CurMissionTimeRemaining < MissionTimerPettingCutoff)
             {
@@ -256,7 +260,7 @@ namespace Skatebirb.Menus
                 if(newPos.y < PettingHandAvoidanceZoneMinY && newPos.x < PettingHandAvoidanceZoneMaxX && newPos.x > PettingHandAvoidanceZoneMinX)
                 {
                     newPos = origPos;
-                    newPos.y += (Mathf.Abs(vertDir) * PettingHandSpeed * deltaTime);
+                    newPos.x += (Mathf.Abs(vertDir) * PettingHandSpeed * deltaTime);
                     newPos.y += horizDir * PettingHandSpeed * deltaTime;
                 }
 
