@@ -1045,10 +1045,10 @@ namespace Skatebirb.SkateControl
                         float balanceRandom = Mathf.Lerp(BalanceRandomness, BalanceRandomnessMax, Mathf.Clamp(timeSinceBalanceBegun / BalanceRandomnessTimeToMax, 0f, 1f)) * AccessibilityControl.BalanceDifficulty;
                         float velLimit = Mathf.Lerp(BalanceVelLimit, BalanceVelLimitMax, Mathf.Clamp(timeSinceBalanceBegun / BalanceVelLimitTimeToMax, 0f, 1f));
 
-                        // Balance drift is updated while the timer value is at or beyond the
-                        // current time. Its interval is randomised within the current direction
+                        // Balance drift is updated once the current time reaches the timer
+                        // value. Its interval is randomised within the current direction
                         // randomness.
-                        if (balanceTimeForNewDir >= Time.timeSinceLevelLoad)
+                        if (balanceTimeForNewDir <= Time.timeSinceLevelLoad)
                         {
                             balanceTimeForNewDir = Time.timeSinceLevelLoad + UnityEngine.Random.Range(dirRandomness * 0.1f, dirRandomness);
 
