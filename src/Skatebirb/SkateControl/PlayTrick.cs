@@ -860,12 +860,13 @@ namespace Skatebirb.SkateControl
             bool wasPlayingLip = IsPlayingLip();
             bool wasPlayingManual = IsPlayingManual();
             bool wasPlaying = IsPlayingTrick();
+            Vector3 grindDir = wasPlayingGrind ? grindingWithTrick.ProgressionToWorldDirection(grindableProgression) : Vector3.zero;
 
             Stop();
 
             if (wasPlayingGrind)
             {
-                GrindFinishedCallback(grindingWithTrick.ProgressionToWorldDirection(grindableProgression));
+                GrindFinishedCallback(grindDir);
             }
             else if (wasPlayingLip)
             {
