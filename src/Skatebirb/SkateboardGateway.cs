@@ -934,8 +934,11 @@ namespace Skatebirb
                 rider.CrashBody.angularVelocity = rigidBody.angularVelocity;
             }
 
-            // Unlike the block above, this line has no null check on CrashBody.
-            rider.CrashBody.AddForce(Vector3.up * rider.CrashBounce, ForceMode.Acceleration);
+            // Like the block above, this line checks CrashBody for null.
+            if (rider.CrashBody != null)
+            {
+                rider.CrashBody.AddForce(Vector3.up * rider.CrashBounce, ForceMode.Acceleration);
+            }
 
             RiderBailed = true;
 
