@@ -8,13 +8,13 @@ namespace Skatebirb
 {
 	/// <summary>
 	/// Keeps registries of grindable and lippable elements and picks the nearest one a skateboard
-	/// can use. Lists are created on first register, so a query before any registration iterates a
-	/// null list.
+	/// can use. Lists are created with the component, so a query before any registration finds
+	/// no element.
 	/// </summary>
 	public class TrickableElementsGateway : MonoBehaviour, ITrickableElementsGateway
 	{
-		List<IGrindableElement> grindableElements;
-		List<ILippableElement> lippableElements;
+		List<IGrindableElement> grindableElements = new List<IGrindableElement>();
+		List<ILippableElement> lippableElements = new List<ILippableElement>();
 
 		// Distance from edge of grind that is still considered trickable
 		private const float RoughHorizTrickableDistance = 1.0f;
