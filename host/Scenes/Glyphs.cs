@@ -137,7 +137,7 @@ namespace Host
             GameObject kiosk = Build.Object("Kiosk", objects);
             GameObject kioskLocked = Build.Object("Kiosk Locked Sign", kiosk);
             kiosk.AddComponent<Button>().interactable = false;
-            kiosk.AddComponent<ActivateWhenButtonIsInteractable>().Set("element", kioskLocked).Set("deactivate", false);
+            kiosk.AddComponent<ActivateWhenButtonIsInteractable>().Set("element", kioskLocked).Set("deactivate", true);
 
             Build.Object("Photo", objects).AddComponent<ActivateIfBirbOrDude>()
                 .Set("activateOnBirb", Build.Object("Birb Photo", objects))

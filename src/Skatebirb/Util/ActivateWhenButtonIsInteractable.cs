@@ -15,9 +15,9 @@ namespace Skatebirb.Util {
 		}
 
 		private void Update() {
-			// With deactivate false, the element is shown while the button is not interactable.
-			// With deactivate true, it is shown while the button is interactable.
-			element.SetActive((button.interactable == deactivate));
+			// With deactivate false, the element is shown while the button is interactable.
+			// With deactivate true, it is shown while the button is not interactable.
+			element.SetActive((button.interactable != deactivate));
 		}
 
 	}
