@@ -170,6 +170,11 @@ namespace Game.Tests
                 Assert.Contains("Other - Song.WAV", songs);
                 Assert.Equal(8, songs.Length);
 
+                // a rebuild, as switching a track in the mixtape does, keeps them
+                SoundManager.MixtapePlaylist.RebuildPlaylist();
+                game.Run("wait 0.1");
+                Assert.Equal(songs, Songs());
+
                 SoundManager.MixtapePlaylist.SplitArtistAndSong("Other - Song.WAV", out string artist, out string song);
                 Assert.Equal(("Other", "Song.WAV"), (artist, song));
             }

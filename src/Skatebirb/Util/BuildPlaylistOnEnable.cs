@@ -316,6 +316,7 @@ namespace Skatebirb.Util
 			// Done!
 			hasBuiltPlaylist = true;
 			shouldRebuildPlaylist = false;
+			songsLoadedFromDiskDirty = true;
 
 			// Cleanup on aisle five
 			if (!string.IsNullOrEmpty(deletePlaylistName))
@@ -535,19 +536,30 @@ namespace Skatebirb.Util
 			{
 				Debug.Log("yielding on WWW");
 				yield return www.SendWebRequest();
-				// Only HTTP errors are checked here.
-				if (www.isHttpError)
+				// Network and HTTP errors are checked here.
+				if (www.isNetworkError || www.isHttpError)
 				{
 					Debug.Log(www.error);
 				}
 				else
 				{
 					Debug.Log("Adding loaded audio clip to array");
-					AudioClip convertedAudio = DownloadHandlerAudioClip.GetContent(www);
-					// The clip name keeps the file extension, so it shows in the artist/song
-					// split.
-					convertedAudio.name = songFile.Name;
-					songs.Add(convertedAudio);
+					AudioClip convertedAudio = null;
+					try
+					{
+						convertedAudio = DownloadHandlerAudioClip.GetContent(www);
+					}
+					catch (System.Exception e)
+					{
+						Debug.Log(e.Message);
+					}
+					if (convertedAudio != null)
+					{
+						// The clip name keeps the file extension, so it shows in the artist/song
+						// split.
+						convertedAudio.name = songFile.Name;
+						songs.Add(convertedAudio);
+					}
 				}
 			}
 		}
