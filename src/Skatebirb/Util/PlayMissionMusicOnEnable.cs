@@ -14,11 +14,14 @@ namespace Skatebirb.Util
 		[SerializeField]
 		private bool startPlayingLate = false;
 
+		private bool lateUpdateDone = false;
+
 		/// <summary>
 		/// With startPlayingLate set, the play happens in the first LateUpdate instead.
 		/// </summary>
 		private void OnEnable()
 		{
+			lateUpdateDone = false;
 			if (!startPlayingLate)
 			{
 				SoundManager.MissionMusicPlaylist.Play(musicName);
@@ -27,13 +30,17 @@ namespace Skatebirb.Util
 
 		private void LateUpdate()
 		{
+			if (lateUpdateDone)
+			{
+				return;
+			}
 			if (startPlayingLate)
 			{
 				SoundManager.MissionMusicPlaylist.Play(musicName);
 			}
-			// LateUpdate runs once per enable, because the component disables itself. It must be
-			// re-enabled to play again.
-			this.enabled = false;
+			// LateUpdate acts once per enable; the flag is reset in OnEnable so it plays again
+			// on the next enable.
+			lateUpdateDone = true;
 		}
 	}
 }
