@@ -158,11 +158,14 @@ namespace Game.Tests
         {
             using (var game = InLevel())
             {
+                int lost = -1;
+                ScoreControl.singleton.OnComboBroken += points => lost = points;
                 game.Run("press Ollie", "wait 0.2");
                 Assert.Equal(50, ScoreControl.CurComboScore);
                 game.Run("press Bail");
                 Assert.True(Board.RiderBailed);
                 Assert.Equal(0, ScoreControl.CurComboScore);
+                Assert.Equal(50, lost);
                 Assert.Empty(Board.Combo.CurComboHistory);
 
                 game.Run("wait 0.3", "press Ollie");

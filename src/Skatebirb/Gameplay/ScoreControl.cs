@@ -537,6 +537,7 @@ namespace Skatebirb.Gameplay
 				return;
 			}
 
+			int scoreLost = singleton.curComboScore;
 			singleton.ClearComboAccumulators();
 			singleton.ClearTrickReuseBuffer();
 			ImportantStuff.PlayerSkateboard.Combo.ClearComboHistory();
@@ -547,9 +548,7 @@ namespace Skatebirb.Gameplay
 
 			if (singleton.OnComboBroken != null)
 			{
-				// Reports the previous combo's score, since curComboScore was already cleared
-				// above.
-				singleton.OnComboBroken(singleton.scoreLatestCombo);
+				singleton.OnComboBroken(scoreLost);
 			}
 
 			singleton.scoreLatestCombo = 0;
